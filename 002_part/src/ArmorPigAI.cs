@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.AI;
+
+/// <summary>
+/// Uses the shared enemy behaviour unchanged.
+/// </summary>
+public class ArmorPigAI : DeadmanAI
+{
+
+    private void Update()
+    {
+        DeadmanUpdate();
+    }
+}

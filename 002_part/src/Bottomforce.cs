@@ -1,0 +1,113 @@
+using UnityEngine;
+
+/// <summary>
+/// Passive-style buff: angry is added at start, and the skill cannot be clicked again.
+/// </summary>
+public class Bottomforce : SkillPlayerBase
+{
+    RoleSkill skill;
+    protected override void OnSkillStartPlayer(RoleSkill _skill)
+    {
+        skill = _skill;
+        isCanClick = false;
+
+        myAI.AddBuffComeRoleAI(Buffer.angry);
+    }
+
+    protected override void OnUpdate()
+    {
+        switch (skillState)
+        {
+            case skillStateEnum.spotting:
+                Spotting();
+                break;
+            case skillStateEnum.conjure:
+                Conjure();
+                break;
+            case skillStateEnum.sing:
+                Sing();
+                break;
+            case skillStateEnum.breakSkill:
+                BreakSkill();
+                break;
+            case skillStateEnum.takeEffect:
+                TakeEffect();
+                break;
+            case skillStateEnum.takeEffectContinue:
+                TakeEffectContinue();
+                break;
+            case skillStateEnum.FHR:
+                FHR();
+                break;
+            case skillStateEnum.no:
+                break;
+        }
+    }
+
+    void Spotting()
+    {
+
+    }
+
+    void Conjure()
+    {
+        skillState = skillStateEnum.sing;
+    }
+
+    /// <summary>
+    /// 蓄力
+    /// </summary>
+    void Sing()
+    {
+        float timer = Time.time - startTime;
+        if (timer >= plan)
+        {
+        }
+    }
+    void TakeEffect()
+    {
+    }
+    void TakeEffectContinue()
+    {
+        // Rigidity ends at plan + fhr, on its own timer, apart from the duration below.
+        if (Time.time - startTime > plan + fhr)
+        {
+            myAI.isRigidity = false;
+        }
+        // DamageCalculation is called every frame until plan + duration.
+        if (Time.time - startTime < plan + duration)
+        {
+            DamageCalculation();
+        }
+        else
+        {
+            skillState = skillStateEnum.no;
+        }
+    }
+    void FHR()
+    {
+        if (Time.time - startTime > plan + fhr)
+        {
+            myAI.isRigidity = false;
+            skillState = skillStateEnum.no;
+        }
+    }
+    void BreakSkill()
+    {
+    }
+    protected override void OnDamageCalculation(float _atk)
+    {
+        
+
+    }
+
+    protected override bool OnConsumptionCalculation()
+    {
+        if (myAI.MP >= skill.expend)
+        {
+            myAI.MPControl((int)-skill.expend);
+            return true;
+        }
+        return false;
+    }
+}

@@ -1,0 +1,114 @@
+using UnityEngine;
+
+/// <summary>
+/// Passive-style buff: bodyboom is added at start, and the skill cannot be clicked again.
+/// </summary>
+public class CausticFinale : SkillPlayerBase
+{
+    RoleSkill skill;
+    protected override void OnSkillStartPlayer(RoleSkill _skill)
+    {
+        skill = _skill;
+        isCanClick = false;
+        myAI.AddBuffComeRoleAI(Buffer.bodyboom);
+    }
+
+    protected override void OnUpdate()
+    {
+        switch (skillState)
+        {
+            case skillStateEnum.spotting:
+                Spotting();
+                break;
+            case skillStateEnum.conjure:
+                Conjure();
+                break;
+            case skillStateEnum.sing:
+                Sing();
+                break;
+            case skillStateEnum.breakSkill:
+                BreakSkill();
+                break;
+            case skillStateEnum.takeEffect:
+                TakeEffect();
+                break;
+            case skillStateEnum.takeEffectContinue:
+                TakeEffectContinue();
+                break;
+            case skillStateEnum.FHR:
+                FastHitRecoverRole();
+                break;
+            case skillStateEnum.wait:
+                WaitTakeRole();
+                break;
+            case skillStateEnum.no:
+                break;
+        }
+        TakeEffect();
+    }
+
+    void Spotting()
+    {
+
+    }
+
+    void Conjure()
+    {
+        skillState = skillStateEnum.sing;
+    }
+
+    /// <summary>
+    /// 蓄力
+    /// </summary>
+    void Sing()
+    {
+        float timer = Time.time - startTime;
+        if (timer >= plan)
+        {
+        }
+        
+    }
+    void TakeEffect()
+    {
+    }
+
+    void TakeEffectContinue()
+    {
+        // DamageCalculation is called every frame until plan + duration after startTime.
+        if (Time.time - startTime < plan + duration)
+        {
+            DamageCalculation();
+        }
+        else
+        {
+            skillState = skillStateEnum.no;
+        }
+    }
+   
+    void FHR()
+    {
+        if (Time.time - startTime > plan + fhr)
+        {
+            myAI.isRigidity = false;
+            skillState = skillStateEnum.no;
+        }
+    }
+    void BreakSkill()
+    {
+    }
+    protected override void OnDamageCalculation(float _atk)
+    {
+       
+
+    }
+
+    protected override bool OnConsumptionCalculation()
+    {
+        if (myAI.MP >= skill.expend)
+        {
+            myAI.MPControl((int)-skill.expend);
+            return true;
+        }
+        return false;
+    }
+}

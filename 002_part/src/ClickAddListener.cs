@@ -1,0 +1,15 @@
+using UnityEngine;
+using DG.Tweening;
+public class ClickAddListener : MonoBehaviour {
+    /// <summary>
+    /// Toggles only the direct children; grandchildren keep their own active flag. Deactivating
+    /// this object itself does not change.
+    /// </summary>
+    public void OpenOrCloseChilren(bool _isOpen)
+    {
+        foreach (Transform da in transform)
+        {
+            da.gameObject.SetActive(_isOpen);
+        }
+    }
+}

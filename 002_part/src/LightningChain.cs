@@ -1,0 +1,252 @@
+using PA01009_interface;
+using PA01009_interface.param.player.data;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One travelling lightning ball: the enemy it flies at, the one it last hit, its hit count and its
+/// hit and linger timestamps.
+/// </summary>
+class LChainObj
+{
+    public GameObject lc;
+    public AIBase _target;
+    public AIBase pre_target;
+    public Vector3 _targetPos;
+    public int atkTime;
+    public float takeTime;
+    public float waitTime;
+    public bool isCouldDamage;
+
+
+
+    /// <summary>
+    /// 索敌
+    /// </summary>
+    public LChainObj(GameObject lc, AIBase _target, AIBase pre_target, int atkTime, float takeTime)
+    {
+        this.lc = lc;
+        this._target = _target;
+        // Reads the target's position at once, so a null target throws here.
+        _targetPos = this._target.transform.position;
+        this.pre_target = pre_target;
+        this.atkTime = atkTime;
+        this.takeTime = takeTime;
+        waitTime = 0;
+        isCouldDamage = false;
+    }
+
+    public void SetAtkTime(int atktime)
+    {
+        Debug.Log(atkTime);
+        atkTime = atktime;
+        Debug.Log(atkTime);
+    }
+
+    public AIBase Set_target(AIBase _target)
+    {
+        this._target = _target;
+        return this._target;
+    }
+    public AIBase Setpre_target(AIBase pre_target)
+    {
+        this.pre_target = pre_target;
+        return this.pre_target;
+    }
+
+    public void SetTakeTime(float time)
+    {
+        this.takeTime = time;
+    }
+
+    public void SetWaitTime(float time)
+    {
+        this.waitTime = time;
+    }
+}
+public class LightningChain : SkillPlayerBase
+{
+    RoleSkill skill;
+    /// <summary>
+    /// At least 0.1 seconds between a ball's hits; the ball is created with takeTime 0.3 seconds in
+    /// the past so its first hit is not delayed.
+    /// </summary>
+    float takeTimeLimit = 0.1f;
+    /// <summary>
+    /// World units moved per frame, not per second, so the ball's speed follows the frame rate.
+    /// </summary>
+    float _speed = 0.7f;
+    List<LChainObj> lcs;
+    /// <summary>
+    /// Seconds a ball lingers after its fifth hit before it goes back to the pool.
+    /// </summary>
+    float waitTimeLimit = 1f;
+    protected override void OnSkillStartPlayer(RoleSkill _skill)
+    {
+        skill = _skill;
+
+    }
+
+    protected override void OnUpdate()
+    {
+        switch (skillState)
+        {
+            case skillStateEnum.conjure:
+                Conjure();
+                break;
+            case skillStateEnum.sing:
+                Sign();
+                break;
+            case skillStateEnum.FHR:
+                FastHitRecoverRole();
+                break;
+            case skillStateEnum.takeEffect:
+                TakeEffect();
+                break;
+            case skillStateEnum.wait:
+                WaitTakeRole();
+                break;
+
+        }
+        // Runs every frame whatever the state, so balls keep flying after the caster leaves FHR.
+        TakeEffect();
+    }
+
+    void Conjure()
+    {
+        skillState = skillStateEnum.sing;
+        // The list is kept across casts, so balls from earlier casts go on flying beside new ones.
+        if (lcs == null)
+            lcs = new List<LChainObj>();
+    }
+    void Sign()
+    {
+        if (Time.time - startTime > plan)
+        {
+            skillState = skillStateEnum.FHR;
+            isTake = true;
+            // Aims at the player's current target; the chain starts from the player.
+            AIBase _target = InteractionManager.Inst.follow.targetAI;
+            AIBase pre_target = InteractionManager.Inst.follow;
+            GameObject lc = MainGameProp.Inst.CreatEffect("leiqiu", myAI.body.position, 0);
+            lc.SetActive(true);
+            LChainObj bl = new LChainObj(lc, _target, pre_target, 0, Time.time - 0.3f);
+            lcs.Add(bl);
+        }
+    }
+    void TakeEffect()
+    {
+        if (!isTake)
+            return;
+        // Walks backwards so removing the current ball does not skip the next one.
+        for (int j = lcs.Count - 1; j >= 0; j--)
+        {
+            LChainObj i = lcs[j];
+            if (i._target == null)
+            {
+                ObjectPool.GetInstance().RecycleObj(i.lc);
+                lcs.Remove(i);
+                continue;
+            }
+            // After five hits the ball stops moving and only waits out waitTimeLimit from its last
+            // hit.
+            if (i.atkTime >= 5)
+            {
+                if (Time.time - i.waitTime >= waitTimeLimit)
+                {
+                    ObjectPool.GetInstance().RecycleObj(i.lc);
+                    lcs.Remove(i);
+                }
+                continue;
+            }
+            if (Time.time - i.takeTime <= takeTimeLimit)
+                continue;
+            if (i.atkTime < 5)
+            {
+                Debug.Log(Vector3.Distance(i.lc.transform.position, i._target.transform.position));
+                // Within 0.35 units counts as a hit; the ball moves 0.7 a frame, so it may take
+                // several frames to settle close enough.
+                if (Vector3.Distance(i.lc.transform.position, i._target.transform.position) <= 0.35f)
+                {
+                    // The flag lets OnDamageCalculation pick this ball; it is never cleared, so
+                    // every ball that has hit once is handled again on each later hit of any ball.
+                    i.isCouldDamage = true;
+                    DamageCalculation();
+                    i.atkTime++;
+                    i.takeTime = Time.time;
+                    i.waitTime = Time.time;
+                }
+                else
+                {
+                    if (lcs[j]._target == null)
+                    {
+                        ObjectPool.GetInstance().RecycleObj(lcs[j].lc);
+                        lcs.Remove(lcs[j]);
+                        return;
+                    }
+                    i.lc.transform.LookAt(lcs[j]._target.body);
+                    i.lc.transform.Translate(lcs[j].lc.transform.forward * _speed, Space.World);
+                }
+            }
+        }
+        if (lcs.Count == 0)
+        {
+            isTake = false;
+        }
+    }
+    void FHR()
+    {
+        if (Time.time - startTime > plan + fhr)
+        {
+            myAI.isRigidity = false;
+            skillState = skillStateEnum.no;
+        }
+    }
+
+    protected override void OnDamageCalculation(float _atk)
+    {
+
+        Debug.LogError("雷电索引！！！！！！！！！");
+        for (int i = lcs.Count - 1; i >= 0; i--)
+        {
+            if (lcs[i].isCouldDamage)
+            {
+                // The target just struck becomes the origin for finding the next enemy in range.
+                lcs[i].Setpre_target(lcs[i]._target);
+                float atk = DamageCalculate(skill);
+                lcs[i]._target.HPControl(-(int)atk, false, false, skill.releseEffect);
+                base.OnDamageCalculation(0);
+                AIBase _target = InteractionManager.Inst.GetAtkAI(lcs[i].pre_target.gameObject, skill.range);
+                Debug.Log((_target == lcs[i]._target));
+                if (_target == null)
+                {
+                    Debug.LogError("周围没敌人");
+                    ObjectPool.GetInstance().RecycleObj(lcs[i].lc);
+                    lcs.Remove(lcs[i]);
+                    // Returns at once, so balls at lower indices get no damage on this call.
+                    return;
+                }
+                lcs[i].Set_target(_target);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 消耗计算
+    /// </summary>
+    protected override bool OnConsumptionCalculation()
+    {
+        if (myAI.MP >= skill.expend)
+        {
+            myAI.MPControl(-(int)skill.expend);
+            return true;
+        }
+        else
+        {
+            return false;
+        }
+    }
+
+
+
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds a channel progress bar, which applies only to deadman skills with plan of at least 0.5.
+/// </summary>
+public class SkillDeadmanBase : SkillBase{
+    private float startRead = 0;
+    protected override void OnReleaseSkill()
+    {
+        if (IsRead())
+        {
+            // Releasing the skill mid-channel resets progress to 0 and reports 0 to the AI.
+            myAI.ReadingFinish(startRead = 0);
+        }
+        
+    }
+    protected override void OnFixedUpdate()
+    {
+        OnUpdate();
+        ReadingFinish(); 
+    }
+
+    private void ReadingFinish()
+    {
+        if (!IsRead())
+        {
+            return;
+        }
+        // Progress rises by readNum per second. Example: with readNum 0.5, it reaches 1 after 2
+        // seconds.
+        myAI.ReadingFinish(startRead += readNum * Time.deltaTime,1);
+        if (startRead >= 1)
+        {
+            // On reaching 1, the AI is sent 0 with mode 2 and progress resets.
+            myAI.ReadingFinish(0, 2);
+            startRead = 0;
+        }
+    }
+
+    private bool IsRead()
+    {
+        // Progress at or above 1 blocks further channelling.
+        if (startRead >= 1 || plan < 0.5f || Skillenum != skillEnum.deadman)
+        {
+            return false;
+
+        }
+        return true;
+    }
+    protected virtual void OnUpdate()
+    {
+
+    }
+}
