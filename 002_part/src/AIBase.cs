@@ -1522,7 +1522,7 @@ public class AIBase : MonoBehaviour
         {
             return;
         }
-        transform.Translate(transform.forward * speed * Time.deltaTime);
+        transform.Translate(transform.forward * speed * Time.deltaTime, Space.World);
 
     }
 
@@ -1536,7 +1536,7 @@ public class AIBase : MonoBehaviour
         {
             return;
         }
-        transform.Translate(transform.forward * speed * Time.deltaTime * _fx);
+        transform.Translate(transform.forward * speed * Time.deltaTime * _fx, Space.World);
 
     }
 

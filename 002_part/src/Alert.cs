@@ -1,5 +1,4 @@
 using UnityEngine;
-using Spine;
 using DG.Tweening;
 
 /// <summary>

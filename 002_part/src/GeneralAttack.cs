@@ -115,12 +115,12 @@ public class GeneralAttack : SkillPlayerBase
     void FHR()
     {
         // The role stays rigid until fhr seconds after startTime. Then it goes back to the run or
-        // idle animation, but only in the Normal state.
+        // idle animation, but only for the hero.
         if(Time.time-startTime>fhr)
         {
             myAI.isRigidity = false;
             skillState = skillStateEnum.takeEffect;
-            if (myAI.roleState == RoleState.Normal)
+            if (myAI.roleState == roleEnum.role)
             {
                 if (InteractionManager.Inst.isMove == true)
                 {

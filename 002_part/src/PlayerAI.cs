@@ -72,11 +72,11 @@ public class PlayerAI : AIBase
     /// <returns>返回等级变化值</returns>
     int ExpCount(int _tempLevel)
     {
-        // Levels past the last row of the level table are not looked up, so experience keeps
-        // growing at the top level without raising it.
-        if (level > LevelReader.dataCount)                          //要判断结尾升级值，出现加等级报错。
+        // The last row of the level table is the top level: experience keeps growing there
+        // without raising it, and the levels already gained are still returned.
+        if (level >= LevelReader.dataCount)                         //要判断结尾升级值，出现加等级报错。
         {
-            return 0;
+            return _tempLevel;
         }
         Level _myLevel = LevelReader.Lookup(level);
         // This consumes level thresholds one at a time, and the comparison is strict, so

@@ -1,5 +1,3 @@
-using PA01009_interface;
-using PA01009_interface.param.player.data;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using PA01009_interface;
 using UnityEngine;
 
 /// <summary>
@@ -6,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class RightSword : SkillPlayerBase  //右爆
 {
-    PA01009_interface.param.player.data.RoleSkill skill;
+    RoleSkill skill;
 
-    protected override void OnSkillStartPlayer(PA01009_interface.param.player.data.RoleSkill _skill)
+    protected override void OnSkillStartPlayer(RoleSkill _skill)
     {
         skill = _skill;
         isCanClick = false;

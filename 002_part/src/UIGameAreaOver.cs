@@ -186,10 +186,7 @@ public class UIGameAreaOver : UIBase
             int _mapTable = ReadAndWriteFiles.Inst.MapTable;
             // isEnd must be tested before the 100 is written below, otherwise a first clear of map
             // 4 would look like a repeat.
-            if(_mapTable == 4 && ReadAndWriteFiles.Inst.MapUnlock[3] != 100)
-            {
-                isEnd = true;
-            }
+            isEnd = _mapTable == 4 && ReadAndWriteFiles.Inst.MapUnlock[3] != 100;
             ReadAndWriteFiles.Inst.SetMapUnlock(_mapTable - 1, 100);
         }
     }

@@ -120,7 +120,10 @@ public class UISkillChoose : UIBase
         randomTotal = 0;
         for (int i = 1; i <= RoleSkillReader.dataCount; i++)
         {
-            if (RoleSkillReader.Lookup(i).level <= InteractionManager.Inst.follow.Level)
+            //只收能抽出的技能（未满级，开局满足专精），不足3个时不弹出，下面的重抽才能结束
+            if (RoleSkillReader.Lookup(i).level <= InteractionManager.Inst.follow.Level && RoleSkillReader.Lookup(i).random > 0
+                && !(CheckRoleSkill(i) && InteractionManager.Inst.follow.PlayerSkillDict[i].skillLv == RoleSkillReader.Lookup(i).skillMax)
+                && (!UIGameProp.Inst.isFirstEnter || CheckAttr(RoleSkillReader.Lookup(i), out string _type)))
             {
                 skillpool.Add(i);
                 randomTotal += RoleSkillReader.Lookup(i).random;
@@ -164,7 +167,7 @@ public class UISkillChoose : UIBase
                 {
                     newIndex = skillpool[j];
                     valueTemp -= RoleSkillReader.Lookup(skillpool[j]).random;
-                    if (valueTemp <= 0)
+                    if (valueTemp < 0)
                     {
                         //获得的技能和上两个都是被动技能
                         if (i == 3

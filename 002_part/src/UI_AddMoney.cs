@@ -19,6 +19,7 @@ public class UI_AddMoney : UIBase
         });
 
         GetComponent<Button>("movieBtu").onClick.AddListener(MovieAwardAd);
+        GetComponent<Button>("addBtu").onClick.AddListener(EverydayAward);
         GetComponent<Button>("RMB6").onClick.AddListener(delegate
         {
             RMBBtu(6);
@@ -42,7 +43,6 @@ public class UI_AddMoney : UIBase
         }
         else
         {
-            GetComponent<Button>("addBtu").onClick.AddListener(EverydayAward);
             addT.text = "未领取";
         }
         SetMovieText();
@@ -92,7 +92,7 @@ public class UI_AddMoney : UIBase
     /// <param name="_event"></param>
     private void MovieAward(EventsNotify _event)
     {
-        if (_event is UIGameProp.OnRewardAdOver)
+        if (_event is UIGameProp.OnRewardAdOver ad && ad.isComplete)
         {
             if (ReadAndWriteFiles.Inst.SetMovieGold())
             {

@@ -83,6 +83,7 @@ public class UI_ChangeRole : UIBase
         {
             OpenAllRole(false);
         }
+        singleRaw.Find("singleRaw" + choiceBtuNum + "/player").GetComponent<Animator>().SetInteger("state", 0);
         choiceBtuNum = i;
         // singleRaw is looked up in OnShow, so this only works while the panel is shown.
         singleRaw.Find("singleRaw" + i + "/player").GetComponent<Animator>().SetInteger("state", -1);

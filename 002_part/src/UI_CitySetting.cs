@@ -136,6 +136,13 @@ public class UI_CitySetting : UIBase
 
     protected override void OnShow(object[] paramObjects)
     {
+        // The settings may have changed since OnLoad (UIGamePause, OnAcceptUnlogin): show the saved ones.
+        audioMusic.SetIsOnWithoutNotify(ReadAndWriteFiles.Inst.AudioMusic == 1);
+        audioEffect.SetIsOnWithoutNotify(ReadAndWriteFiles.Inst.AudioEffect == 1);
+        foreach (Transform child in transform.Find("SetAttackMode"))
+        {
+            child.GetComponent<Toggle>().SetIsOnWithoutNotify(child.GetSiblingIndex() == (int)ReadAndWriteFiles.Inst.AtkFunction);
+        }
         DataManager.Inst.SetData(DataEventEnum.SettingClickTime, null);
     }
 

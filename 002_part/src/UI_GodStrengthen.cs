@@ -37,8 +37,7 @@ public class UI_GodStrengthen : UIBase
             GodStatue gods = GodStatueReader.Lookup(i*50 + goodsLevel[i]);
             ChangeSingle(gods, child, goodsLevel[i]);
             int n = i;
-            // AddListener is called on every OnShow, so listeners pile up each time the panel is
-            // shown.
+            child.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
             child.Find("Button").GetComponent<Button>().onClick.AddListener(() => {
                 UIGameProp.Inst.ClickInterval("OnClickCost");
                 OnClickCost(n);

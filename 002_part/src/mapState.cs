@@ -1,0 +1,7 @@
+/// <summary>
+/// 一局结束的方式（UIGameProp.ResetGame）。
+/// </summary>
+public enum mapState
+{
+    dieOver,
+}
