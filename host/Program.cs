@@ -87,6 +87,8 @@ static class Program
             }
         }
         catch (FormatException) { return "cannot read the numbers in: " + string.Join(" ", w); }
+        // As the event system does, an exception in the game's handler is logged and play goes on.
+        catch (Exception e) { FrameDriver.Errors.Add(e); Console.Error.WriteLine("[game exception] " + e); return null; }
     }
 
     /// <summary>The shown screens, bottom to top, as the scene holds them.</summary>
@@ -113,6 +115,10 @@ static class Program
                 if (!string.IsNullOrEmpty(text.text))
                     Console.WriteLine("  " + PathOf(text.transform, s.transform) + ": " + text.text.Replace("\n", " / "));
         }
+        // The world of a run: each living unit, where it stands and its HP.
+        foreach (var ai in FrameDriver.Roots.SelectMany(r => r.GetComponentsInChildren<AIBase>()))
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} {1} at ({2:F1}, {3:F1}) HP {4:F0}",
+                ai.roleState, ai.name, ai.transform.position.x, ai.transform.position.z, ai.HP));
         for (; errorsShown < FrameDriver.Errors.Count; errorsShown++)
             Console.WriteLine("[error] " + FrameDriver.Errors[errorsShown].GetType().Name + ": " + FrameDriver.Errors[errorsShown].Message);
         Console.WriteLine("> ");

@@ -26,7 +26,7 @@ public class GameProp
     public bool isTest;
 
     /// <summary>
-    /// 弹道的高度（地面平坦，高度为 0）
+    /// 弹道的高度（地图地面平坦，在 y = 0 上）
     /// </summary>
     public float high = 1f;
 
@@ -114,7 +114,7 @@ public class GameProp
     #region 创建
 
     /// <summary>
-    /// 给怪物物体加上它ID所需的AI
+    /// 给怪物物体加上它ID（Deadman表）所需的AI；没有专用AI的怪物用通用的 ArmorPigAI
     /// </summary>
     public DeadmanAI AgainDeadmanAI(int _id, GameObject _obj)
     {
@@ -128,6 +128,8 @@ public class GameProp
                 return _obj.AddComponent<SlimeMaterAI>();
             case 5:
                 return _obj.AddComponent<GroundDemonAI>();
+            case 6:
+                return _obj.AddComponent<SlimeBossAI>();
             case 16:
                 return _obj.AddComponent<PortalAI>();
             case 17:
@@ -433,13 +435,13 @@ public class GameProp
     }
 
     /// <summary>
-    /// 广告看完：给出等着的奖励
+    /// 广告看完：给出等着的奖励（广告标记换成 null）
     /// </summary>
     public void AwardMovie()
     {
         string _award = movieAward;
         movieAward = "null";
-        GetAward(_award.Replace("advice", "movie"));
+        GetAward(_award.Replace("advice;0", "null"));
     }
 
     #endregion

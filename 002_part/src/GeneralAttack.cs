@@ -157,7 +157,7 @@ public class GeneralAttack : SkillPlayerBase
                 if (myAI.targetAI == null)
                 {
                     //若攻击特效未超过攻击范围且当前无攻击目标，则沿当前方向继续移动攻击特效
-                    go.transform.Translate(go.transform.forward * 0.5f);
+                    go.transform.Translate(go.transform.forward * 0.5f, Space.World);
                 }
                 else 
                 {
@@ -170,7 +170,7 @@ public class GeneralAttack : SkillPlayerBase
                     if (Vector3.Distance(tempV, v3) > 1.5f)
                     {
                         go.transform.LookAt(tempV);
-                        go.transform.Translate(go.transform.forward * 0.5f);
+                        go.transform.Translate(go.transform.forward * 0.5f, Space.World);
                     }
                     else//反之则销毁当前击打特效
                     {

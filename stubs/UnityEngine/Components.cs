@@ -47,10 +47,11 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5;
-        /// <summary>Top-down view: one world unit is 60 pixels around the camera's ground point.</summary>
+        /// <summary>Top-down view: one world unit is 60 pixels around the ground point the camera looks at.</summary>
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
-            var c = transform.position;
+            var c = transform.position; var f = transform.forward;
+            if (f.y < -1e-3f) c += f * (-c.y / f.y);
             return new Vector3((p.x - c.x) * 60 + Screen.width / 2f, (p.z - c.z) * 60 + Screen.height / 2f, Vector3.Distance(p, c));
         }
     }
