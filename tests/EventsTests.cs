@@ -130,6 +130,9 @@ namespace Tests
             Assert.True(Hero.Exp > exp || Hero.Level > level);
             Assert.True(ui.Find("randomAward").gameObject.activeSelf);
             ui.Hide();
+            GameProp.Inst.GetAward("addSkill;38|addBuff;regenerate");
+            Assert.True(Hero.PlayerSkillDict.ContainsKey(38));
+            Assert.Contains(Buffer.regenerate, Hero.bufferList);
             GameProp.Inst.GetAward("addTalent;0|addMoney;25");
             Assert.Equal(1, GameProp.Inst.AwardTalentPool["1"]);
             Assert.Equal(25, GameProp.Inst.AwardList[0]);

@@ -1,0 +1,79 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.PlayerLoop;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Plays the game as the host does: starts it, steps frames, and clicks what is shown.
+    /// </summary>
+    static class TestGame
+    {
+        public static ReadAndWriteFiles Save => ReadAndWriteFiles.Inst;
+
+        public static PlayerAI Hero => InteractionManager.Inst.follow;
+
+        public static T Shown<T>() where T : UIBase => UIManager.ShownList.OfType<T>().FirstOrDefault();
+
+        /// <summary>A click as the event system sends it: refused while the button is not interactable.</summary>
+        public static void Click(UIBase _ui, string _path) => _ui.GetComponent<Button>(_path).OnPointerClick(new PointerEventData());
+
+        public static string TextAt(UIBase _ui, string _path) => _ui.GetComponent<Text>(_path).text;
+
+        /// <summary>Steps until _done holds (at most _max frames); no message may have thrown.</summary>
+        public static void StepUntil(Func<bool> _done, int _max = 600)
+        {
+            for (int i = 0; i < _max && !_done(); i++)
+            {
+                FrameDriver.Step();
+            }
+            Assert.Empty(FrameDriver.Errors);
+            Assert.True(_done());
+        }
+
+        /// <summary>
+        /// Starts the game as the host does and steps until UIMain is shown; _newPlayer wipes the
+        /// save first. The screens left by an earlier test are hidden first, so they detach their
+        /// listeners.
+        /// </summary>
+        public static UIMain StartCity(bool _newPlayer = true)
+        {
+            foreach (UIBase ui in UIManager.ShownList.ToArray())
+            {
+                try { ui.Hide(); } catch { }
+            }
+            FrameDriver.Reset();
+            if (_newPlayer)
+            {
+                PlayerPrefs.DeleteAll();
+            }
+            UIProp.Inst.startScene = "City";
+            UnityEngine.Random.InitState(7);
+            new GameObject("Main").AddComponent<MainGameProp>();
+            StepUntil(() => Shown<UIMain>() != null);
+            return Shown<UIMain>();
+        }
+
+        /// <summary>Starts the game with a new save and presses start: the run's first skill choice is up when the loading ends.</summary>
+        public static UISkillChoose StartRun()
+        {
+            Click(StartCity(), "gameBtu/startGameBtu");
+            StepUntil(() => Shown<UILoading>() == null);
+            Assert.False(GameProp.Inst.isMain);
+            Assert.NotNull(Shown<UISkillChoose>());
+            return Shown<UISkillChoose>();
+        }
+
+        /// <summary>The first skill choice takes a stat; the guide shown the first time starts the game.</summary>
+        public static void CloseRunStart()
+        {
+            Click(Shown<UISkillChoose>(), "skillChooseBag/skillChoose4/skillChooseBtn");
+            Click(Shown<UIGuide>(), "GameStart/Button");
+            Assert.True(GameProp.Inst.isUpdate);
+        }
+    }
+}
