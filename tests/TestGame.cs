@@ -24,6 +24,21 @@ namespace Tests
 
         public static string TextAt(UIBase _ui, string _path) => _ui.GetComponent<Text>(_path).text;
 
+        /// <summary>
+        /// A pointer event ("down", "drag" or "up") at screen position _pos, sent as the host's
+        /// down/drag/up sends it: to each handler on the object at _path.
+        /// </summary>
+        public static void Pointer(UIBase _ui, string _path, string _kind, Vector2 _pos)
+        {
+            var data = new PointerEventData { position = _pos };
+            foreach (IEventSystemHandler handler in _ui.Find(_path).GetComponents<IEventSystemHandler>())
+            {
+                if (_kind == "down" && handler is IPointerDownHandler down) { down.OnPointerDown(data); }
+                if (_kind == "drag" && handler is IDragHandler drag) { drag.OnDrag(data); }
+                if (_kind == "up" && handler is IPointerUpHandler up) { up.OnPointerUp(data); }
+            }
+        }
+
         /// <summary>Steps until _done holds (at most _max frames); no message may have thrown.</summary>
         public static void StepUntil(Func<bool> _done, int _max = 600)
         {

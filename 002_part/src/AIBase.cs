@@ -884,7 +884,7 @@ public class AIBase : MonoBehaviour
     /// </summary>
     /// <param name="_num">几率量</param>
     /// <param name="_state">状态</param>
-    public void ReadingFinish(float _num, int _state = 1)
+    public void ReadingFinish(float _num, int _state = 0)
     {
         // The cast bar exists only on monsters. _state 0 shows it, 2 hides it, and any other value
         // just updates the fill amount.

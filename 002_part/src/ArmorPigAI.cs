@@ -11,4 +11,9 @@ public class ArmorPigAI : DeadmanAI
     {
         DeadmanUpdate();
     }
+
+    protected override void DestoryMe()
+    {
+        Destroy(gameObject.GetComponent<ArmorPigAI>());
+    }
 }

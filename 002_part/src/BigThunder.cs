@@ -80,8 +80,8 @@ public class BigThunder : SkillPlayerBase
                 if (_target != null)
                 {
                     _target.RemoveBuffer(Buffer.bigthunder);
-                    isTake = false;
                 }
+                isTake = false;
                 if (_buff != null)
                 {
                     ObjectPool.GetInstance().RecycleObj(_buff);

@@ -89,8 +89,8 @@ public class Catalysis : SkillPlayerBase
                     {
                         item.RemoveBuffer(Buffer.hitrate_down);
                     }
-                    isTake = false;
                 }
+                isTake = false;
             }
         }
     }

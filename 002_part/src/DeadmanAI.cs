@@ -180,7 +180,7 @@ public class DeadmanAI : AIBase
             if (skill.Skillenum == skillEnum.deadman)
             {
                 //仅显示deadman类型并且可以手动释放技能
-                accordSkill.Add(i + 1);//技能列表编号为匹配玩家技能列表设定编号
+                accordSkill.Add(skillList.Count - 1);//技能列表编号为匹配玩家技能列表设定编号
             }
 
         }

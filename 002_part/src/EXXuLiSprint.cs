@@ -276,6 +276,7 @@ public class EXXuLiSprint : SkillDeadmanBase
         myAI.SetSpeed(myAI.SpeedMax);
         Destroy(counter);
         counter = null;
-        ObjectPool.GetInstance().RecycleObj(effectObj, false);
+        if (effectObj != null) ObjectPool.GetInstance().RecycleObj(effectObj, false);
+        effectObj = null;
     }
 }

@@ -77,7 +77,7 @@ public class FireballBig : SkillPlayerBase
         }
 
         // The step scales with Time.deltaTime, about 60 units per second regardless of frame rate.
-        fireObj.transform.Translate(fireObj.transform.forward * 60 * Time.deltaTime);
+        fireObj.transform.Translate(fireObj.transform.forward * 60 * Time.deltaTime, Space.World);
 
         // Walks the pool from the end toward index 1; index 0 is never tested.
         for (int i = InteractionManager.Inst.PlayerObjsPool.Count - 1; i > 0; i--)

@@ -132,7 +132,8 @@ public class FlameJet : SkillDeadmanBase
 
     protected override void OnSkillBreak()
     {
-        ObjectPool.GetInstance().RecycleObj(effect, false);
+        if (effect != null) ObjectPool.GetInstance().RecycleObj(effect, false);
+        effect = null;
         myAI.anim.speed = 1;
         skillState = skillStateEnum.no;
 

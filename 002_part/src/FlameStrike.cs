@@ -81,6 +81,7 @@ public class FlameStrike : SkillPlayerBase
         else
         {
             ObjectPool.GetInstance().RecycleObj(fireCircle);
+            isTake = false;
         }
 
         return;

@@ -99,7 +99,7 @@ public class FlyKnife : SkillPlayerBase
             }
             else
             {
-                flyKnife.transform.Translate(flyKnife.transform.forward * speed);
+                flyKnife.transform.Translate(flyKnife.transform.forward * speed, Space.World);
             }
         }
         else
@@ -113,7 +113,7 @@ public class FlyKnife : SkillPlayerBase
             else
             {
                 flyKnife.transform.LookAt(curTarget.transform);
-                flyKnife.transform.Translate(flyKnife.transform.forward * speed);
+                flyKnife.transform.Translate(flyKnife.transform.forward * speed, Space.World);
             }                           
         }
         if (isEnd == true)

@@ -99,7 +99,7 @@ public class FlyKnifeDir : SkillPlayerBase
             }
             else
             {
-                bu.transform.Translate(bu.transform.forward * _speed);
+                bu.transform.Translate(bu.transform.forward * _speed, Space.World);
                 // The target is stored in a field because DamageCalculation reads it through the
                 // override.
                 target = InteractionManager.Inst.GetAtkAI(bu, skill.radius);

@@ -88,6 +88,8 @@ public class Ignite : SkillPlayerBase
                 GameObject go = MainGameProp.Inst.CreatEffect("dianran", _target.body.Find("effect"), 0);
                 ignites.Add(new IgniteObj(go, startTime, _target));
             }            
+            _target.AddBuffComeRoleAI(Buffer.burning);
+            DamageCalculation();
             isTake = true;
             skillState = skillStateEnum.FHR;
         }

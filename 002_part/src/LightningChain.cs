@@ -166,8 +166,7 @@ public class LightningChain : SkillPlayerBase
                 // several frames to settle close enough.
                 if (Vector3.Distance(i.lc.transform.position, i._target.transform.position) <= 0.35f)
                 {
-                    // The flag lets OnDamageCalculation pick this ball; it is never cleared, so
-                    // every ball that has hit once is handled again on each later hit of any ball.
+                    // The flag lets OnDamageCalculation pick this ball; it clears it again.
                     i.isCouldDamage = true;
                     DamageCalculation();
                     i.atkTime++;
@@ -209,6 +208,7 @@ public class LightningChain : SkillPlayerBase
         {
             if (lcs[i].isCouldDamage)
             {
+                lcs[i].isCouldDamage = false;
                 // The target just struck becomes the origin for finding the next enemy in range.
                 lcs[i].Setpre_target(lcs[i]._target);
                 float atk = DamageCalculate(skill);

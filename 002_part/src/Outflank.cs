@@ -104,9 +104,8 @@ public class Outflank : SkillPlayerBase    //宇慧
         }
         else
         {
-            // isTake is never cleared here, so this branch runs on every later frame; FHR also
-            // waits for isTake before leaving.
             ObjectPool.GetInstance().RecycleObj(smoke);
+            isTake = false;
             if (_Targets.Count != 0)
             {
                 foreach (AIBase item in _Targets)

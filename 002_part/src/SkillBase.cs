@@ -35,6 +35,7 @@ public class SkillBase
 
     private bool canClick = true;
     private float cdEndTime;                                //冷却结束时间
+    private bool isNeedTarget;                              //指向目标的技能（releseMode 1）没有目标时不能释放
     private List<GameObject> hintList = new List<GameObject>();
 
     /// <summary>
@@ -63,6 +64,7 @@ public class SkillBase
             range = _skill.range;
             CD = _skill.CD;
             isFace = _skill.isFace != 0;
+            isNeedTarget = _skill.releseMode == 1;
             OnSkillStartPlayer(_skill);
         }
         else if (kind == skillEnum.deadman)
@@ -83,12 +85,12 @@ public class SkillBase
     }
 
     /// <summary>
-    /// 释放技能：冷却中或消耗不足时拒绝；否则开始冷却，进入聚能（目标在范围外且需追踪时进入 spotting）。
+    /// 释放技能：冷却中、指向目标的技能没有目标或消耗不足时拒绝；否则开始冷却，进入聚能（目标在范围外且需追踪时进入 spotting）。
     /// </summary>
     /// <param name="_xuliTime">蓄力时间</param>
     public void ReleaseSkill(float _xuliTime = 0)
     {
-        if (Time.time < cdEndTime || !OnConsumptionCalculation())
+        if (Time.time < cdEndTime || (isNeedTarget && myAI.targetAI == null) || !OnConsumptionCalculation())
         {
             return;
         }
@@ -161,13 +163,14 @@ public class SkillBase
     }
 
     /// <summary>
-    /// 打断技能
+    /// 打断技能（怪物的读条随之隐藏）
     /// </summary>
     public void SkillBreak()
     {
         RecycleHint();
         OnSkillBreak();
         skillState = skillStateEnum.no;
+        myAI.ReadingFinish(0, 2);
     }
 
     /// <summary>

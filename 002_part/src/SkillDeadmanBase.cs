@@ -9,7 +9,7 @@ public class SkillDeadmanBase : SkillBase{
     {
         if (IsRead())
         {
-            // Releasing the skill mid-channel resets progress to 0 and reports 0 to the AI.
+            // Releasing the skill resets progress to 0 and shows the AI's cast bar (mode 0).
             myAI.ReadingFinish(startRead = 0);
         }
         

@@ -43,6 +43,7 @@ public class SnowBall : SkillPlayerBase
 
         // Runs outside the switch so that balls keep flying after the state has moved to FHR.
         TakeEffect();
+        TakeEffectContinue();
     }
 
 

@@ -127,6 +127,7 @@ public class TheBarrage : SkillDeadmanBase
     protected override void OnSkillBreak()
     {
         if (col != null) col.DestoryMe();
-        ObjectPool.GetInstance().RecycleObj(skillObj);
+        if (skillObj != null) ObjectPool.GetInstance().RecycleObj(skillObj);
+        skillObj = null;
     }
 }

@@ -130,6 +130,7 @@ public class Venom : SkillDeadmanBase
 
     protected override void OnSkillBreak()
     {
-        ObjectPool.GetInstance().RecycleObj(effect);
+        if (effect != null) ObjectPool.GetInstance().RecycleObj(effect);
+        effect = null;
     }
 }

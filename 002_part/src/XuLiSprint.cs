@@ -137,6 +137,7 @@ public class XuLiSprint : SkillDeadmanBase
         myAI.anim.speed = 1;
         myAI.SetAIVeer(1f);
         myAI.SetSpeed(myAI.SpeedMax);
-        ObjectPool.GetInstance().RecycleObj(effectObj);
+        if (effectObj != null) ObjectPool.GetInstance().RecycleObj(effectObj);
+        effectObj = null;
     }
 }

@@ -1,0 +1,243 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.PlayerLoop;
+using Xunit;
+using static Tests.TestGame;
+
+namespace Tests
+{
+    /// <summary>
+    /// Skills in a run: a hero's skill cast from its HUD slot, the rules of the skill state machine,
+    /// a monster's skill on the hero, a passive's buff, and every skill id of the tables run from
+    /// its release to its end.
+    /// </summary>
+    public class SkillTests
+    {
+        /// <summary>
+        /// A run with its start closed; the waves are held back (as a shown panel holds them), so
+        /// only the monsters a test makes are there.
+        /// </summary>
+        static void StartFight()
+        {
+            // A run left by an earlier test is ended as the game ends one, so its units leave
+            // InteractionManager's pool.
+            if (!GameProp.Inst.isMain)
+            {
+                GameProp.Inst.ExitGame();
+            }
+            StartRun();
+            CloseRunStart();
+            GameProp.Inst.isUpdate = false;
+        }
+
+        static DeadmanAI Spawn(int _id, Vector3 _offset)
+        {
+            DeadmanAI _monster = MapManager.Inst.CreatDeadmanAI(Hero.transform.position + _offset, _id, 1f);
+            FrameDriver.Step();
+            return _monster;
+        }
+
+        /// <summary>Learns an active skill into a HUD slot, as a level-up does.</summary>
+        static SkillBase Learn(int _id, int _slot)
+        {
+            Hero.AddSkill(_id, _slot);
+            return Hero.GetDict<SkillBase>(_id, PlayerDictType.skillBase);
+        }
+
+        /// <summary>Presses a HUD skill slot and lets go, as the event system sends it.</summary>
+        static void PressSlot(int _slot)
+        {
+            UIPointerListener _button = Shown<UIGame>().Find("skill/" + _slot).GetComponent<UIPointerListener>();
+            PointerEventData _data = new PointerEventData { position = _button.transform.position };
+            _button.OnPointerDown(_data);
+            _button.OnPointerUp(_data);
+        }
+
+        [Fact]
+        public void TheHeroCastsASkillFromItsSlotOnAMonster()
+        {
+            StartFight();
+            DeadmanAI _slime = Spawn(1, new Vector3(0, 0, 4));
+            RoleSkill _row = RoleSkillReader.Lookup(57);
+            SkillBase _thunder = Learn(57, 1);
+            float _mp = Hero.MP;
+
+            PressSlot(1);
+            Assert.Equal(_mp - _row.expend, Hero.MP);
+            Assert.True(_thunder.DetectionStaet());
+            Assert.False(_thunder.isCanClick);
+            Assert.True(Hero.isRigidity);
+
+            StepUntil(() => !_thunder.DetectionStaet());
+            Assert.True(_slime.HP < _slime.MaxHp);
+            Assert.False(Hero.isRigidity);
+            Assert.False(_thunder.isCanClick);
+            StepUntil(() => _thunder.isCanClick, (int)(_row.CD * 30) + 5);
+        }
+
+        [Fact]
+        public void AReleaseIsRefusedInItsCooldownAndWithoutMana()
+        {
+            StartFight();
+            DeadmanAI _slime = Spawn(1, new Vector3(0, 0, 4));
+            SkillBase _thunder = Learn(57, 1);
+            PressSlot(1);
+            StepUntil(() => !_thunder.DetectionStaet());
+            float _mp = Hero.MP, _hp = _slime.HP;
+
+            PressSlot(1);
+            Assert.False(_thunder.DetectionStaet());
+            FrameDriver.Steps(30);
+            Assert.True(Hero.MP >= _mp);
+            Assert.Equal(_hp, _slime.HP);
+
+            StepUntil(() => _thunder.isCanClick, 300);
+            Hero.MPControl(-Hero.MP);
+            PressSlot(1);
+            Assert.False(_thunder.DetectionStaet());
+            Assert.True(_thunder.isCanClick);
+        }
+
+        [Fact]
+        public void TheBasicAttackWalksToItsTargetAndBreaksWhenTheTargetIsLost()
+        {
+            StartFight();
+            SkillBase _basic = Hero.skillList[0];
+            DeadmanAI _slime = Spawn(1, new Vector3(0, 0, _basic.range * 1.6f));
+            Vector3 _start = Hero.body.position;
+
+            // Out of range: the hero walks to the target, and strikes once it is in range.
+            PressSlot(0);
+            Assert.True(_basic.DetectionStaet());
+            FrameDriver.Step();
+            Assert.True(Hero.body.position.z > _start.z);
+            Assert.Equal(_slime.MaxHp, _slime.HP);
+            StepUntil(() => _slime.HP < _slime.MaxHp, 120);
+            Assert.True(Vector3.Distance(Hero.body.position, _slime.body.position) < _basic.range);
+
+            // Walking to a target that dies on the way breaks the attack, and the hero stops: the
+            // HUD, tinting a ready skill's slot, finds no living target any more.
+            Learn(57, 1);
+            StepUntil(() => _basic.isCanClick && !Hero.isRigidity, 120);
+            DeadmanAI _other = Spawn(1, new Vector3(0, 0, -_basic.range * 1.8f));
+            _slime.HPControl(-1000000);
+            PressSlot(0);
+            Assert.True(_basic.DetectionStaet());
+            _other.HPControl(-1000000);
+            StepUntil(() => !_basic.DetectionStaet(), 5);
+            Vector3 _stop = Hero.body.position;
+            FrameDriver.Steps(10);
+            Assert.Equal(_stop, Hero.body.position);
+        }
+
+        [Fact]
+        public void TheHeroRecoversWhileAProjectileFliesAndTheSkillEndsWhenItLands()
+        {
+            StartFight();
+            DeadmanAI _slime = Spawn(1, new Vector3(0, 0, -7));
+            SkillBase _knife = Learn(26, 1);
+
+            PressSlot(1);
+            Assert.True(Hero.isRigidity);
+            StepUntil(() => !Hero.isRigidity, 60);
+            Assert.True(_knife.DetectionStaet());
+            Assert.Equal(_slime.MaxHp, _slime.HP);
+
+            StepUntil(() => !_knife.DetectionStaet(), 120);
+            Assert.True(_slime.HP < _slime.MaxHp);
+        }
+
+        [Fact]
+        public void AMonsterCastsItsSkillOnTheHeroBehindItsCastBar()
+        {
+            StartFight();
+            DeadmanAI _slime = Spawn(1, new Vector3(0, 0, 2));
+            SkillBase _venom = _slime.skillList.First(s => s is Venom);
+            GameObject _bar = _slime.VertexUI.Find("amount").gameObject;
+
+            StepUntil(() => _venom.DetectionStaet(), 150);
+            Assert.True(_bar.activeSelf);
+            float _hp = Hero.HP;
+            StepUntil(() => !_venom.DetectionStateDeadman(), 150);
+            Assert.False(_bar.activeSelf);
+            Assert.Equal(_hp - (int)(_slime.ATK * MonsterSkillReader.Lookup(18).DamageMagnification), Hero.HP);
+        }
+
+        [Fact]
+        public void APassiveSkillWorksByItsBuffFromTheMomentItIsLearned()
+        {
+            StartFight();
+            GeneralAttack _basic = (GeneralAttack)Hero.skillList[0];
+            float _reach = _basic.AtkRange;
+
+            SkillBase _windSword = Learn(45, -1);
+            Assert.Contains(Buffer.windsword, Hero.bufferList);
+            Assert.False(_windSword.isCanClick);
+            Assert.False(_windSword.DetectionStaet());
+            Assert.Equal(_reach + RoleSkillReader.Lookup(45).atkFx, _basic.AtkRange, 3);
+        }
+
+        public static IEnumerable<object[]> SkillIds()
+        {
+            RoleSkillReader.Lookup(1);
+            MonsterSkillReader.Lookup(1);
+            for (int i = 1; i <= RoleSkillReader.dataCount; i++) yield return new object[] { "RoleSkill", i };
+            for (int i = 1; i <= MonsterSkillReader.dataCount; i++) yield return new object[] { "MonsterSkill", i };
+        }
+
+        /// <summary>
+        /// A hero's active skill is cast from slot 1 at a monster in front; a passive is learned and
+        /// works for three seconds. A monster skill is cast by a monster that carries it (passives
+        /// work, death skills go off at its death), then the monster is killed and its skills end.
+        /// </summary>
+        [Theory]
+        [MemberData(nameof(SkillIds))]
+        public void EverySkillIdMakesItsClassAndRunsFromReleaseToItsEnd(string _table, int _id)
+        {
+            StartFight();
+            if (_table == "RoleSkill")
+            {
+                Spawn(4, new Vector3(0, 0, 2.5f));
+                bool _isActive = RoleSkillReader.Lookup(_id).isInitiative == 0;
+                if (!Hero.PlayerSkillDict.ContainsKey(_id))
+                {
+                    Hero.AddSkill(_id, _isActive ? 1 : -1);
+                }
+                SkillBase _skill = Hero.GetDict<SkillBase>(_id, PlayerDictType.skillBase);
+                if (_isActive)
+                {
+                    PressSlot(1);
+                    Assert.True(_skill.DetectionStaet());
+                    StepUntil(() => !_skill.DetectionStaet(), 900);
+                    Assert.False(Hero.isRigidity);
+                }
+                else
+                {
+                    FrameDriver.Steps(90);
+                }
+            }
+            else
+            {
+                Deadman _carrier = Enumerable.Range(1, 99).Select(i => DeadmanReader.Lookup(i))
+                    .First(d => d != null && PublicFunction.SplitStringToInt(d.skillList).Contains(_id));
+                DeadmanAI _monster = Spawn(_carrier.ID, new Vector3(0, 0, 2.5f));
+                SkillBase _skill = _monster.skillList.First(s => s.skillID == _id && s.Skillenum != skillEnum.deadmanBasics);
+                if (_skill.Skillenum == skillEnum.deadman)
+                {
+                    _skill.ReleaseSkill();
+                    Assert.True(_skill.DetectionStaet());
+                    StepUntil(() => !_skill.DetectionStateDeadman(), 900);
+                }
+                else
+                {
+                    FrameDriver.Steps(90);
+                }
+                _monster.HPControl(-1000000);
+                StepUntil(() => _monster == null, 300);
+            }
+            Assert.Empty(FrameDriver.Errors);
+        }
+    }
+}
