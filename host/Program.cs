@@ -114,6 +114,8 @@ static class Program
             foreach (var text in s.GetComponentsInChildren<Text>())
                 if (!string.IsNullOrEmpty(text.text))
                     Console.WriteLine("  " + PathOf(text.transform, s.transform) + ": " + text.text.Replace("\n", " / "));
+            foreach (var toggle in s.GetComponentsInChildren<Toggle>())
+                Console.WriteLine("  " + PathOf(toggle.transform, s.transform) + ": " + (toggle.isOn ? "on" : "off"));
         }
         // The world of a run: each living unit, where it stands and its HP.
         foreach (var ai in FrameDriver.Roots.SelectMany(r => r.GetComponentsInChildren<AIBase>()))

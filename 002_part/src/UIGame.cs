@@ -23,6 +23,7 @@ public class UIGame : UIBase
 
     List<Transform> slotList = new List<Transform>();   //技能按钮，序号即技能位
     int pressSlot = -1;                                 //按下的技能位
+    float pressTime;                                    //按下的时刻（蓄力时间从这里算起）
     bool isCast;                                        //这次按下已经释放
 
     protected override void OnLoad()
@@ -180,6 +181,7 @@ public class UIGame : UIBase
             return;
         }
         pressSlot = _slot;
+        pressTime = Time.time;
         isCast = false;
         if (_slot == 0 || !InteractionManager.Inst.ControlRoleSkillStart(_slot))
         {
@@ -240,7 +242,8 @@ public class UIGame : UIBase
         {
             InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Run, true);
         }
-        _skill.ReleaseSkill();
+        // 持续施法（蓄力）按按住的秒数释放
+        _skill.ReleaseSkill(Time.time - pressTime);
         if (_skill.DetectionStaet())
         {
             InteractionManager.Inst.ControlRoleSkill(_index);
