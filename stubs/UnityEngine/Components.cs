@@ -13,7 +13,6 @@ namespace UnityEngine
 
     public partial class Collider : Behaviour
     {
-        public bool isTrigger { get; set; } = true;
         internal bool Overlaps(Collider o)
         {
             Vector3 a = transform.position, b = o.transform.position;
@@ -21,32 +20,17 @@ namespace UnityEngine
             return Mathf.Abs(a.x - b.x) <= Mathf.Abs(sa.x) + Mathf.Abs(sb.x) && Mathf.Abs(a.z - b.z) <= Mathf.Abs(sa.z) + Mathf.Abs(sb.z);
         }
     }
-    public partial class BoxCollider : Collider { }
-    public partial class SphereCollider : Collider { }
-    public partial class CapsuleCollider : Collider { }
 
-    public partial class Rigidbody : Component
-    {
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; }
-        public Vector3 velocity { get; set; }
-    }
 
     public partial class Renderer : Behaviour
     {
         public Material material { get; set; } = new Material();
-        public Material sharedMaterial { get => material; set => material = value; }
     }
-    public partial class MeshRenderer : Renderer { }
-    public partial class SkinnedMeshRenderer : Renderer { }
 
     public partial class Camera : Behaviour
     {
         public static Camera main => Object.FindObjectOfType<Camera>();
         public RenderTexture targetTexture { get; set; }
-        public float fieldOfView { get; set; } = 60;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5;
         /// <summary>Top-down view: one world unit is 60 pixels around the ground point the camera looks at.</summary>
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
@@ -60,22 +44,18 @@ namespace UnityEngine
     {
         /// <summary>Clips are not played: every state lasts a placeholder second.</summary>
         public float length => 1f;
-        public float normalizedTime { get; internal set; }
-        public bool IsName(string n) => false;
     }
 
     public abstract partial class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public partial class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         internal readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
-        float stateStart;
         public float speed { get; set; } = 1;
 
         public void SetInteger(string name, int value)
@@ -84,20 +64,12 @@ namespace UnityEngine
             parameters[name] = value;
             if (name == "state" && changed)
             {
-                foreach (var b in behaviours.ToArray()) b.OnStateExit(this, Info(), 0);
-                stateStart = Time.time;
                 foreach (var b in behaviours.ToArray()) b.OnStateEnter(this, Info(), 0);
             }
         }
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void Play(string state) { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => Info();
-        AnimatorStateInfo Info() => new AnimatorStateInfo { normalizedTime = Time.time - stateStart };
+        AnimatorStateInfo Info() => new AnimatorStateInfo();
         internal void UpdateStates()
         {
             foreach (var b in behaviours.ToArray()) b.OnStateUpdate(this, Info(), 0);
@@ -105,20 +77,12 @@ namespace UnityEngine
         internal override void EngineDisable() => parameters.Clear();
     }
 
-    public partial class AudioListener : Behaviour { }
     public partial class AudioSource : Behaviour
     {
-        float playedAt = float.NegativeInfinity;
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1;
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
-        public void Play() => playedAt = Time.time;
-        public void Stop() => playedAt = float.NegativeInfinity;
-        public void Pause() => Stop();
-        public void PlayOneShot(AudioClip c) { }
-        /// <summary>Nothing is heard: a clip "plays" for its length, or until stopped when it loops.</summary>
-        public bool isPlaying => clip != null && (loop ? playedAt > float.NegativeInfinity : Time.time - playedAt < clip.length);
+        public void Play() { }
+        public void Stop() { }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         internal bool destroyed;
         readonly int id = nextId++;
         public virtual string name { get; set; } = "";
-        public int GetInstanceID() => id;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static bool operator ==(Object a, Object b)
@@ -36,20 +35,10 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { if (!IsNull(obj)) PlayerLoop.FrameDriver.DestroyLater(obj, 0); }
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) PlayerLoop.FrameDriver.DestroyLater(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
-        public static void DontDestroyOnLoad(Object obj) { }
         internal virtual void DestroyNow() { destroyed = true; }
 
         public static T Instantiate<T>(T original) where T : Object => (T)CloneObject(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)CloneObject(original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var o = (T)CloneObject(original, null);
-            var t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
-        public static Object Instantiate(Object original) => CloneObject(original, null);
         static Object CloneObject(Object original, Transform parent)
         {
             if (original is GameObject go) return go.Clone(parent);
@@ -126,8 +115,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string t) => tag == t;
-        public void SendMessage(string method, object arg = null) => PlayerLoop.FrameDriver.Send(this, method, arg);
 
         /// <summary>Finds an active object by name, or by path from a root when the name holds '/'.</summary>
         public static GameObject Find(string name)
@@ -227,7 +214,6 @@ namespace UnityEngine
             for (var t = transform; t != null; t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
             return default;
         }
-        public bool CompareTag(string t) => go.tag == t;
         internal override void DestroyNow()
         {
             if (destroyed) return;
@@ -258,8 +244,6 @@ namespace UnityEngine
     public partial class MonoBehaviour : Behaviour
     {
         public static void print(object message) => Debug.Log(message);
-        public void Invoke(string method, float time) =>
-            DG.Tweening.DOTween.Sequence().AppendInterval(time).AppendCallback(() => { if (this) PlayerLoop.FrameDriver.Send(this, method); });
     }
 
     public partial class Transform : Component, IEnumerable
@@ -276,8 +260,6 @@ namespace UnityEngine
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public int GetSiblingIndex() => parent_ == null ? 0 : parent_.children.IndexOf(this);
-        public void SetAsLastSibling() { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Add(this); } }
-        public void SetAsFirstSibling() { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Insert(0, this); } }
 
         public Vector3 lossyScale => parent_ == null ? localScale : Vector3.Scale(parent_.lossyScale, localScale);
         public Vector3 position
@@ -303,7 +285,6 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -351,12 +332,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation, Space relativeTo) =>
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
         public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.Euler(euler);
-            if (relativeTo == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
 
         internal IEnumerable<Transform> SelfAndDescendants()
         {
@@ -394,11 +369,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static int frameCount { get; internal set; }
     }
 
     /// <summary>Writes to the log file named by GAME_LOG (standard error when unset and GAME_LOG_STDERR=1; else nowhere but Debug.Lines).</summary>
@@ -414,17 +385,12 @@ namespace UnityEngine
             if (!string.IsNullOrEmpty(file)) System.IO.File.AppendAllText(file, line + Environment.NewLine);
         }
         public static void Log(object message) => Write("", message);
-        public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogException(Exception e) => Write("Exception: ", e);
     }
 
     public static partial class Application
     {
-        public static string persistentDataPath => PlayerPrefs.Folder;
-        public static int targetFrameRate { get; set; }
-        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
-        public static void Quit() { }
     }
 
     public static partial class Screen

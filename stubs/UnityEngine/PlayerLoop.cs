@@ -30,11 +30,9 @@ namespace UnityEngine.PlayerLoop
 
         public static void Step(float dt = 1f / 30)
         {
-            Time.unscaledDeltaTime = dt;
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.frameCount++;
 
             var live = ActiveBehaviours();
             foreach (var b in live)
@@ -57,8 +55,8 @@ namespace UnityEngine.PlayerLoop
         {
             foreach (var r in roots.ToArray()) r.DestroyNow();
             roots.Clear(); awoken.Clear(); started.Clear(); destroys.Clear(); touching.Clear(); Errors.Clear();
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0;
-            Time.frameCount = 0; Time.timeScale = 1;
+            Time.time = Time.deltaTime = Time.unscaledTime = 0;
+            Time.timeScale = 1;
             DG.Tweening.DOTween.KillAll();
             Resources.ClearCache();
         }

@@ -26,14 +26,11 @@ namespace UnityEngine
     }
     public enum RenderTextureFormat { Default }
     public partial class Sprite : Object { public Texture2D texture { get; internal set; } = new Texture2D(); }
-    public partial class AudioClip : Object { public float length { get; internal set; } = 1f; }
+    public partial class AudioClip : Object { }
     public partial class Material : Object
     {
-        public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public void SetFloat(string n, float v) => props[n] = v;
-        public float GetFloat(string n) => props.TryGetValue(n, out var v) ? (float)v : 0;
         public void SetColor(string n, Color c) => props[n] = c;
     }
 
@@ -67,7 +64,6 @@ namespace UnityEngine
             cache[(path, type)] = o;
             return o;
         }
-        public static void UnloadUnusedAssets() { }
         internal static void ClearCache() => cache.Clear();
     }
 
@@ -197,15 +193,11 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
         }
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) =>
             Data.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Data.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (float)v.GetDouble() : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Data.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
     }
@@ -214,6 +206,5 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
@@ -23,7 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg) { foreach (var c in calls.ToArray()) c(arg); }
     }
@@ -37,7 +35,6 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
     }
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
@@ -54,17 +51,13 @@ namespace UnityEngine.UI
     public partial class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-        public Material material { get; set; }
     }
     public partial class MaskableGraphic : Graphic { }
 
     public partial class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
         public float fillAmount { get; set; } = 1;
-        public Type type { get; set; }
     }
 
     public partial class RawImage : MaskableGraphic
@@ -75,7 +68,6 @@ namespace UnityEngine.UI
     public partial class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public partial class Selectable : UIBehaviour
@@ -98,7 +90,6 @@ namespace UnityEngine.UI
     {
         public partial class ToggleEvent : UnityEvent<bool> { }
         bool on = true;
-        public ToggleGroup group { get; set; }
         public ToggleEvent onValueChanged { get; } = new ToggleEvent();
         public bool isOn
         {
@@ -116,6 +107,4 @@ namespace UnityEngine.UI
             if (interactable && isActiveAndEnabled) isOn = !isOn;
         }
     }
-
-    public partial class ToggleGroup : UIBehaviour { public bool allowSwitchOff { get; set; } }
 }
