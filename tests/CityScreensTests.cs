@@ -1,9 +1,9 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.PlayerLoop;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.TestGame;
 
 namespace Tests
 {
@@ -12,48 +12,13 @@ namespace Tests
     /// </summary>
     public class CityScreensTests
     {
-        static ReadAndWriteFiles Save => ReadAndWriteFiles.Inst;
-
-        /// <summary>
-        /// Starts the game as the host does and steps until UIMain is shown; _newPlayer wipes the
-        /// save first.
-        /// </summary>
-        static UIMain StartCity(bool _newPlayer = true)
-        {
-            // The screens left by an earlier test detach their listeners, as hiding them does.
-            foreach (UIBase ui in UIManager.ShownList.ToArray())
-            {
-                try { ui.Hide(); } catch { }
-            }
-            FrameDriver.Reset();
-            if (_newPlayer)
-            {
-                PlayerPrefs.DeleteAll();
-            }
-            new GameObject("Main").AddComponent<MainGameProp>();
-            for (int i = 0; i < 300 && Shown<UIMain>() == null; i++)
-            {
-                FrameDriver.Step();
-            }
-            Assert.NotNull(Shown<UIMain>());
-            Assert.Empty(FrameDriver.Errors);
-            return Shown<UIMain>();
-        }
-
-        static T Shown<T>() where T : UIBase => UIManager.ShownList.OfType<T>().FirstOrDefault();
-
-        static void Click(UIBase _ui, string _path) => _ui.GetComponent<Button>(_path).OnPointerClick(new PointerEventData());
-
         static T Open<T>(UIMain _main, string _button) where T : UIBase
         {
             Click(_main, _button);
-            FrameDriver.Step();
-            Assert.Empty(FrameDriver.Errors);
+            Steps(1);
             Assert.NotNull(Shown<T>());
             return Shown<T>();
         }
-
-        static string TextAt(UIBase _ui, string _path) => _ui.GetComponent<Text>(_path).text;
 
         [Fact]
         public void SettingsAreSavedReachTheAudioAndAreReadBack()

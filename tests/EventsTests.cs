@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.PlayerLoop;
-using UnityEngine.UI;
 using Xunit;
+using static Tests.TestGame;
 
 namespace Tests
 {
@@ -15,41 +14,13 @@ namespace Tests
     /// </summary>
     public class EventsTests
     {
-        static PlayerAI Hero => InteractionManager.Inst.follow;
-
-        static T Shown<T>() where T : UIBase => UIManager.ShownList.OfType<T>().FirstOrDefault();
-
-        static void Click(UIBase _ui, string _path) => _ui.GetComponent<Button>(_path).OnPointerClick(new PointerEventData());
-
-        static void Steps(int _n)
-        {
-            FrameDriver.Steps(_n);
-            Assert.Empty(FrameDriver.Errors);
-        }
-
         /// <summary>
-        /// Starts the game as the host does, presses start in UIMain, and closes the screens of
-        /// the run's start, so that the hero stands on the map with the game running.
+        /// A run whose start screens are closed by hiding them, so that the hero stands on the map
+        /// with the game running.
         /// </summary>
-        static void StartRun()
+        static void StartRunHidingItsScreens()
         {
-            foreach (UIBase ui in UIManager.ShownList.ToArray())
-            {
-                try { ui.Hide(); } catch { }
-            }
-            FrameDriver.Reset();
-            PlayerPrefs.DeleteAll();
-            UIProp.Inst.startScene = "City";
-            new GameObject("Main").AddComponent<MainGameProp>();
-            for (int i = 0; i < 300 && Shown<UIMain>() == null; i++)
-            {
-                FrameDriver.Step();
-            }
-            Click(Shown<UIMain>(), "gameBtu/startGameBtu");
-            for (int i = 0; i < 300 && (GameProp.Inst.isMain || Shown<UILoading>() != null); i++)
-            {
-                FrameDriver.Step();
-            }
+            StartRun();
             for (int i = 0; i < 20; i++)
             {
                 foreach (UIBase ui in UIManager.ShownList.Where(ui => !(ui is UIGame)).ToArray())
@@ -81,7 +52,7 @@ namespace Tests
         [Fact]
         public void AnEventReachedInARunOpensItsDialogAndTheAnswerGivesItsAward()
         {
-            StartRun();
+            StartRunHidingItsScreens();
             // Events whose first answer is a plain strength award.
             var strength = Events.Where(e => e.getaward1.StartsWith("addPower;") && !e.getaward1.Contains('|')).ToList();
             Assert.NotEmpty(strength);
@@ -102,7 +73,7 @@ namespace Tests
                 Assert.False(GameProp.Inst.isRan);
                 Assert.Equal(0, Time.timeScale);
                 Assert.True(ui.Find("random").gameObject.activeSelf);
-                shown = strength.FirstOrDefault(e => e.name == ui.GetComponent<Text>("random/NameT").text);
+                shown = strength.FirstOrDefault(e => e.name == TextAt(ui, "random/NameT"));
                 if (shown == null)
                 {
                     ui.Hide();
@@ -114,7 +85,7 @@ namespace Tests
             Click(ui, "random/answer/0");
             Assert.Equal(power + int.Parse(shown.getaward1.Split(';')[1]), Hero.Power);
             Assert.True(ui.Find("randomAward").gameObject.activeSelf);
-            Assert.Equal(shown.award1, ui.GetComponent<Text>("randomAward/Text").text);
+            Assert.Equal(shown.award1, TextAt(ui, "randomAward/Text"));
             Click(ui, "randomAward/Button");
             Assert.Null(Shown<UIGameRandom>());
             Assert.Equal(1, Time.timeScale);
@@ -137,21 +108,21 @@ namespace Tests
             Assert.Equal(1, GameProp.Inst.AwardTalentPool["1"]);
             Assert.Equal(25, GameProp.Inst.AwardList[0]);
             GameProp.Inst.GetAwardPool();
-            Assert.Equal(1, ReadAndWriteFiles.Inst.TalentPiecesList[0]);
+            Assert.Equal(1, Save.TalentPiecesList[0]);
         }
 
         [Fact]
         public void TheShopOffersOneGoodOfEachGroupAndAPurchaseIsPaidFromTheGold()
         {
-            StartRun();
-            ReadAndWriteFiles.Inst.SetGold(1000);
+            StartRunHidingItsScreens();
+            Save.SetGold(1000);
             UIGameRandom ui = ShowEvent(16);
-            Assert.Equal("1000", ui.GetComponent<Text>("moneyBtu/Text").text);
+            Assert.Equal("1000", TextAt(ui, "moneyBtu/Text"));
             var goods = Enumerable.Range(1, GoodsReader.dataCount).Select(GoodsReader.Lookup).ToList();
             Goods[] offered = new Goods[3];
             for (int i = 0; i < 3; i++)
             {
-                string text = ui.GetComponent<Text>("random/answer/" + i + "/Text").text;
+                string text = TextAt(ui, "random/answer/" + i + "/Text");
                 offered[i] = goods.First(g => text == g.describe || text == "<color=#FFFFFF>" + g.describe + "</color>");
                 Assert.Equal(i + 1, offered[i].option);
             }
@@ -161,25 +132,25 @@ namespace Tests
             Func<int> attr = stat[0] == "addPower" ? () => Hero.Power : stat[0] == "addWit" ? () => Hero.Wit : () => Hero.Agility;
             int before = attr();
             Click(ui, "random/answer/0");
-            Assert.Equal(1000 - price, ReadAndWriteFiles.Inst.Gold);
-            Assert.Equal((1000 - price).ToString(), ui.GetComponent<Text>("moneyBtu/Text").text);
+            Assert.Equal(1000 - price, Save.Gold);
+            Assert.Equal((1000 - price).ToString(), TextAt(ui, "moneyBtu/Text"));
             Assert.Equal(before + int.Parse(stat[1]), attr());
-            Assert.Equal(offered[0].award, ui.GetComponent<Text>("randomAward/Text").text);
+            Assert.Equal(offered[0].award, TextAt(ui, "randomAward/Text"));
             Click(ui, "randomAward/Button");
             Assert.False(ui.Find("moneyBtu").gameObject.activeSelf);
 
             // Without the gold nothing is given.
-            ReadAndWriteFiles.Inst.SetGold(-ReadAndWriteFiles.Inst.Gold);
+            Save.SetGold(-Save.Gold);
             before = Hero.Power;
             GameProp.Inst.GetAward("addMoney;-30|addPower;3");
             Assert.Equal(before, Hero.Power);
-            Assert.Equal(0, ReadAndWriteFiles.Inst.Gold);
+            Assert.Equal(0, Save.Gold);
         }
 
         [Fact]
         public void AChallengeBossLeavesATreasureBoxAndAdsOpenMoreBoxes()
         {
-            StartRun();
+            StartRunHidingItsScreens();
             var box = new GameObject("spot").transform;
             box.position = Hero.transform.position + new Vector3(3, 0, 3);
             RandomEventManage.Inst.ChallengeBorn(box);
@@ -220,7 +191,7 @@ namespace Tests
         [Fact]
         public void ADemonContractGivesItsTwoBuffsAndReplacesTheLastOne()
         {
-            StartRun();
+            StartRunHidingItsScreens();
             var devils = Events.Where(e => e.name == "瓶中魔鬼").ToList();
             Assert.NotEmpty(devils);
             // Every contract buff of SpecialEvent can be signed.
@@ -248,7 +219,7 @@ namespace Tests
         [Fact]
         public void EachChallengeIsStartedCountedAndFinishedWithItsAward()
         {
-            StartRun();
+            StartRunHidingItsScreens();
             // Event 26's accepting answer starts one of the three at random.
             UIGameRandom ui = ShowEvent(26);
             Click(ui, "random/answer/1");
@@ -271,11 +242,7 @@ namespace Tests
             // A level-up: the attack range buff.
             ChallengeManager.Inst.StartChallenge(ChallengeType.LvUpChallenge);
             Hero.ExpAdd(LevelReader.Lookup(Hero.Level).exp + 1);
-            for (int i = 0; i < 200 && Shown<UIGameUpgrade>() == null; i++)
-            {
-                FrameDriver.Step();
-            }
-            Assert.NotNull(Shown<UIGameUpgrade>());
+            StepUntil(() => Shown<UIGameUpgrade>() != null, 200);
             Assert.Contains(Buffer.challengeAtkRangeUp, Hero.bufferList);
             Assert.DoesNotContain(Buffer.challengeDamageDown, Hero.bufferList);
             Shown<UIGameUpgrade>().Hide();

@@ -1,10 +1,9 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.PlayerLoop;
-using UnityEngine.UI;
 using Xunit;
+using static Tests.TestGame;
 
 namespace Tests
 {
@@ -14,61 +13,7 @@ namespace Tests
     /// </summary>
     public class ProgressTests
     {
-        static ReadAndWriteFiles Save => ReadAndWriteFiles.Inst;
-
-        static PlayerAI Hero => InteractionManager.Inst.follow;
-
-        static T Shown<T>() where T : UIBase => UIManager.ShownList.OfType<T>().FirstOrDefault();
-
-        static void Click(UIBase _ui, string _path) => _ui.GetComponent<Button>(_path).onClick.Invoke();
-
-        static string TextAt(UIBase _ui, string _path) => _ui.GetComponent<Text>(_path).text;
-
-        static List<DeadmanAI> Alive => MapManager.Inst.DeadmanList.Where(d => d != null && d.HP > 0).ToList();
-
         static List<GameObject> Pickups => FrameDriver.Roots.Where(r => r.activeSelf && r.GetComponent<AwardObj>() != null).ToList();
-
-        /// <summary>Steps until _done holds (at most _max frames); no message may have thrown.</summary>
-        static void StepUntil(Func<bool> _done, int _max = 600)
-        {
-            for (int i = 0; i < _max && !_done(); i++)
-            {
-                FrameDriver.Step();
-            }
-            Assert.Empty(FrameDriver.Errors);
-            Assert.True(_done());
-        }
-
-        /// <summary>
-        /// Starts the game as the host does with a new save and presses start: the run's first
-        /// skill choice is up when the loading ends.
-        /// </summary>
-        static UISkillChoose StartRun()
-        {
-            foreach (UIBase ui in UIManager.ShownList.ToArray())
-            {
-                try { ui.Hide(); } catch { }
-            }
-            FrameDriver.Reset();
-            PlayerPrefs.DeleteAll();
-            UIProp.Inst.startScene = "City";
-            UnityEngine.Random.InitState(7);
-            new GameObject("Main").AddComponent<MainGameProp>();
-            StepUntil(() => Shown<UIMain>() != null);
-            Click(Shown<UIMain>(), "gameBtu/startGameBtu");
-            StepUntil(() => Shown<UILoading>() == null);
-            Assert.False(GameProp.Inst.isMain);
-            Assert.NotNull(Shown<UISkillChoose>());
-            return Shown<UISkillChoose>();
-        }
-
-        /// <summary>The first skill choice takes a stat; the guide shown the first time starts the game.</summary>
-        static void CloseRunStart()
-        {
-            Click(Shown<UISkillChoose>(), "skillChooseBag/skillChoose4/skillChooseBtn");
-            Click(Shown<UIGuide>(), "GameStart/Button");
-            Assert.True(GameProp.Inst.isUpdate);
-        }
 
         /// <summary>Kills every living monster at once.</summary>
         static void KillAll()

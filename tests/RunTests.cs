@@ -14,8 +14,6 @@ namespace Tests
     /// </summary>
     public class RunTests
     {
-        static List<DeadmanAI> Alive => MapManager.Inst.DeadmanList.Where(d => d != null && d.HP > 0).ToList();
-
         /// <summary>A run with the start screens closed: the hero on the map, the game going.</summary>
         static UIGame Run()
         {

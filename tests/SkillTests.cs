@@ -21,12 +21,6 @@ namespace Tests
         /// </summary>
         static void StartFight()
         {
-            // A run left by an earlier test is ended as the game ends one, so its units leave
-            // InteractionManager's pool.
-            if (!GameProp.Inst.isMain)
-            {
-                GameProp.Inst.ExitGame();
-            }
             StartRun();
             CloseRunStart();
             GameProp.Inst.isUpdate = false;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -16,6 +17,9 @@ namespace Tests
         public static ReadAndWriteFiles Save => ReadAndWriteFiles.Inst;
 
         public static PlayerAI Hero => InteractionManager.Inst.follow;
+
+        /// <summary>The monsters of the run still living.</summary>
+        public static List<DeadmanAI> Alive => MapManager.Inst.DeadmanList.Where(d => d != null && d.HP > 0).ToList();
 
         public static T Shown<T>() where T : UIBase => UIManager.ShownList.OfType<T>().FirstOrDefault();
 
@@ -50,16 +54,28 @@ namespace Tests
             Assert.True(_done());
         }
 
+        /// <summary>Steps _n frames; no message may have thrown.</summary>
+        public static void Steps(int _n)
+        {
+            FrameDriver.Steps(_n);
+            Assert.Empty(FrameDriver.Errors);
+        }
+
         /// <summary>
         /// Starts the game as the host does and steps until UIMain is shown; _newPlayer wipes the
-        /// save first. The screens left by an earlier test are hidden first, so they detach their
-        /// listeners.
+        /// save first. The screens left by an earlier test are hidden first (while their run is still
+        /// there), so they detach their listeners; then a run left is ended as the game ends one, so
+        /// its units leave InteractionManager's pool.
         /// </summary>
         public static UIMain StartCity(bool _newPlayer = true)
         {
             foreach (UIBase ui in UIManager.ShownList.ToArray())
             {
                 try { ui.Hide(); } catch { }
+            }
+            if (InteractionManager.Inst.follow != null || !GameProp.Inst.isMain)
+            {
+                try { GameProp.Inst.ExitGame(); } catch { }
             }
             FrameDriver.Reset();
             if (_newPlayer)
