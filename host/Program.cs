@@ -114,6 +114,8 @@ static class Program
             foreach (var text in s.GetComponentsInChildren<Text>())
                 if (!string.IsNullOrEmpty(text.text))
                     Console.WriteLine("  " + PathOf(text.transform, s.transform) + ": " + text.text.Replace("\n", " / "));
+            foreach (var button in s.GetComponentsInChildren<Button>())
+                Console.WriteLine("  " + PathOf(button.transform, s.transform) + (button.interactable ? " [button]" : " [button, not interactable]"));
             foreach (var toggle in s.GetComponentsInChildren<Toggle>())
                 Console.WriteLine("  " + PathOf(toggle.transform, s.transform) + ": " + (toggle.isOn ? "on" : "off"));
         }
