@@ -114,6 +114,9 @@ static class Program
             foreach (var text in s.GetComponentsInChildren<Text>())
                 if (!string.IsNullOrEmpty(text.text))
                     Console.WriteLine("  " + PathOf(text.transform, s.transform) + ": " + text.text.Replace("\n", " / "));
+            foreach (var image in s.GetComponentsInChildren<Image>())
+                if (image.fillAmount < 1)
+                    Console.WriteLine("  " + PathOf(image.transform, s.transform) + ": " + (int)(image.fillAmount * 100) + "%");
             foreach (var button in s.GetComponentsInChildren<Button>())
                 Console.WriteLine("  " + PathOf(button.transform, s.transform) + (button.interactable ? " [button]" : " [button, not interactable]"));
             foreach (var toggle in s.GetComponentsInChildren<Toggle>())

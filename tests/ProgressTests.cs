@@ -94,7 +94,6 @@ namespace Tests
 
             StepUntil(() => Shown<UIGameUpgrade>() != null, 100);
             UIGameUpgrade upgrade = Shown<UIGameUpgrade>();
-            Assert.Equal(0, Time.timeScale);
             Assert.Equal("3", TextAt(upgrade, "num"));
             Click(upgrade, "ensureBtu");
             Assert.NotNull(Shown<UIGameUpgrade>());

@@ -98,6 +98,24 @@ namespace Tests
             StepUntil(() => nearest.HP < nearest.MaxHp, 60);
         }
 
+        [Fact]
+        public void PauseStopsTheRunAndItsReturnButtonGoesBackToTheCity()
+        {
+            UIGame ui = Run();
+            Click(ui, "pauseBtu");
+            UIGamePause pause = Shown<UIGamePause>();
+            Assert.NotNull(pause);
+            Assert.Equal(0, Time.timeScale);
+
+            Click(pause, "returnBtu");
+            Click(pause, "returnBox/ensureBtu");
+            StepUntil(() => Shown<UIMain>() != null);
+            Assert.Null(Shown<UIGame>());
+            Assert.Null(Hero);
+            Assert.True(GameProp.Inst.isMain);
+            Assert.Equal(1, Time.timeScale);
+        }
+
         [Theory]
         [InlineData(1)]
         [InlineData(4)]

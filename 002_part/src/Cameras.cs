@@ -12,11 +12,6 @@ public class Cameras
     /// Height and distance of the run camera behind the hero.
     /// </summary>
     Vector3 followOffset = new Vector3(0, 12, -8);
-    /// <summary>
-    /// The preview slot the city camera shows: hero id - 1 on the menu, hero id + 7 in the hero
-    /// panel, 12 the hero list.
-    /// </summary>
-    public int showID;
 
     public Cameras(Transform _parent)
     {
@@ -63,10 +58,11 @@ public class Cameras
     }
 
     /// <summary>
-    /// Points the city camera at preview slot _id; _isMain is true on the menu.
+    /// Points the city camera at preview slot _id (hero id - 1 on the menu, hero id + 7 in the hero
+    /// panel, 12 the hero list); _isMain is true on the menu. Nothing is rendered here, so there is
+    /// nothing to point.
     /// </summary>
     public void ShowRoleID(int _id, bool _isMain)
     {
-        showID = _id;
     }
 }

@@ -15,7 +15,7 @@ public static class PublicFunction
     }
 
     /// <summary>
-    /// Splits "1,2,3" (also ';' or '|' separated) into ints; empty parts are skipped, so null or
+    /// Splits "1,2,3" into ints; empty parts are skipped, so null or
     /// "" gives an empty list.
     /// </summary>
     public static List<int> SplitStringToInt(string _str)
@@ -25,7 +25,7 @@ public static class PublicFunction
         {
             return list;
         }
-        foreach (string item in _str.Split(new[] { ',', ';', '|' }, StringSplitOptions.RemoveEmptyEntries))
+        foreach (string item in _str.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
         {
             list.Add(int.Parse(item.Trim()));
         }

@@ -186,7 +186,11 @@ public class UIGameAreaOver : UIBase
             int _mapTable = ReadAndWriteFiles.Inst.MapTable;
             // isEnd must be tested before the 100 is written below, otherwise a first clear of map
             // 4 would look like a repeat.
-            isEnd = _mapTable == 4 && ReadAndWriteFiles.Inst.MapUnlock[3] != 100;
+            isEnd = false;
+            if(_mapTable == 4 && ReadAndWriteFiles.Inst.MapUnlock[3] != 100)
+            {
+                isEnd = true;
+            }
             ReadAndWriteFiles.Inst.SetMapUnlock(_mapTable - 1, 100);
         }
     }

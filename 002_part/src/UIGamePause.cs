@@ -143,6 +143,13 @@ public class UIGamePause : UIBase
     protected override void OnShow(params object[] paramObjects)//每次显示这个面板时调用的函数
     {
         GameProp.Inst.isUpdate = false;
+        // The settings may have changed since OnLoad (UI_CitySetting): show the saved ones.
+        audioMusic.SetIsOnWithoutNotify(ReadAndWriteFiles.Inst.AudioMusic == 1);
+        audioEffect.SetIsOnWithoutNotify(ReadAndWriteFiles.Inst.AudioEffect == 1);
+        foreach (Transform child in transform.Find("SetAttackMode"))
+        {
+            child.GetComponent<Toggle>().SetIsOnWithoutNotify(child.GetSiblingIndex() == (int)ReadAndWriteFiles.Inst.AtkFunction);
+        }
         retunrnBox.SetActive(false);
         // Pausing and isUpdate are reset in OnHide, so every way of closing this panel resumes the
         // game.

@@ -481,36 +481,40 @@ public class UIGameRandom : UIBase
                 maxDescribeGoods[goods.option - 1] += goods.ran;
             }
         }
-        // One roll is made for each option group. Each group takes the first row where its own
-        // running weight reaches its roll.
+        // One roll is made for each option group. Each group takes the first row where its running
+        // weight reaches its roll, and the running sum resets after a pick, so the next group
+        // starts from zero.
         float[] _random = {UnityEngine.Random.Range(0f, maxDescribeGoods[0]), UnityEngine.Random.Range(0f, maxDescribeGoods[1]), UnityEngine.Random.Range(0f, maxDescribeGoods[2])};
-        float[] _float = new float[3];
+        float _float = 0;
         for (int j = 1; j <= GoodsReader.dataCount; j++)
         {
             Goods goods = GoodsReader.Lookup(j);
             if (goods.option == 1 && describesGoods[0] == 0)
             {
-                _float[0] += goods.ran;
-                if (_float[0] >= _random[0])
+                _float += goods.ran;
+                if (_float >= _random[0])
                 {
                     describesGoods[0] = j;
                     Debug.LogError(j);
+                    _float = 0;
                 }
             }
             else if (goods.option == 2 && describesGoods[1] == 0)
             {
-                _float[1] += goods.ran;
-                if (_float[1] >= _random[1])
+                _float += goods.ran;
+                if (_float >= _random[1])
                 {
                     describesGoods[1] = j;
+                    _float = 0;
                 }
             }
             else if (goods.option == 3 && describesGoods[2] == 0)
             {
-                _float[2] += goods.ran;
-                if (_float[2] >= _random[2])
+                _float += goods.ran;
+                if (_float >= _random[2])
                 {
                     describesGoods[2] = j;
+                    _float = 0;
                 }
             }
         }

@@ -94,7 +94,6 @@ public class UIGameUpgrade : UIBase
     protected override void OnShow(params object[] paramObjects)
     {
         NotifierDispense.Attach(UIGameProp.UpgradeEvent.Name, OnPropChange);
-        GameProp.Inst.OnPaues(true);//加点时暂停，关闭时恢复
         AgainShow();
         ChallengeManager.Inst.SetChallenge(ChallengeType.LvUpChallenge);
     }

@@ -29,7 +29,6 @@ namespace UnityEngine
 
     public partial class Camera : Behaviour
     {
-        public static Camera main => Object.FindObjectOfType<Camera>();
         public RenderTexture targetTexture { get; set; }
         /// <summary>Top-down view: one world unit is 60 pixels around the ground point the camera looks at.</summary>
         public Vector3 WorldToScreenPoint(Vector3 p)

@@ -45,12 +45,6 @@ namespace UnityEngine
             if (original is Component c) return c.gameObject.Clone(parent).GetComponent(c.GetType());
             return (Object)original.MemberwiseClone();
         }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (var g in GameObject.AllInScene())
-                if (g.activeInHierarchy) { var c = g.GetComponent(typeof(T)); if (c != null) return (T)(object)c; }
-            return null;
-        }
     }
 
     public partial class GameObject : Object
@@ -60,7 +54,6 @@ namespace UnityEngine
         internal bool isAsset;
         internal View.Node viewNode;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
 
@@ -74,10 +67,6 @@ namespace UnityEngine
             transform.Attach(this);
             components.Add(transform);
             if (!asset) PlayerLoop.FrameDriver.roots.Add(this);
-        }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
         }
 
         public bool activeSelf => activeSelfFlag;
@@ -162,7 +151,7 @@ namespace UnityEngine
         }
         void CopyInto(GameObject copy)
         {
-            copy.tag = tag; copy.layer = layer;
+            copy.tag = tag;
             var t = (RectTransform)transform; var ct = (RectTransform)copy.transform;
             ct.localPosition = t.localPosition; ct.localRotation = t.localRotation; ct.localScale = t.localScale;
             ct.anchoredPosition = t.anchoredPosition; ct.sizeDelta = t.sizeDelta;
@@ -255,7 +244,6 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent { get => parent_; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.parent_ != null) t = t.parent_; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -372,15 +360,12 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
     }
 
-    /// <summary>Writes to the log file named by GAME_LOG (standard error when unset and GAME_LOG_STDERR=1; else nowhere but Debug.Lines).</summary>
+    /// <summary>Appends to the log file named by GAME_LOG; without it the log goes nowhere.</summary>
     public static partial class Debug
     {
-        /// <summary>The last lines logged, for a reader of this run.</summary>
-        public static readonly List<string> Lines = new List<string>();
         static void Write(string kind, object msg)
         {
             var line = kind + msg;
-            lock (Lines) { Lines.Add(line); if (Lines.Count > 500) Lines.RemoveAt(0); }
             var file = Environment.GetEnvironmentVariable("GAME_LOG");
             if (!string.IsNullOrEmpty(file)) System.IO.File.AppendAllText(file, line + Environment.NewLine);
         }
@@ -389,17 +374,13 @@ namespace UnityEngine
         public static void LogException(Exception e) => Write("Exception: ", e);
     }
 
-    public static partial class Application
-    {
-    }
-
     public static partial class Screen
     {
         public static int width => 1920;
         public static int height => 1080;
     }
 
-    public enum KeyCode { None, Escape, Space, B }
+    public enum KeyCode { B }
     public static partial class Input
     {
         public static bool GetKeyDown(KeyCode key) => false;

@@ -34,7 +34,6 @@ namespace UnityEngine.EventSystems
     public partial class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
     }
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
@@ -70,6 +69,8 @@ namespace UnityEngine.UI
         public string text { get; set; } = "";
     }
 
+    public partial class ToggleGroup : UIBehaviour { }
+
     public partial class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
@@ -98,6 +99,10 @@ namespace UnityEngine.UI
             {
                 if (on == value) return;
                 on = value;
+                // A toggle in a group (here: under a parent with a ToggleGroup) turns the others off first.
+                if (value && transform.parent != null && transform.parent.GetComponent<ToggleGroup>() != null)
+                    foreach (Transform sibling in transform.parent)
+                        if (sibling != transform && sibling.GetComponent<Toggle>() is Toggle other) other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
