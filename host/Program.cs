@@ -126,6 +126,10 @@ static class Program
         foreach (var ai in FrameDriver.Roots.SelectMany(r => r.GetComponentsInChildren<AIBase>()))
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} {1} at ({2:F1}, {3:F1}) HP {4:F0}",
                 ai.roleState, ai.name, ai.transform.position.x, ai.transform.position.z, ai.HP));
+        // What the hero can walk to: a random event, a treasure box, a pickup.
+        foreach (var t in FrameDriver.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()))
+            if (t.name == "RandomEvent" || t.name == "AwardBox" || t.name.StartsWith("award_"))
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} at ({1:F1}, {2:F1})", t.name, t.position.x, t.position.z));
         for (; errorsShown < FrameDriver.Errors.Count; errorsShown++)
             Console.WriteLine("[error] " + FrameDriver.Errors[errorsShown].GetType().Name + ": " + FrameDriver.Errors[errorsShown].Message);
         Console.WriteLine("> ");
