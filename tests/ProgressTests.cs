@@ -218,6 +218,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ARunThatEndsWithALevelUpDueLeavesNoLevelUpScreenInTheCity()
+        {
+            StartRun();
+            CloseRunStart();
+            Hero.ExpAdd(40);
+            for (int i = 0; i < 100 && Hero.HP > 0; i++)
+            {
+                Hero.HPControl(-1000000);
+            }
+            // The level-up opens behind the death screens; a loss with nothing won goes back by itself.
+            StepUntil(() => Shown<UIGameUpgrade>() != null, 100);
+            StepUntil(() => Shown<UIMain>() != null, 300);
+            Assert.Null(Shown<UIGameUpgrade>());
+            Assert.Null(Shown<UISkillChoose>());
+        }
+
+        [Fact]
         public void TheLastLevelHoldsAndTheLevelsGainedBeforeItAreReported()
         {
             StartRun();

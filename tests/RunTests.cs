@@ -116,6 +116,32 @@ namespace Tests
             Assert.Equal(1, Time.timeScale);
         }
 
+        [Fact]
+        public void TheNextRunsHeroStandsStillWhenItsObjectWasTheLastRunsClone()
+        {
+            UIGame ui = Run();
+            GameProp.Inst.isUpdate = false;
+            Hero.AddSkill(22, 1);
+            Pointer(ui, "skill/1", "down", Vector2.zero);
+            Pointer(ui, "skill/1", "up", Vector2.zero);
+            // The clone roams about the hero, then the run is left.
+            StepUntil(() => InteractionManager.Inst.PlayerObjsPool.Any(ai => ai is ClonedAI), 60);
+            FrameDriver.Steps(90);
+            Click(ui, "pauseBtu");
+            Click(Shown<UIGamePause>(), "returnBtu");
+            Click(Shown<UIGamePause>(), "returnBox/ensureBtu");
+            StepUntil(() => Shown<UIMain>() != null);
+
+            Click(Shown<UIMain>(), "gameBtu/startGameBtu");
+            StepUntil(() => Shown<UILoading>() == null);
+            Vector3 start = Hero.transform.position;
+            Steps(60);
+            Assert.Equal(start, Hero.transform.position);
+            Click(Shown<UISkillChoose>(), "skillChooseBag/skillChoose4/skillChooseBtn");
+            Walk(Shown<UIGame>(), new Vector2(100, 0), 15);
+            Assert.Equal(start.x + Hero.speed * 15 / 30f, Hero.transform.position.x, 0.01f);
+        }
+
         [Theory]
         [InlineData(1)]
         [InlineData(4)]

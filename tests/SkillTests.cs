@@ -95,6 +95,30 @@ namespace Tests
         }
 
         [Fact]
+        public void AReleaseBeyondTheSkillsRangeIsRefusedAndSpendsNothing()
+        {
+            StartFight();
+            SkillBase _snow = Learn(56, 1);
+            SkillBase _basic = Hero.skillList[0];
+            DeadmanAI _slime = Spawn(1, new Vector3(0, 0, _snow.range * 1.5f));
+            float _mp = Hero.MP;
+
+            PressSlot(1);
+            Assert.False(_snow.DetectionStaet());
+            Assert.Equal(_mp, Hero.MP);
+            Assert.True(_snow.isCanClick);
+
+            // Released in range; in the wind-up the target walks beyond the basic attack's reach,
+            // which the HUD tints last every frame: the skill keeps its target and the ball hits.
+            _slime.transform.position = Hero.transform.position + new Vector3(0, 0, _snow.range * 0.9f);
+            PressSlot(1);
+            Assert.True(Hero.MP < _mp);
+            FrameDriver.Step();
+            _slime.transform.position = Hero.transform.position + new Vector3(0, 0, _basic.range * 2.2f);
+            StepUntil(() => _slime.HP < _slime.MaxHp, 300);
+        }
+
+        [Fact]
         public void TheBasicAttackWalksToItsTargetAndBreaksWhenTheTargetIsLost()
         {
             StartFight();
@@ -193,7 +217,7 @@ namespace Tests
             StartFight();
             if (_table == "RoleSkill")
             {
-                Spawn(4, new Vector3(0, 0, 2.5f));
+                Spawn(4, new Vector3(0, 0, 1.5f));
                 bool _isActive = RoleSkillReader.Lookup(_id).isInitiative == 0;
                 if (!Hero.PlayerSkillDict.ContainsKey(_id))
                 {

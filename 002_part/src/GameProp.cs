@@ -60,6 +60,9 @@ public class GameProp
     /// </summary>
     public void ExitGame()
     {
+        //本局的升级界面随本局关闭
+        UIManager.Hide<UIGameUpgrade>();
+        UIManager.Hide<UISkillChoose>();
         InteractionManager.Inst.ExitGame();
 
         foreach (DeadmanAI item in MapManager.Inst.DeadmanList)

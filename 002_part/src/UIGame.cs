@@ -87,7 +87,8 @@ public class UIGame : UIBase
             InteractionManager.Inst.ControlRole(moveDir, moveFx);
         }
 
-        //技能按钮颜色；普攻最后算，它选中的目标留给追击
+        //技能按钮颜色；普攻最后算，它选中的目标留给追击，不追击时不换掉施法中技能的目标
+        AIBase _target = follow.targetAI;
         for (int i = slotList.Count - 1; i >= 0; i--)
         {
             int _index = follow.GetIndexWithPos(i);
@@ -97,6 +98,10 @@ public class UIGame : UIBase
                 _view = InteractionManager.Inst.AtkSkillRange(follow.skillList[_index], i);
             }
             slotList[i].GetComponent<Image>().color = GetViewColor(_view);
+        }
+        if (!follow.isSpotting)
+        {
+            follow.targetAI = _target;
         }
     }
 
@@ -225,7 +230,7 @@ public class UIGame : UIBase
     }
 
     /// <summary>
-    /// 释放技能位上的技能：先为它选目标，需要追击的（普攻）进入追击，技能开始后播放动作
+    /// 释放技能位上的技能：先为它选目标，目标在范围外（按钮红色）时不释放，需要追击的（普攻）进入追击，技能开始后播放动作
     /// </summary>
     void Release(int _slot)
     {
@@ -237,7 +242,10 @@ public class UIGame : UIBase
         }
         int _index = follow.GetIndexWithPos(_slot);
         SkillBase _skill = follow.skillList[_index];
-        InteractionManager.Inst.AtkSkillRange(_skill, _slot);
+        if (InteractionManager.Inst.AtkSkillRange(_skill, _slot) == viewEnum.canNo)
+        {
+            return;
+        }
         if (_skill.IsSpotting)
         {
             InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Run, true);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's navigation (UnityEngine.AI.NavMeshAgent) and for the NavMeshComponents
 // sample's NavMeshSourceTag: no navigation mesh is baked; an enabled agent walks straight
-// toward its destination at its speed, turning to face where it goes.
+// toward its destination at its speed, turning to face where it goes, and drops its path when
+// it is disabled or its object deactivated.
 using UnityEngine;
 
 namespace UnityEngine.AI
@@ -13,6 +14,7 @@ namespace UnityEngine.AI
         public float radius { get; set; } = 0.5f;
         public Vector3 destination { get => hasDest ? dest : transform.position; set { dest = value; hasDest = true; } }
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
+        internal override void EngineDisable() => hasDest = false;
 
         internal void Move(float dt)
         {
