@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.PlayerLoop;
+using UnityEngine.UI;
 using Xunit;
 using static Tests.TestGame;
 
@@ -214,6 +215,41 @@ namespace Tests
             Assert.Equal(second, Hero.demonContract);
             Assert.All(first.Except(second), b => Assert.DoesNotContain(b, Hero.bufferList));
             ui.Hide();
+        }
+
+        [Fact]
+        public void PowerAndWitFromAnAwardShowOnTheHud()
+        {
+            StartRunHidingItsScreens();
+            UIGame hud = Shown<UIGame>();
+            GameProp.Inst.GetAward("addPower;3|addWit;3");
+            Assert.Equal(Hero.Power.ToString(), TextAt(hud, "attr/power"));
+            Assert.Equal(Hero.Wit.ToString(), TextAt(hud, "attr/wit"));
+            Assert.Equal((int)Hero.HP + "/" + Hero.MaxHp, TextAt(hud, "hp/Text"));
+        }
+
+        [Fact]
+        public void TheHudListsTheGainedPassivesAndTheCurrentContract()
+        {
+            StartRunHidingItsScreens();
+            Transform tips = Shown<UIGame>().Find("tips");
+            List<string> Listed() => tips.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<Text>().text).ToList();
+            Assert.Empty(Listed());
+            int passive = Enumerable.Range(1, RoleSkillReader.dataCount).First(id => RoleSkillReader.Lookup(id).isInitiative == 1);
+            GameProp.Inst.GetAward("addSkill;" + passive);
+            Assert.Equal(new[] { RoleSkillReader.Lookup(passive).functions }, Listed());
+
+            RandomEvent devil = Events.First(e => e.name == "瓶中魔鬼");
+            foreach (string answer in new[] { "random/answer/1", "random/answer/2" })
+            {
+                UIGameRandom ui = ShowEvent(devil.ID);
+                Click(ui, answer);
+                ui.Hide();
+            }
+            string[] contract = devil.getaward3.Split('|').Select(p => Enumerable.Range(1, SpecialEventReader.dataCount)
+                .Select(SpecialEventReader.Lookup).First(e => e.getaward == p.Split(';')[1]).descrip).ToArray();
+            Steps(1);
+            Assert.Equal(new[] { RoleSkillReader.Lookup(passive).functions }.Concat(contract), Listed());
         }
 
         [Fact]

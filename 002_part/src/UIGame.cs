@@ -4,7 +4,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// 游戏主界面（HUD）：摇杆、技能按钮（0 普攻，1..4 技能位）、暂停，血蓝、属性、技能栏、区域的显示。
+/// 游戏主界面（HUD）：摇杆、技能按钮（0 普攻，1..4 技能位）、暂停，血蓝、属性、技能栏、区域的显示，
+/// 右上角提示获得的被动技能和当前契约的两项效果。
 /// GameProp.StartGame 打开，暂停面板退出或结算时关闭。
 /// </summary>
 public class UIGame : UIBase
@@ -26,6 +27,9 @@ public class UIGame : UIBase
     float pressTime;                                    //按下的时刻（蓄力时间从这里算起）
     bool isCast;                                        //这次按下已经释放
 
+    Transform tips;                                     //右上角提示，第一个子物体是条目模板
+    List<GameObject> contractTips = new List<GameObject>(); //当前契约的两条
+
     protected override void OnLoad()
     {
         joystick = Find("joystick");
@@ -45,6 +49,7 @@ public class UIGame : UIBase
         }
 
         GetComponent<Button>("pauseBtu").onClick.AddListener(() => UIManager.Show<UIGamePause>());
+        tips = Find("tips");
     }
 
     protected override void OnShow(params object[] _paramObjects)
@@ -57,8 +62,14 @@ public class UIGame : UIBase
         isMoveTouch = false;
         moveDir = Vector2.zero;
         pressSlot = -1;
+        for (int i = tips.childCount - 1; i > 0; i--)
+        {
+            Object.Destroy(tips.GetChild(i).gameObject);
+        }
+        contractTips.Clear();
 
         NotifierDispense.Attach(UIGameProp.UpdateMessageEvent.Name, OnUpdateMessage);
+        NotifierDispense.Attach(UIGameProp.SkillIdMessageEvent.Name, OnSkillIdMessage);
         PlayerAI follow = InteractionManager.Inst.follow;
         UpdateHpMp(follow);
         UpdateAttr(follow);
@@ -69,6 +80,7 @@ public class UIGame : UIBase
     protected override void OnHide()
     {
         NotifierDispense.Detach(UIGameProp.UpdateMessageEvent.Name, OnUpdateMessage);
+        NotifierDispense.Detach(UIGameProp.SkillIdMessageEvent.Name, OnSkillIdMessage);
         JoystickUp(null);
         pressSlot = -1;
     }
@@ -278,6 +290,10 @@ public class UIGame : UIBase
             case 1:
                 UpdateAttr(follow);
                 break;
+            case 2:
+                UpdateHpMp(follow);
+                UpdateAttr(follow);
+                break;
             case 3:
                 UpdateSkill(follow);
                 break;
@@ -348,6 +364,34 @@ public class UIGame : UIBase
             }
             slotList[i].Find("dir").GetComponent<Text>().text = _dir;
         }
+    }
+
+    /// <summary>
+    /// 获得被动技能时加一条技能名；签契约时换上它的两项效果（SpecialEvent）
+    /// </summary>
+    void OnSkillIdMessage(EventsNotify _notifyEvent)
+    {
+        UIGameProp.SkillIdMessageEvent _message = _notifyEvent as UIGameProp.SkillIdMessageEvent;
+        if (_message.tips == ClickTips.passiveSkill)
+        {
+            AddTip(RoleSkillReader.Lookup(_message.id).functions);
+            return;
+        }
+        foreach (GameObject item in contractTips)
+        {
+            Object.Destroy(item);
+        }
+        contractTips.Clear();
+        contractTips.Add(AddTip(SpecialEventReader.Lookup(_message.eventA).descrip));
+        contractTips.Add(AddTip(SpecialEventReader.Lookup(_message.eventB).descrip));
+    }
+
+    GameObject AddTip(string _text)
+    {
+        GameObject _tip = Object.Instantiate(tips.GetChild(0).gameObject, tips);
+        _tip.SetActive(true);
+        _tip.GetComponent<Text>().text = _text;
+        return _tip;
     }
 
     void UpdateArea()

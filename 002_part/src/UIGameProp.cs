@@ -148,7 +148,7 @@ public class UIGameProp
     public bool isCouldPlay;
 
     /// <summary>
-    /// 主界面刷新：state 0 血蓝，1 属性，3 技能栏，4 左右提示，5 区域介绍。UIGame 收听。
+    /// 主界面刷新：state 0 血蓝，1 属性，2 血蓝和属性（不带参数时），3 技能栏，4 左右提示，5 区域介绍。UIGame 收听。
     /// </summary>
     public class UpdateMessageEvent : EventsNotify
     {
@@ -161,7 +161,7 @@ public class UIGameProp
         }
     }
 
-    public void UpdateMessage(int _state = 0)
+    public void UpdateMessage(int _state = 2)
     {
         NotifierDispense.Notify(UpdateMessageEvent.Name, new UpdateMessageEvent(_state));
     }
