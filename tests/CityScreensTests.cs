@@ -28,7 +28,9 @@ namespace Tests
             setting.GetComponent<Toggle>("MusicToggle").isOn = false;
             setting.GetComponent<Toggle>("SoundEffectToggle").isOn = false;
             setting.GetComponent<Toggle>("SetAttackMode/AttackMode1").isOn = true;
-            setting.GetComponent<Toggle>("SetAttackMode/AttackMode3").isOn = false;
+            // The chosen mode cannot be switched off: its group keeps one on.
+            setting.GetComponent<Toggle>("SetAttackMode/AttackMode1").isOn = false;
+            Assert.True(setting.GetComponent<Toggle>("SetAttackMode/AttackMode1").isOn);
             // The city music (clip "1") is muted at once.
             AudioSource music = GameObject.Find("Audio").GetComponentsInChildren<AudioSource>().First(a => a.name == "1");
             Assert.True(music.mute);
@@ -46,9 +48,11 @@ namespace Tests
             Assert.Equal(0, Save.AudioMusic);
             Assert.Equal(AtkFunction.hpMax, Save.AtkFunction);
 
-            // Signing out wipes the save: the panel then shows a new player's settings.
-            setting.OnAcceptUnlogin("10000000001");
+            // Signing out wipes the save: the panel then shows a new player's settings, which the
+            // music follows at once.
+            Click(setting, "UISettingPanel_UnloginBtn");
             Assert.Null(Shown<UI_CitySetting>());
+            Assert.False(GameObject.Find("Audio").GetComponentsInChildren<AudioSource>().First(a => a.name == "1").mute);
             setting = Open<UI_CitySetting>(main, "gameBtu/SettingBtn");
             Assert.True(setting.GetComponent<Toggle>("MusicToggle").isOn);
             Assert.Equal(new[] { false, false, true }, setting.transform.Find("SetAttackMode").GetComponentsInChildren<Toggle>().Select(t => t.isOn));

@@ -34,6 +34,7 @@ public class UI_CitySetting : UIBase
 
         GetComponent<Button>("UISettingPanel_CloseBtn").onClick.AddListener(OnClickCloseBtn);
         GetComponent<Button>("UISettingPanel_JumpBtn").onClick.AddListener(OnClickJumpBtn);
+        GetComponent<Button>("UISettingPanel_UnloginBtn").onClick.AddListener(OnClickUnlogin);
 
         // Toggle n under SetAttackMode is AtkFunction value n and is named AttackMode(n+1); the
         // child order must match the enum.
@@ -121,6 +122,8 @@ public class UI_CitySetting : UIBase
         ReadAndWriteFiles.Inst.SetAccoutCode(code);
         Debug.Log("??.............?" + PlayerPrefs.GetInt("dayGold"));
         ReadAndWriteFiles.Inst.StartRead();
+        AudioManager.Inst.ControlAllMusic(ReadAndWriteFiles.Inst.AudioMusic == 1);
+        AudioManager.Inst.ControlAllEffect(ReadAndWriteFiles.Inst.AudioEffect == 1);
         Debug.Log("???" + PlayerPrefs.GetInt("dayGold"));
         Debug.Log("金币" + ReadAndWriteFiles.Inst.Gold);
         NotifierDispense.Notify(UIGameProp.UpdateMessageCityEvent.Name, new UIGameProp.UpdateMessageCityEvent(3));

@@ -4,6 +4,7 @@
 // host finds on an object, as the event system would send them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -97,10 +98,12 @@ namespace UnityEngine.UI
             get => on;
             set
             {
-                if (on == value) return;
+                // A toggle in a group (here: under a parent with a ToggleGroup) turns the others off first;
+                // the group keeps one on, so the last one on is not switched off.
+                bool inGroup = transform.parent != null && transform.parent.GetComponent<ToggleGroup>() != null;
+                if (on == value || (!value && inGroup && !transform.parent.GetComponentsInChildren<Toggle>().Any(t => t != this && t.isOn))) return;
                 on = value;
-                // A toggle in a group (here: under a parent with a ToggleGroup) turns the others off first.
-                if (value && transform.parent != null && transform.parent.GetComponent<ToggleGroup>() != null)
+                if (value && inGroup)
                     foreach (Transform sibling in transform.parent)
                         if (sibling != transform && sibling.GetComponent<Toggle>() is Toggle other) other.isOn = false;
                 onValueChanged.Invoke(value);
