@@ -100,12 +100,13 @@ namespace UnityEngine.UI
             {
                 // A toggle in a group (here: under a parent with a ToggleGroup) turns the others off first;
                 // the group keeps one on, so the last one on is not switched off.
-                bool inGroup = transform.parent != null && transform.parent.GetComponent<ToggleGroup>() != null;
-                if (on == value || (!value && inGroup && !transform.parent.GetComponentsInChildren<Toggle>().Any(t => t != this && t.isOn))) return;
+                var others = transform.parent != null && transform.parent.GetComponent<ToggleGroup>() != null
+                    ? transform.parent.Cast<Transform>().Where(t => t != transform).Select(t => t.GetComponent<Toggle>()).Where(t => t != null).ToList()
+                    : null;
+                if (on == value || (!value && others != null && !others.Any(t => t.isOn))) return;
                 on = value;
-                if (value && inGroup)
-                    foreach (Transform sibling in transform.parent)
-                        if (sibling != transform && sibling.GetComponent<Toggle>() is Toggle other) other.isOn = false;
+                if (value && others != null)
+                    foreach (Toggle other in others) other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
