@@ -290,5 +290,35 @@ namespace Tests
             }
             Assert.Empty(FrameDriver.Errors);
         }
+
+        [Fact]
+        public void ALevelUpPastTheStatCapsIsConfirmedWithTheRoomLeft()
+        {
+            StartRun();
+            CloseRunStart();
+            // Level 20: 57 points, spread 19 to each stat.
+            Hero.ExpAdd(3991);
+            StepUntil(() => Shown<UIGameUpgrade>() != null, 100);
+            Assert.Equal("57", TextAt(Shown<UIGameUpgrade>(), "num"));
+            PassLevelUp();
+            Assert.Equal(new[] { 19, 19, 19 }, UIGameProp.Inst.addNumList);
+
+            // Two more levels give 6 points, but each stat takes at most 20 from level-ups: 3 fit.
+            Hero.ExpAdd(840);
+            Assert.Equal(22, Hero.Level);
+            StepUntil(() => Shown<UIGameUpgrade>() != null, 100);
+            UIGameUpgrade upgrade = Shown<UIGameUpgrade>();
+            int stats = Hero.Power + Hero.Wit + Hero.Agility;
+            foreach (string stat in new[] { "power", "wit", "agility", "power", "wit", "agility" })
+            {
+                Click(upgrade, stat + "/add");
+            }
+            Assert.Equal("3", TextAt(upgrade, "num"));
+            Click(upgrade, "ensureBtu");
+            Assert.Null(Shown<UIGameUpgrade>());
+            Assert.Equal(stats + 3, Hero.Power + Hero.Wit + Hero.Agility);
+            Assert.Equal(new[] { 20, 20, 20 }, UIGameProp.Inst.addNumList);
+            Assert.NotNull(Shown<UISkillChoose>());
+        }
     }
 }

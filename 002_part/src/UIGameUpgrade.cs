@@ -221,12 +221,15 @@ public class UIGameUpgrade : UIBase
     {
         MainGameProp.Inst.CreatAudio("2");
         int _nowAllNum = 0;
-        foreach (var _item in addNumList)
+        int _roomNum = 0;//各项成长上限下还能加的点数
+        for (int i = 0; i < addNumList.Count; i++)
         {
-            _nowAllNum += _item;
+            _nowAllNum += addNumList[i];
+            _roomNum += maxAddNum - UIGameProp.Inst.addNumList[i] - addNumList[i];
         }
-        // Confirming is blocked until every point is spent.
-        if (_nowAllNum < addMax)
+        // Confirming is blocked until every point is spent, or until no stat has room left under
+        // its cap.
+        if (_nowAllNum < addMax && _roomNum > 0)
         {
             UIGameProp.Inst.HintTextMessage("请将剩余点数加完");
             return;
