@@ -320,5 +320,45 @@ namespace Tests
             Assert.Equal(new[] { 20, 20, 20 }, UIGameProp.Inst.addNumList);
             Assert.NotNull(Shown<UISkillChoose>());
         }
+
+        [Fact]
+        public void TheLastStageGivesItsRewardOnTheFirstClearOnly()
+        {
+            StartCity();
+            for (int i = 0; i < 3; i++)
+            {
+                Save.SetMapUnlock(i, 100);
+                Save.SetMapAward(i);
+            }
+            Save.SetMapUnlock(3, 0);
+            Save.SetMapTable(4);
+            UIMain main = StartCity(false);
+            // The first clear of the last stage gives its 3000 gold; a second clear only the run's gold.
+            for (int run = 0; run < 2; run++)
+            {
+                int saved = Save.Gold;
+                Click(main, "gameBtu/startGameBtu");
+                StepUntil(() => Shown<UILoading>() == null);
+                Click(Shown<UISkillChoose>(), "skillChooseBag/skillChoose4/skillChooseBtn");
+                if (Shown<UIGuide>() != null)
+                {
+                    Click(Shown<UIGuide>(), "GameStart/Button");
+                }
+                for (int area = 1; area <= 5; area++)
+                {
+                    ClearArea();
+                }
+                UIGameAreaOver over = Shown<UIGameAreaOver>();
+                Assert.True(over.Find("win").gameObject.activeSelf);
+                Assert.Equal(run == 0, over.Find("win/award").gameObject.activeSelf);
+                int gold = GameProp.Inst.AwardList[0] + GameProp.Inst.DropGolsAdd();
+                Click(over, "awardBtu");
+                StepUntil(() => Shown<UIMain>() != null);
+                Assert.Equal(saved + gold + (run == 0 ? 3000 : 0), Save.Gold);
+                Assert.Equal(4, Save.MapTable);
+                Assert.Equal(1, Save.MapAward[3]);
+                main = Shown<UIMain>();
+            }
+        }
     }
 }
