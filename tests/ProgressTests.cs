@@ -280,6 +280,16 @@ namespace Tests
                 UIManager.Show<UISkillChoose>();
                 Assert.Null(Shown<UISkillChoose>());
                 Assert.True(GameProp.Inst.isUpdate);
+
+                // Only passive skills can be drawn: three of them are offered all the same.
+                int[] passive = { 38, 39, 40 };
+                foreach (int id in weights.Keys)
+                {
+                    RoleSkillReader.Lookup(id).random = passive.Contains(id) ? 1 : 0;
+                }
+                UIManager.Show<UISkillChoose>();
+                Assert.Equal(passive, Enumerable.Range(1, 3).Select(i => SkillShown(Shown<UISkillChoose>(), i)).OrderBy(i => i));
+                Shown<UISkillChoose>().Hide();
             }
             finally
             {

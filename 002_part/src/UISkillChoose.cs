@@ -169,11 +169,12 @@ public class UISkillChoose : UIBase
                     valueTemp -= RoleSkillReader.Lookup(skillpool[j]).random;
                     if (valueTemp < 0)
                     {
-                        //获得的技能和上两个都是被动技能
+                        //获得的技能和上两个都是被动技能（池中有主动技能时才重抽）
                         if (i == 3
                             && RoleSkillReader.Lookup(beRandomSkillIndex[0]).isInitiative == 1
                             && RoleSkillReader.Lookup(beRandomSkillIndex[1]).isInitiative == 1
-                            && RoleSkillReader.Lookup(newIndex).isInitiative == 1)
+                            && RoleSkillReader.Lookup(newIndex).isInitiative == 1
+                            && skillpool.Exists(id => RoleSkillReader.Lookup(id).isInitiative != 1))
                         {
                             isExist2 = true;
                         }
