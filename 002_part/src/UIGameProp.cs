@@ -115,11 +115,16 @@ public class UIGameProp
     }
 
     /// <summary>
-    /// Renders the camera into a new texture the size of the raw image and shows it there.
+    /// Renders the camera into a new texture the size of the raw image and shows it there; the
+    /// texture the raw image showed before is released.
     /// </summary>
     public void CameraTexture(RawImage _rawImage, Camera _camera)
     {
         Vector2 size = _rawImage.GetComponent<RectTransform>().rect.size;
+        if (_rawImage.texture is RenderTexture oldRt)
+        {
+            oldRt.Release();
+        }
         RenderTexture rt = new RenderTexture((int)size.x, (int)size.y, 16);
         _rawImage.texture = rt;
         _camera.targetTexture = rt;

@@ -299,7 +299,12 @@ public class UIMain : UIBase
         var _id = ReadAndWriteFiles.Inst.RoleID;
         MainGameProp.Inst.cameras.ShowRoleID(_id-1, true);
         var cam= MainGameProp.Inst.cameras.GetMain();
-        // A new render texture the size of the raw image is made every time this is called.
+        // A new render texture the size of the raw image is made every time this is called; the
+        // one made by the call before is released first.
+        if (rawImage.texture is RenderTexture oldRt)
+        {
+            oldRt.Release();
+        }
         RenderTexture rt = new RenderTexture((int)rawImage.GetComponent<RectTransform>().rect.size.x, (int)rawImage.GetComponent<RectTransform>().rect.size.y, 16, RenderTextureFormat.Default);
         rawImage.texture = rt;
         cam.targetTexture = rt;

@@ -23,6 +23,8 @@ namespace UnityEngine
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
+        /// <summary>Frees the GPU memory; nothing is held here.</summary>
+        public void Release() { }
     }
     public enum RenderTextureFormat { Default }
     public partial class Sprite : Object { public Texture2D texture { get; internal set; } = new Texture2D(); }
