@@ -265,5 +265,20 @@ namespace Tests
             Assert.Equal(Hero.SpeedMax, Hero.speed);
             Assert.Empty(FrameDriver.Errors);
         }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void TheHerosPassiveLearnedAtBirthKeepsItsSkillInTheList(int _role)
+        {
+            // The hero and the knight learn skill 40 at birth, next to the basic attack.
+            StartCity();
+            Save.SetRoleID(_role);
+            Click(Shown<UIMain>(), "gameBtu/startGameBtu");
+            StepUntil(() => Shown<UILoading>() == null);
+            SkillBase _passive = Hero.GetDict<SkillBase>(40, PlayerDictType.skillBase);
+            Assert.IsType<GeneralAttack>(Hero.skillList[0]);
+            Assert.Same(_passive, Hero.skillList[Hero.GetDict<int>(40, PlayerDictType.indexList)]);
+        }
     }
 }

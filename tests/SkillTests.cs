@@ -257,5 +257,50 @@ namespace Tests
             }
             Assert.Empty(FrameDriver.Errors);
         }
+
+        [Fact]
+        public void DragonTeethStrikeTheMonstersCloseInFrontThenThoseBehind()
+        {
+            StartFight();
+            DeadmanAI _front = Spawn(1, new Vector3(0, 0, 2));
+            DeadmanAI _far = Spawn(1, new Vector3(0, 0, 8));
+            DeadmanAI _behind = Spawn(1, new Vector3(0, 0, -3));
+            SkillBase _teeth = Learn(16, 1);
+
+            PressSlot(1);
+            StepUntil(() => !_teeth.DetectionStaet(), 60);
+            Assert.True(_front.HP < _front.MaxHp);
+            Assert.Equal(_far.MaxHp, _far.HP);
+            Assert.Equal(_behind.MaxHp, _behind.HP);
+
+            // The next cast strikes behind the hero.
+            Alive.ForEach(m => m.HPControl(-1000000));
+            StepUntil(() => _teeth.isCanClick, 300);
+            _front = Spawn(1, new Vector3(0, 0, 2));
+            _behind = Spawn(1, new Vector3(0, 0, -3));
+            PressSlot(1);
+            StepUntil(() => !_teeth.DetectionStaet(), 60);
+            Assert.Equal(_front.MaxHp, _front.HP);
+            Assert.True(_behind.HP < _behind.MaxHp);
+        }
+
+        [Fact]
+        public void TramplesStunEndsWhileTheHerosCloneStandsInIt()
+        {
+            StartFight();
+            DeadmanAI _slime = Spawn(1, new Vector3(0, 0, 1.5f));
+            SkillBase _copy = Learn(22, 1);
+            SkillBase _trample = Learn(58, 2);
+            PressSlot(1);
+            StepUntil(() => !_copy.DetectionStaet() && !Hero.isRigidity, 60);
+            ClonedAI _clone = InteractionManager.Inst.PlayerObjsPool.OfType<ClonedAI>().Single();
+
+            PressSlot(2);
+            StepUntil(() => _slime.bufferList.Contains(Buffer.vertigo), 30);
+            // The stun ends two seconds after the stomp, on all it reached.
+            StepUntil(() => !_trample.DetectionStaet(), 120);
+            Assert.DoesNotContain(Buffer.vertigo, _slime.bufferList);
+            Assert.DoesNotContain(Buffer.vertigo, _clone.bufferList);
+        }
     }
 }

@@ -928,9 +928,9 @@ public class AIBase : MonoBehaviour
         // calls pass isDot = true, so they skip damage reduction and dodge.
         if (Time.time - timer >= 1)
         {
-            // HPControl can remove buffers during this loop, for example through knight or hare
-            // handling; that would change bufferList while foreach is enumerating it.
-            foreach (var item in bufferList)
+            // HPControl can add or remove buffers during this loop (flash invincibility, knight),
+            // so a copy of bufferList is walked.
+            foreach (var item in bufferList.ToArray())
             {
                 if (item == Buffer.burning)
                 {
@@ -1284,10 +1284,13 @@ public class AIBase : MonoBehaviour
             case Buffer.frozen:
                 {
                     DeadmanAI deadman = this as DeadmanAI;
-                    // Recovery casts to DeadmanAI without checking roleState, so removing these
-                    // buffs is only valid on monster units.
-                    mAgent.enabled = true;
-                    deadman.NoActRecover();
+                    // As in OnBuffAdded, only monsters are stiffened by these buffs, so only they
+                    // recover.
+                    if (roleState == roleEnum.deadman)
+                    {
+                        mAgent.enabled = true;
+                        deadman.NoActRecover();
+                    }
                 }
                 break;
          

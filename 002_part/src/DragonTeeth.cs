@@ -123,10 +123,10 @@ public class DragonTeeth : SkillPlayerBase
         base.OnDamageCalculation(0);
 
 
-        // Each pass alternates between 75 and 105 as the second `GetAtkAIs` argument, both within
+        // Each pass alternates between the cones of 75 degrees in front and behind, both within
         // 5 units.
         List<AIBase> lis =
-            isTeeth ? InteractionManager.Inst.GetAtkAIs(5f, 75) : InteractionManager.Inst.GetAtkAIs(5f, 105);
+            isTeeth ? InteractionManager.Inst.GetAtkAIs(5f, 75, "") : InteractionManager.Inst.GetAtkAIs(5f, 105, "");
         // This is flipped after choosing the list, so `Dir` reports the side of the next pass, not
         // the current one.
         isTeeth = !isTeeth;

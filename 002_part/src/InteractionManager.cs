@@ -508,9 +508,9 @@ public class InteractionManager {
             if (ai.name == follow.Name) { continue; }
             Vector3 distance = ai.body.position - follow.body.position;
             Debug.Log(Vector3.Dot(ai.body.forward,distance));
-            // The forward test uses the other unit's facing, not the hero's, and the length limit
-            // is checked on the vertical axis.
-            if (Mathf.Abs(distance.x) < height && Vector3.Dot(ai.body.forward, distance) > 0 && Mathf.Abs(distance.y) < length)
+            // A box in front of the hero: height to each side of its facing, length along it.
+            float front = Vector3.Dot(follow.body.forward, distance);
+            if (Mathf.Abs(Vector3.Dot(follow.body.right, distance)) < height && front > 0 && front < length)
             {
                 getAiList.Add(ai);
             }

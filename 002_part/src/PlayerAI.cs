@@ -352,10 +352,10 @@ public class PlayerAI : AIBase
 
         bullets = new Dictionary<GameObject, int>();                  //初始化字典
 
-        // LoadRole sets the base values first. Talents and statues then add onto them, so this
-        // order matters.
-        LoadRole();                                                   //加载角色初始基础属性
+        // The skill list is set first, as LoadRole adds the role's passive to it. LoadRole sets
+        // the base values before talents and statues add onto them, so this order matters.
         OnSetSkill();
+        LoadRole();                                                   //加载角色初始基础属性
 
         //改动了shader所以要从effect.player里修改
         anim = transform.Find("player").GetComponent<Animator>();
