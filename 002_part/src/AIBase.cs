@@ -551,10 +551,9 @@ public class AIBase : MonoBehaviour
             }
         }
 
-        // This is a 10% roll (0–9 < 10) to turn the hit into at least MaxHp damage, so the monster
-        // dies. It never hits type 3 monsters. Note that it also runs on positive _hp, turning
-        // healing into lethal damage.
-        if (roleState == roleEnum.deadman && InteractionManager.Inst.follow.bufferList.Contains (Buffer.demonKill)&& 
+        // This is a 10% roll (0–9 < 10) to turn a hit into at least MaxHp damage, so the monster
+        // dies. It never hits type 3 monsters, and healing is left as it is.
+        if (roleState == roleEnum.deadman && _hp < 0 && InteractionManager.Inst.follow.bufferList.Contains (Buffer.demonKill)&& 
             DeadmanReader.Lookup(RoleID).type != 3 && UnityEngine.Random.Range(0,100)<10)
         {
             _hp = (_hp < -(MaxHp) ? _hp: -(MaxHp));
@@ -1179,8 +1178,9 @@ public class AIBase : MonoBehaviour
             {
                 SetSpeed(speed);
                 // Standing in water lowers the player model by 0.2. The saved playerOriPos
-                // restores the original height when the buff is removed.
-                InteractionManager.Inst.follow.body.Find("player").localPosition = playerOriPos - new Vector3(0, 0.2f, 0);
+                // restores the original height when the buff is removed. Only the player saved it.
+                if (roleState == roleEnum.role)
+                    InteractionManager.Inst.follow.body.Find("player").localPosition = playerOriPos - new Vector3(0, 0.2f, 0);
             }
             break;
             case Buffer.fivestrike:
@@ -1276,7 +1276,8 @@ public class AIBase : MonoBehaviour
             case Buffer.water:
                 {
                     SetSpeed(speed);
-                    InteractionManager.Inst.follow.body.Find("player").localPosition = playerOriPos;
+                    if (roleState == roleEnum.role)
+                        InteractionManager.Inst.follow.body.Find("player").localPosition = playerOriPos;
                 }
                 break;
         

@@ -119,7 +119,7 @@ public class ClonedAI : AIBase
     {
         if (targetAI == null || targetAI.HP <= 0)
         {
-            spottingState = 0;
+            ChangeState(0);
             return;
         }
 
