@@ -257,5 +257,84 @@ namespace Tests
             }
             Assert.Empty(FrameDriver.Errors);
         }
+
+        /// <summary>
+        /// BrokenSin and FireballBig: a fireball cast after a second's hold, at 60 frames a second,
+        /// overlaps a monster on its way for two frames and hits it once. When the hero dies with the
+        /// fireball in flight, the hero leaves the pool and the monster stands at its index 0: it is
+        /// still hit.
+        /// </summary>
+        [Theory]
+        [InlineData(7, false)]
+        [InlineData(21, false)]
+        [InlineData(7, true)]
+        [InlineData(21, true)]
+        public void AFireballHitsEachMonsterOnItsWayOncePerCast(int _id, bool _heroDies)
+        {
+            StartFight();
+            Learn(_id, 1);
+            UIPointerListener _button = Shown<UIGame>().Find("skill/1").GetComponent<UIPointerListener>();
+            PointerEventData _data = new PointerEventData { position = _button.transform.position };
+            _button.OnPointerDown(_data);
+            Steps(30);
+            DeadmanAI _pig = Spawn(4, new Vector3(0, 0, 3));
+            _button.OnPointerUp(_data);
+            if (_heroDies)
+            {
+                Hero.HPControl(-1000000);
+                Assert.Equal(_pig, InteractionManager.Inst.PlayerObjsPool[0]);
+            }
+
+            List<float> _hps = new List<float> { _pig.HP };
+            for (int i = 0; i < 90; i++)
+            {
+                FrameDriver.Step(1 / 60f);
+                if (_pig.HP != _hps.Last()) { _hps.Add(_pig.HP); }
+            }
+            Assert.Empty(FrameDriver.Errors);
+            Assert.Equal(2, _hps.Count);
+        }
+
+        /// <summary>
+        /// Charge hits each monster in its way once per cast, told apart by the monster itself: the two
+        /// slimes a slime boss splits into stand on one spot and both are hit.
+        /// </summary>
+        [Fact]
+        public void ChargeHitsBothSlimesThatStandOnOneSpot()
+        {
+            StartFight();
+            Spawn(6, new Vector3(0, 0, 1.5f)).HPControl(-1000000);
+            FrameDriver.Step();
+            List<DeadmanAI> _slimes = Alive;
+            Assert.Equal(2, _slimes.Count);
+            Assert.Equal(_slimes[0].body.position, _slimes[1].body.position);
+            SkillBase _charge = Learn(9, 1);
+
+            PressSlot(1);
+            StepUntil(() => !_charge.DetectionStaet(), 60);
+            Assert.All(_slimes, s => Assert.True(s.HP < s.MaxHp));
+        }
+
+        /// <summary>
+        /// LeftStrike strikes the left, then the right, and its slot shows the side of the next cast.
+        /// </summary>
+        [Fact]
+        public void LeftStrikeAlternatesSidesAndItsSlotShowsTheNextOne()
+        {
+            StartFight();
+            SkillBase _strike = Learn(32, 1);
+            DeadmanAI _pig = Spawn(4, new Vector3(0, 0, 3));
+            foreach (string _next in new[] { "右", "左" })
+            {
+                // The monster on the hero's right as the strike is cast.
+                _pig.transform.position = Hero.body.position + new Vector3(1.5f, 0, 0);
+                float _hp = _pig.HP;
+                PressSlot(1);
+                StepUntil(() => !_strike.DetectionStaet(), 60);
+                Assert.Equal(_next == "左", _pig.HP < _hp);
+                Assert.Equal(_next, TextAt(Shown<UIGame>(), "skill/1/dir"));
+                StepUntil(() => _strike.isCanClick, 300);
+            }
+        }
     }
 }

@@ -78,8 +78,7 @@ public class BombHoax : SkillPlayerBase
         for(int a=InteractionManager.Inst.PlayerObjsPool.Count-1;a>=0;a--)
         {
             AIBase player = around[a];
-            // HP >= 0 also lets entries at exactly 0 HP through.
-            if (player.HP >= 0 && player.roleState == roleEnum.deadman)
+            if (player.HP > 0 && player.roleState == roleEnum.deadman)
             {
                 if (Vector3.Distance(player.body.position, startVec3) < 3f)
                 {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,8 @@ public class BrokenSin : SkillPlayerBase
     private GameObject fireObj;
 
     private float maxLength;
+
+    private List<AIBase> Pre_targets;
 
     protected override void OnSkillStartPlayer(RoleSkill _skill)
     {
@@ -60,6 +63,8 @@ public class BrokenSin : SkillPlayerBase
             // The aim is flattened to the fireball's own height, so it travels level.
             v3.y = fireObj.transform.position.y;
             fireObj.transform.LookAt(v3);
+            // A fresh list each cast: each enemy is hit once per fireball.
+            Pre_targets = new List<AIBase>();
             isTake = true;
             // isTake stays true while in FHR, and recovery cannot finish until the fireball is
             // recycled.
@@ -74,24 +79,23 @@ public class BrokenSin : SkillPlayerBase
         {
             return;
         }
-        // After BreakObj the code below still moves the recycled object and tests hits for the
-        // rest of this frame.
+        // Once recycled, the fireball is neither moved nor tested for hits.
         if (Vector3.Distance(fireObj.transform.position, startVec3) > maxLength)
         {
             BreakObj();
+            return;
         }
         // At 60 units per second, an 8-unit range is crossed in about 0.13 seconds.
         fireObj.transform.Translate(fireObj.transform.forward * 60 * Time.deltaTime, Space.World);
-        // The loop stops at a > 0, so entry 0 of the pool is never tested.
-        for (int a = InteractionManager.Inst.PlayerObjsPool.Count - 1; a > 0; a--)
+        for (int a = InteractionManager.Inst.PlayerObjsPool.Count - 1; a >= 0; a--)
         {
             AIBase target = InteractionManager.Inst.PlayerObjsPool[a];
-            // There is no per-target hit record, so a target inside the 1-unit radius is damaged
-            // every frame the fireball overlaps it.
-            if (target.roleState == roleEnum.deadman && target.HP > 0 && Vector3.Distance(target.body.position, fireObj.transform.position) < 1f)
+            // Pre_targets keeps a target inside the 1-unit radius to one hit per cast.
+            if (target.roleState == roleEnum.deadman && target.HP > 0 && !Pre_targets.Contains(target) && Vector3.Distance(target.body.position, fireObj.transform.position) < 1f)
             {
                 Debug.LogError("生效");
                 OnDamageCalculation(target);
+                Pre_targets.Add(target);
             }
         }
     }

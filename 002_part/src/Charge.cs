@@ -158,8 +158,8 @@ public class Charge : SkillPlayerBase
             bool b = false;
             foreach (var i in Pre_targets)
             {
-                // Enemies are matched by exact body position, not by reference.
-                if (i.body.position == item.body.position)
+                // Enemies are matched by reference, so two standing on one spot are both hit.
+                if (i == item)
                 {
                     b = true;
                     break;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // 大火球术
@@ -5,6 +6,7 @@ public class FireballBig : SkillPlayerBase
 {
     private RoleSkill skill;
     private GameObject fireObj;
+    private List<AIBase> Pre_targets;
 
     protected override void OnSkillStartPlayer(RoleSkill _skill)
     {
@@ -60,6 +62,8 @@ public class FireballBig : SkillPlayerBase
             // flight path.
             vec3.y = fireObj.transform.position.y;
             fireObj.transform.LookAt(vec3);
+            // A fresh list each cast: each enemy is hit once per fireball.
+            Pre_targets = new List<AIBase>();
             isTake = true;
 
             skillState = skillStateEnum.FHR;
@@ -71,23 +75,25 @@ public class FireballBig : SkillPlayerBase
         if (!isTake)
             return;
 
+        // Once recycled, the fireball is neither moved nor tested for hits.
         if (Vector3.Distance(fireObj.transform.position, startVec3) > range)
         {
             BreakObj();
+            return;
         }
 
         // The step scales with Time.deltaTime, about 60 units per second regardless of frame rate.
         fireObj.transform.Translate(fireObj.transform.forward * 60 * Time.deltaTime, Space.World);
 
-        // Walks the pool from the end toward index 1; index 0 is never tested.
-        for (int i = InteractionManager.Inst.PlayerObjsPool.Count - 1; i > 0; i--)
+        for (int i = InteractionManager.Inst.PlayerObjsPool.Count - 1; i >= 0; i--)
         {
 
             AIBase ai = InteractionManager.Inst.PlayerObjsPool[i];
-            if (ai.roleState == roleEnum.deadman && ai.HP > 0 && Vector3.Distance(ai.body.position, fireObj.transform.position) < 1)
+            if (ai.roleState == roleEnum.deadman && ai.HP > 0 && !Pre_targets.Contains(ai) && Vector3.Distance(ai.body.position, fireObj.transform.position) < 1)
             {
                 Debug.LogError("生效");
                 OnDamageCalculation(ai);
+                Pre_targets.Add(ai);
             }
         }
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Skill that strikes one side of the caster per cast and alternates sides between casts, starting
-/// on the left each time a cast begins.
+/// on the left with the first cast.
 /// </summary>
 public class LeftStrike : SkillPlayerBase   //左袭
 {
@@ -18,8 +18,8 @@ public class LeftStrike : SkillPlayerBase   //左袭
     {
 
         skill = _skill;
-        // Every cast starts on the left; TakeEffect flips the side only after the damage of that
-        // cast.
+        // Runs once when the skill is made, so the first cast strikes the left; TakeEffect flips
+        // the side after the damage of each cast.
         isLeft = true;
     }
 
@@ -99,6 +99,8 @@ public class LeftStrike : SkillPlayerBase   //左袭
         // Flipped after damage, so the damage pass above still sees the side this cast started
         // with.
         isLeft = !isLeft;
+        // The slot's side hint shows the side of the next cast.
+        UIGameProp.Inst.UpdateMessage(4);
         skillState = skillStateEnum.FHR;
 
     }
