@@ -257,5 +257,27 @@ namespace Tests
             }
             Assert.Empty(FrameDriver.Errors);
         }
+
+        /// <summary>
+        /// A monster skill whose shots (bullets, balls, webs) outlive its recovery waits for them
+        /// and is then idle again: the boss's bullet ring and the skills built the same way.
+        /// </summary>
+        [Theory]
+        [InlineData(10, 17)]
+        [InlineData(9, 15)]
+        [InlineData(9, 14)]
+        [InlineData(6, 8)]
+        [InlineData(7, 2)]
+        [InlineData(8, 3)]
+        [InlineData(10, 5)]
+        public void AMonsterSkillIsIdleAgainOnceItsShotsAreGone(int _monsterId, int _skillId)
+        {
+            StartFight();
+            DeadmanAI _monster = Spawn(_monsterId, new Vector3(0, 0, 2.5f));
+            SkillBase _skill = _monster.skillList.First(s => s.skillID == _skillId && s.Skillenum == skillEnum.deadman);
+            _skill.ReleaseSkill();
+            StepUntil(() => !_skill.DetectionStaet(), 450);
+            Assert.True(Hero.HP > 0);
+        }
     }
 }

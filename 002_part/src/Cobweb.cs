@@ -51,6 +51,13 @@ public class Cobweb : SkillDeadmanBase
             case skillStateEnum.FHR:
                 FHR();
                 break;
+            case skillStateEnum.takeEffect:
+                // Once the last web is gone the skill is idle again.
+                if (butterList.Count <= 0)
+                {
+                    skillState = skillStateEnum.no;
+                }
+                break;
                
         }
 
@@ -242,18 +249,16 @@ public class Cobweb : SkillDeadmanBase
 
         skillState = skillStateEnum.no;
         PlayerAI player = InteractionManager.Inst.follow;
-        if (player == null)
-        {
-            return;
-        }
 
-
-        // The slow is only removed if the player is still followed; with no player this returns
-        // early, leaving isJet and the effect as they were.
+        // The slow is removed from the player if one is still followed; isJet and the effect are
+        // reset either way.
         if (isJet)
         {
             isJet = false;
-            player.RemoveBuffer(Buffer.cobweb);
+            if (player != null)
+            {
+                player.RemoveBuffer(Buffer.cobweb);
+            }
         }
 
         takeTime = 0f;

@@ -51,6 +51,13 @@ public class EXCobweb : SkillDeadmanBase
             case skillStateEnum.FHR:
                 FHR();
                 break;
+            case skillStateEnum.takeEffect:
+                // Once the last web is gone the skill is idle again.
+                if (butterList.Count <= 0)
+                {
+                    skillState = skillStateEnum.no;
+                }
+                break;
 
         }
 
@@ -252,19 +259,16 @@ public class EXCobweb : SkillDeadmanBase
         // Target points are dropped so a stale set can never be spawned.
         endVe3.Clear();
         PlayerAI player = InteractionManager.Inst.follow;
-        if (player == null)
-        {
-            return;
-        }
 
-
-
-        // With no followed player the method returns early, so isJet, takeTime and the effect stay
-        // as they were.
+        // The slow is removed from the player if one is still followed; isJet, takeTime and the
+        // effect are reset either way.
         if (isJet)
         {
             isJet = false;
-            player.RemoveBuffer(Buffer.cobwebEX);
+            if (player != null)
+            {
+                player.RemoveBuffer(Buffer.cobwebEX);
+            }
         }
         takeTime = 0f;
 

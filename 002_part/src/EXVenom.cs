@@ -8,7 +8,7 @@ public class EXVenom : SkillDeadmanBase
     private MonsterSkill skill;
 
     /// <summary>
-    /// Compared against in TakeEffect, but never assigned in this class.
+    /// Time of the last placement check; checks run at most every 0.3 seconds.
     /// </summary>
     float skillTime;
 
@@ -137,6 +137,7 @@ public class EXVenom : SkillDeadmanBase
 
         if (Time.time - skillTime > 0.3f)
         {
+            skillTime = Time.time;
             ToEffect();
         }
 
@@ -146,11 +147,12 @@ public class EXVenom : SkillDeadmanBase
     protected override void OnSkillBreak()
     {
 
-        // Every piece goes back to the pool; the time list is not cleared here.
+        // Every piece goes back to the pool, and its time with it.
         for (int i = skillObj.Count - 1; i >= 0; i--)
         {
             RemoveObj(skillObj[i]);
         }
+        skillObjTimes.Clear();
 
         PlayerAI player = InteractionManager.Inst.follow;
         if(player!=null&&isJet)

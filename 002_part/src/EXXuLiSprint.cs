@@ -41,6 +41,13 @@ public class EXXuLiSprint : SkillDeadmanBase
             case skillStateEnum.FHR:
                 FHR();
                 break;
+            case skillStateEnum.takeEffect:
+                // Once the last projectile is gone the skill is idle again.
+                if (butterList.Count <= 0)
+                {
+                    skillState = skillStateEnum.no;
+                }
+                break;
         }
 
         TakeEffect();
@@ -225,8 +232,8 @@ public class EXXuLiSprint : SkillDeadmanBase
     }
 
     /// <summary>
-    /// After ReleseDelay the speed is set to zero and the dash effects are cleared, leaving the
-    /// takeEffect state with nothing to do.
+    /// After ReleseDelay the speed is set to zero and the dash effects are cleared; takeEffect then
+    /// waits for the projectiles still in flight.
     /// </summary>
     private void FHR()
     {
@@ -258,6 +265,7 @@ public class EXXuLiSprint : SkillDeadmanBase
         OnSkillBreakMove();
         foreach (var item in butterList)
         {
+            item.obj.transform.Find("body").GetComponent<ColReturn>().DestoryMe();
             ObjectPool.GetInstance().RecycleObj(item.obj, false);
         }
         butterList.Clear();

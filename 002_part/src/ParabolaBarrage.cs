@@ -30,6 +30,13 @@ public class ParabolaBarrage : SkillDeadmanBase
             case skillStateEnum.FHR:
                 FHR();
                 break;
+            case skillStateEnum.takeEffect:
+                // Once the last projectile is gone the skill is idle again.
+                if (butterList.Count <= 0)
+                {
+                    skillState = skillStateEnum.no;
+                }
+                break;
         }
 
         TakeEffect();

@@ -114,6 +114,7 @@ public class PassiveDeceleration : SkillDeadmanBase
 
         if (Time.time - skillTime > 0.3f)
         {
+            skillTime = Time.time;
             ToEffect();
         }
 
@@ -125,6 +126,7 @@ public class PassiveDeceleration : SkillDeadmanBase
         {
             RemoveObj(skillObj[i]);
         }
+        skillObjTimes.Clear();
 
         PlayerAI followTrans = InteractionManager.Inst.follow;
 

@@ -35,6 +35,13 @@ public class SurroundedBarrage : SkillDeadmanBase
             case skillStateEnum.FHR:
                 FHR();
                 break;
+            case skillStateEnum.takeEffect:
+                // Once the last projectile is gone the skill is idle again.
+                if (butterList.Count <= 0)
+                {
+                    skillState = skillStateEnum.no;
+                }
+                break;
         }
 
         TakeEffect();
@@ -93,7 +100,7 @@ public class SurroundedBarrage : SkillDeadmanBase
             obj.transform.Find("body").gameObject.AddComponent<ColReturn>().isRemoveDelle = true;
             Vector3 ForwardPosition = myAI.body.position;
             obj.transform.position = thisobj.startVe3 = new Vector3(ForwardPosition.x, GameProp.Inst.high, ForwardPosition.z);
-            var followTarget = InteractionManager.Inst.follow.targetAI;
+            var followTarget = InteractionManager.Inst.follow?.targetAI;
             obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
             butterList.Add(thisobj);
         }

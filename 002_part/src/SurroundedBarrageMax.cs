@@ -45,6 +45,13 @@ public class SurroundedBarrageMax : SkillDeadmanBase
             case skillStateEnum.FHR:
                 FHR();
                 break;
+            case skillStateEnum.takeEffect:
+                // Once the last bullet is gone the skill is idle again.
+                if (butterList.Count <= 0)
+                {
+                    skillState = skillStateEnum.no;
+                }
+                break;
         }
         // Runs every frame regardless of state, so bullets keep flying through FHR and later
         // states until each one is removed.
@@ -84,7 +91,7 @@ public class SurroundedBarrageMax : SkillDeadmanBase
                 butter.obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "ball2");
                 Vector3 v3 = myAI.body.position;
                 butter.obj.transform.position = butter.startVe3 = new Vector3(v3.x,GameProp.Inst.high, v3.z);
-                AIBase target = InteractionManager.Inst.follow.targetAI;
+                AIBase target = InteractionManager.Inst.follow?.targetAI;
                 butter.obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
                 Vector3 generatePoint = butter.obj.transform.forward;
                 // The bullet is moved out along its heading by _butterR, and startVe3 is reset to

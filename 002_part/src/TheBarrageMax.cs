@@ -35,6 +35,13 @@ public class TheBarrageMax : SkillDeadmanBase
             case skillStateEnum.FHR:
                 FHR();
                 break;
+            case skillStateEnum.takeEffect:
+                // Once the last bullet is gone the skill is idle again.
+                if (butterList.Count <= 0)
+                {
+                    skillState = skillStateEnum.no;
+                }
+                break;
         }
         // Runs every frame regardless of state, so bullets keep moving after the skill leaves FHR.
         TakeEffect();
@@ -72,7 +79,7 @@ public class TheBarrageMax : SkillDeadmanBase
                 butter.obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "ball4");
                 Vector3 v3 = myAI.body.position;
                 butter.obj.transform.position = butter.startVe3 = new Vector3(v3.x, GameProp.Inst.high, v3.z);
-                AIBase target = InteractionManager.Inst.follow.targetAI;
+                AIBase target = InteractionManager.Inst.follow?.targetAI;
                 butter.obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
                 Vector3 generatePoint = butter.obj.transform.forward;
                 // startVe3 is the offset spawn point, so range is measured from 1 unit out.

@@ -121,4 +121,12 @@ public class XuLiJump : SkillDeadmanBase
             target.HPControl(-damage, IsOnMyLeft(target.body.position));
         }
     }
+
+    /// <summary>
+    /// Navigation, turned off in Conjure, comes back on a break too, unless death turned it off.
+    /// </summary>
+    protected override void OnSkillBreak()
+    {
+        myAI.SetNav(myAI.HP > 0);
+    }
 }

@@ -107,9 +107,8 @@ public class XuLiSprint : SkillDeadmanBase
 
     private void FHR()
     {
-        // This is lerped from the stored peak each frame, not from the current speed, so it stays
-        // at 95% of peak until the delay ends and then drops to 0.
-        myAI.SetSpeed(Mathf.Lerp(speed, 0, 0.05f));
+        // The stored speed eases 5% of the way to 0 each frame until the delay ends, then drops to 0.
+        myAI.SetSpeed(speed = Mathf.Lerp(speed, 0, 0.05f));
         if (Time.time - fhrTime > skill.ReleseDelay)
         {
             myAI.SetSpeed(0);
