@@ -279,5 +279,54 @@ namespace Tests
             StepUntil(() => !_skill.DetectionStaet(), 450);
             Assert.True(Hero.HP > 0);
         }
+
+        /// <summary>
+        /// A monster skill broken in the wind-up of its first cast (its monster dies) has taken
+        /// nothing from the pool and returns nothing to it.
+        /// </summary>
+        [Theory]
+        [InlineData(11, 16)]
+        [InlineData(4, 21)]
+        [InlineData(10, 5)]
+        public void AMonsterSkillBrokenInItsFirstWindUpReturnsNothingToThePool(int _monsterId, int _skillId)
+        {
+            StartFight();
+            DeadmanAI _monster = Spawn(_monsterId, new Vector3(0, 0, 2.5f));
+            SkillBase _skill = _monster.skillList.First(s => s.skillID == _skillId && s.Skillenum == skillEnum.deadman);
+            _skill.ReleaseSkill();
+            Steps(1);
+            _monster.HPControl(-1000000);
+            Assert.False(_skill.DetectionStaet());
+            Steps(1);
+        }
+
+        /// <summary>
+        /// A monster's bolt or dash effect goes back to the pool when its cast ends; a later cast
+        /// broken in its wind-up (its monster dies) leaves it alone, though another monster of its
+        /// kind may hold it by then. The monsters cast as their AI chooses.
+        /// </summary>
+        [Theory]
+        [InlineData(11, 16, "ball3")]
+        [InlineData(4, 21, "tuxi")]
+        public void AMonsterSkillBrokenInALaterWindUpLeavesItsLastEffectToItsNewHolder(int _monsterId, int _skillId, string _effect)
+        {
+            StartFight();
+            GameObject Held() => FrameDriver.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true))
+                .Select(t => t.gameObject).FirstOrDefault(g => g.name == _effect && g.activeSelf);
+
+            DeadmanAI _first = Spawn(_monsterId, new Vector3(2.5f, 0, 0));
+            SkillBase _skill = _first.skillList.First(s => s.skillID == _skillId && s.Skillenum == skillEnum.deadman);
+            StepUntil(() => _skill.DetectionStaet(), 600);
+            StepUntil(() => !_skill.DetectionStaet(), 300);
+            Assert.Null(Held());
+
+            Spawn(_monsterId, new Vector3(-2.5f, 0, 0));
+            StepUntil(() => Held() != null && !_skill.DetectionStaet(), 600);
+            GameObject _held = Held();
+            _skill.ReleaseSkill();
+            _first.HPControl(-1000000);
+            Assert.True(_held.activeSelf);
+            Steps(1);
+        }
     }
 }
