@@ -257,5 +257,90 @@ namespace Tests
             }
             Assert.Empty(FrameDriver.Errors);
         }
+
+        /// <summary>
+        /// A single-target skill (Execute, Ignite, Dragon Sword and the others that take the
+        /// hero's target when the cast ends) is cast at a monster; in the wind-up the monster dies
+        /// and a tap on the basic attack finds no other, so the hero has no target when the cast
+        /// ends: the skill lands nothing and the hero recovers.
+        /// </summary>
+        [Theory]
+        [InlineData(19)]
+        [InlineData(2)]
+        [InlineData(15)]
+        [InlineData(3)]
+        [InlineData(11)]
+        [InlineData(14)]
+        [InlineData(17)]
+        [InlineData(29)]
+        [InlineData(33)]
+        [InlineData(55)]
+        [InlineData(56)]
+        public void ASkillWhoseTargetIsLostInTheWindUpEndsWithoutAHit(int _id)
+        {
+            StartFight();
+            SkillBase _skill = Learn(_id, 1);
+            DeadmanAI _slime = Spawn(1, new Vector3(0, 0, 2));
+
+            PressSlot(1);
+            Assert.True(_skill.DetectionStaet());
+            Steps(1);
+            _slime.HPControl(-1000000);
+            PressSlot(0);
+            Assert.Null(Hero.targetAI);
+            StepUntil(() => !_skill.DetectionStaet(), 120);
+            Assert.False(Hero.isRigidity);
+        }
+
+        /// <summary>
+        /// Snake venom cast again on a poisoned monster (an event's agility has cut the cooldown
+        /// below the poison's time) restarts the poison; when it runs out, no poison effect is
+        /// left on the monster.
+        /// </summary>
+        [Fact]
+        public void SnakeVenomCastAgainOnAPoisonedMonsterLeavesNoEffectWhenItEnds()
+        {
+            StartFight();
+            GameProp.Inst.GetAward("addAgility;30");
+            SkillBase _venom = Learn(14, 1);
+            DeadmanAI _monster = Spawn(4, new Vector3(0, 0, 3));
+            Transform _effect = _monster.body.Find("effect");
+            int Venoms() => _effect.Cast<Transform>().Count(t => t.name == "shedu" && t.gameObject.activeSelf);
+
+            PressSlot(1);
+            StepUntil(() => _monster.bufferList.Contains(Buffer.snake), 30);
+            StepUntil(() => _venom.isCanClick, 300);
+            Assert.Contains(Buffer.snake, _monster.bufferList);
+            PressSlot(1);
+            Assert.True(_venom.DetectionStaet());
+            StepUntil(() => !_venom.DetectionStaet(), 300);
+            Assert.DoesNotContain(Buffer.snake, _monster.bufferList);
+            Assert.Equal(0, Venoms());
+        }
+
+        /// <summary>
+        /// A snowball that lands slows its target for the skill's duration, and then the skill
+        /// ends; a second ball thrown while the first one's slow lasts (an event's agility has cut
+        /// the cooldown) flies on and lands too.
+        /// </summary>
+        [Fact]
+        public void ASnowballThrownWhileTheLastOnesSlowLastsLandsToo()
+        {
+            StartFight();
+            GameProp.Inst.GetAward("addAgility;50");
+            SkillBase _snow = Learn(56, 1);
+            DeadmanAI _monster = Spawn(4, new Vector3(0, 0, 6));
+
+            PressSlot(1);
+            StepUntil(() => _monster.HP < _monster.MaxHp, 60);
+            float _hp = _monster.HP;
+            StepUntil(() => _snow.isCanClick, 300);
+            Assert.Contains(Buffer.iceslow, _monster.bufferList);
+            PressSlot(1);
+            Assert.True(_snow.DetectionStaet());
+            StepUntil(() => _monster.HP < _hp, 60);
+            StepUntil(() => !_snow.DetectionStaet(), 300);
+            Assert.DoesNotContain(Buffer.iceslow, _monster.bufferList);
+        }
     }
 }

@@ -75,6 +75,12 @@ public class BeeVenom : SkillPlayerBase
         {
             //技能生效
             _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the charge leaves nothing to strike; the hero recovers.
+            if (_target == null)
+            {
+                skillState = skillStateEnum.FHR;
+                return;
+            }
             skillState = skillStateEnum.takeEffect;
             MainGameProp.Inst.CreatEffect("fengdu", _target.body, 2);
         }
@@ -156,8 +162,8 @@ public class BeeVenom : SkillPlayerBase
     {
         base.OnDamageCalculation(0);
         
-        // targetAI is read again here, not taken from _target.
-        AIBase target = InteractionManager.Inst.follow.targetAI;
+        // The damage goes to the target fixed when the charge ended, the one checked for poison.
+        AIBase target = _target;
         float atk = DamageCalculate(skill);
         target.HPControl((int)-atk,false,false, skill.releseEffect);
     }

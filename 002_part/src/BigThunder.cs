@@ -59,6 +59,11 @@ public class BigThunder : SkillPlayerBase
             // Sing goes straight to FHR. The takeEffect state is never entered from here.
             skillState = skillStateEnum.FHR;
             _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the cast leaves nothing to strike.
+            if (_target == null)
+            {
+                return;
+            }
             isTake = true;
             // The effect is kept so it can go back to the pool when the debuff ends.
             _buff= MainGameProp.Inst.CreatEffect("julongshixian", _target.body.Find("effect"), 0);

@@ -71,6 +71,12 @@ public class CriticalStrike : SkillPlayerBase
             // The target is the follow's current `targetAI` when casting ends, not when the skill
             // started.
             _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the cast leaves nothing to strike; the hero recovers.
+            if (_target == null)
+            {
+                skillState = skillStateEnum.FHR;
+                return;
+            }
             // The effect is parented under the shared effect root and then moved onto the target's
             // body. It does not follow the target afterwards.
             effect = MainGameProp.Inst.CreatEffect("baoji2", MainGameProp.Inst.effect.transform, 1f);
@@ -116,7 +122,7 @@ public class CriticalStrike : SkillPlayerBase
         // weakens as the follow loses health. The minus sign makes it a loss for `HPControl`.
         int p = -(int)(DamageCalculate(skill,true)*2f* (InteractionManager.Inst.follow.HP /
             InteractionManager.Inst.follow.MaxHp));
-        InteractionManager.Inst.follow.targetAI.HPControl(p, false, false, skill.releseEffect);
+        _target.HPControl(p, false, false, skill.releseEffect);
     }
 
     protected override bool OnConsumptionCalculation()

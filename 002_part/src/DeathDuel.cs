@@ -96,6 +96,7 @@ public class DeathDuel : SkillPlayerBase
             myAI.RemoveBuffer(Buffer.invincible);
             skillState = skillStateEnum.no;
             ObjectPool.GetInstance().RecycleObj(buffObj);
+            isTake = false;
         }
         else if (Time.time - startTime >= plan + 6f + changeTime * 0.5f)
         {

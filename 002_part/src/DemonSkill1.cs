@@ -55,9 +55,10 @@ public class DemonSkill1 : SkillPlayerBase
     private void Conjure()
     {
         // Both contract buffs come from the follow's `demonContract` entries. They are applied to
-        // `myAI` while the state is `conjure`.
+        // `myAI` once, and the skill goes on to its recovery.
         myAI.AddBuffComeRoleAI(InteractionManager.Inst.follow.demonContract[0]);
         myAI.AddBuffComeRoleAI(InteractionManager.Inst.follow.demonContract[1]);
+        skillState = skillStateEnum.FHR;
     }
 
     //吟唱

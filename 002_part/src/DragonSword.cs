@@ -78,6 +78,11 @@ public class DragonSword : SkillPlayerBase
             // `isTake`.
             skillState = skillStateEnum.FHR;
             _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the cast leaves nowhere to drop the sword: no hit.
+            if (_target == null)
+            {
+                return;
+            }
 
             // The sword and the ground effect spawn at the target's position at the end of the
             // cast.

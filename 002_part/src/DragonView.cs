@@ -79,6 +79,11 @@ public class DragonView : SkillPlayerBase
             }
 
             _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the cast gets no mark.
+            if (_target == null)
+            {
+                return;
+            }
             // The new target is the follow's current `targetAI`; it gets the buff and an effect
             // under its "effect" child.
             _target.AddBuffComeRoleAI(Buffer.dragonview);

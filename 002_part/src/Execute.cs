@@ -62,8 +62,14 @@ public class Execute : SkillPlayerBase
     {
         if (Time.time - startTime > plan)
         {
-            // The target is fixed at the end of the cast and reused for the damage.
+            // The target is fixed at the end of the cast and reused for the damage; with none left
+            // (it was lost in the cast), nothing is struck and the hero recovers.
             _target = InteractionManager.Inst.follow.targetAI;
+            if (_target == null)
+            {
+                skillState = skillStateEnum.FHR;
+                return;
+            }
             MainGameProp.Inst.CreatEffect("duanjue", _target.body, 0.5f);
             skillState = skillStateEnum.takeEffect;
         }

@@ -6,6 +6,7 @@ using UnityEngine;
 public class Higanbana : SkillPlayerBase
 {
     RoleSkill skill;
+    AIBase _target;
     protected override void OnSkillStartPlayer(RoleSkill _skill)
     {
         skill = _skill;        
@@ -55,9 +56,15 @@ public class Higanbana : SkillPlayerBase
         if (Time.time - startTime > plan)
         {
             skillState = skillStateEnum.takeEffect;
-            // The effect is placed at the current target. This assumes a target exists; a null
-            // target at this point throws.
-            MainGameProp.Inst.CreatEffect("bianhua", InteractionManager.Inst.follow.targetAI.body.position, 2);
+            // The effect is placed at the current target, which the damage then strikes; a target
+            // lost in the cast leaves nothing to strike, and the hero recovers.
+            _target = InteractionManager.Inst.follow.targetAI;
+            if (_target == null)
+            {
+                skillState = skillStateEnum.FHR;
+                return;
+            }
+            MainGameProp.Inst.CreatEffect("bianhua", _target.body.position, 2);
         }
     }
     void TakeEffect()
@@ -83,7 +90,7 @@ public class Higanbana : SkillPlayerBase
     protected override void OnDamageCalculation(float _atk)
     {
         base.OnDamageCalculation(0);
-        AIBase target = InteractionManager.Inst.follow.targetAI;
+        AIBase target = _target;
         // The target is cast to DeadmanAI. Any type other than 3 has its whole HP removed (instant
         // kill); type 3 takes normal skill damage.
         if ((target as DeadmanAI).DeadMan.type != 3)

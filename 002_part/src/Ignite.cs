@@ -68,6 +68,12 @@ public class Ignite : SkillPlayerBase
         if (Time.time - startTime > plan)
         {
             _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the cast leaves nothing to ignite; the hero recovers.
+            if (_target == null)
+            {
+                skillState = skillStateEnum.FHR;
+                return;
+            }
             bool isHave = false;
             for (int i = ignites.Count - 1; i >= 0; i--)
             {

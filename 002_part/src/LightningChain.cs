@@ -125,6 +125,11 @@ public class LightningChain : SkillPlayerBase
             isTake = true;
             // Aims at the player's current target; the chain starts from the player.
             AIBase _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the cast leaves nothing to chain to.
+            if (_target == null)
+            {
+                return;
+            }
             AIBase pre_target = InteractionManager.Inst.follow;
             GameObject lc = MainGameProp.Inst.CreatEffect("leiqiu", myAI.body.position, 0);
             lc.SetActive(true);

@@ -74,6 +74,12 @@ public class Rush : SkillPlayerBase  //突袭
         if (Time.time - startTime > plan)
         {
             _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the cast leaves nothing to dash at; the hero recovers.
+            if (_target == null)
+            {
+                skillState = skillStateEnum.FHR;
+                return;
+            }
 
             // The starting gap is kept for the damage bonus, since the live gap shrinks during the
             // dash.

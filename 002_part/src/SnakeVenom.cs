@@ -76,6 +76,11 @@ public class SnakeVenom : SkillPlayerBase // 蛇毒
         {
             skillState = skillStateEnum.FHR;
             AIBase _target = InteractionManager.Inst.follow.targetAI;
+            // A target lost in the cast leaves nothing to poison.
+            if (_target == null)
+            {
+                return;
+            }
             venom = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Effect.ToString(), "shedu");
             venom.transform.position = _target.transform.position;
             // Parented under the target's child named "effect", so the lookup of "effect/shedu"
@@ -85,8 +90,9 @@ public class SnakeVenom : SkillPlayerBase // 蛇毒
             if (_targets.ContainsKey(_target))
             {
                 // A recast on a tagged enemy only restarts its timer; the stored effect object is
-                // kept.
+                // kept, and the one just taken goes back to the pool, off the enemy.
                 _targets[_target] = new Snake(Time.time, _targets[_target].venomObject);
+                ObjectPool.GetInstance().RecycleObj(venom, true);
             }
             else
             {

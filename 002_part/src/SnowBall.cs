@@ -60,6 +60,12 @@ public class SnowBall : SkillPlayerBase
     {
         if (Time.time - startTime > plan)
         {
+            // A target lost in the cast leaves nothing to throw at; the hero recovers.
+            if (InteractionManager.Inst.follow.targetAI == null)
+            {
+                skillState = skillStateEnum.FHR;
+                return;
+            }
             //发射触发目标的雪球
             var asset = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Effect.ToString(), "xueqiu");
             asset.transform.position = myAI.body.position;
@@ -123,7 +129,8 @@ public class SnowBall : SkillPlayerBase
             for (int i = snowBallObjs.Count - 1; i >= 0; i--)
             {
                 var time = snowBallObjs[i].startTime;
-                if (Time.time - time > duration)
+                // A ball still in flight (-1) has no slow to end yet.
+                if (time != -1 && Time.time - time > duration)
                 {
                     if (snowBallObjs[i]._target != null)
                     {

@@ -63,12 +63,10 @@ public class WindSword : SkillPlayerBase
 
     /// <summary>
     /// Rigidity is released after plan + fhr. DamageCalculation repeats on every update until plan
-    /// + duration, and then the skill returns to idle.
+    /// + duration, and then, once the rigidity is released too, the skill returns to idle.
     /// </summary>
     private void TakeEffectContinue()
     {
-        // When duration is shorter than fhr, the else branch below ends the skill before rigidity
-        // is released here.
         if (Time.time - startTime > (plan + fhr))
         {
             myAI.isRigidity = false;
@@ -77,7 +75,7 @@ public class WindSword : SkillPlayerBase
         {
             DamageCalculation();
         }
-        else
+        else if (Time.time - startTime > (plan + fhr))
         {
             skillState = skillStateEnum.no;
         }
