@@ -40,6 +40,9 @@ namespace Tests
             return Hero.GetDict<SkillBase>(_id, PlayerDictType.skillBase);
         }
 
+        /// <summary>A monster's castable skill of that id.</summary>
+        static SkillBase MonsterSkill(DeadmanAI _monster, int _id) => _monster.skillList.First(s => s.skillID == _id && s.Skillenum == skillEnum.deadman);
+
         /// <summary>Presses a HUD skill slot and lets go, as the event system sends it.</summary>
         static void PressSlot(int _slot)
         {
@@ -398,7 +401,7 @@ namespace Tests
         {
             StartFight();
             DeadmanAI _monster = Spawn(_monsterId, new Vector3(0, 0, 2.5f));
-            SkillBase _skill = _monster.skillList.First(s => s.skillID == _skillId && s.Skillenum == skillEnum.deadman);
+            SkillBase _skill = MonsterSkill(_monster, _skillId);
             _skill.ReleaseSkill();
             StepUntil(() => !_skill.DetectionStaet(), 450);
             Assert.True(Hero.HP > 0);
@@ -416,7 +419,7 @@ namespace Tests
         {
             StartFight();
             DeadmanAI _monster = Spawn(_monsterId, new Vector3(0, 0, 2.5f));
-            SkillBase _skill = _monster.skillList.First(s => s.skillID == _skillId && s.Skillenum == skillEnum.deadman);
+            SkillBase _skill = MonsterSkill(_monster, _skillId);
             _skill.ReleaseSkill();
             Steps(1);
             _monster.HPControl(-1000000);
@@ -439,7 +442,7 @@ namespace Tests
                 .Select(t => t.gameObject).FirstOrDefault(g => g.name == _effect && g.activeSelf);
 
             DeadmanAI _first = Spawn(_monsterId, new Vector3(2.5f, 0, 0));
-            SkillBase _skill = _first.skillList.First(s => s.skillID == _skillId && s.Skillenum == skillEnum.deadman);
+            SkillBase _skill = MonsterSkill(_first, _skillId);
             StepUntil(() => _skill.DetectionStaet(), 600);
             StepUntil(() => !_skill.DetectionStaet(), 300);
             Assert.Null(Held());
