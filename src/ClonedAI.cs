@@ -10,7 +10,7 @@ public class ClonedAI : AIBase
 
     private int spottingState;
 
-    private float atkRanage = 3;
+    private float atkRange = 3;
 
     private float dropNum = 0.01f;
 
@@ -22,7 +22,7 @@ public class ClonedAI : AIBase
         OnSetSkill();
         anim = transform.Find("player").GetComponent<Animator>();
         vertexUI = UIGameProp.Inst.GetVertexSummon();
-        anim.SetInteger("state", 11);
+        anim.SetInteger("state", (int)PlayerAnimNumber.Run);
     }
 
     protected override void OnSetSkill()
@@ -44,7 +44,7 @@ public class ClonedAI : AIBase
         maxHp = 100000;
         atk = InteractionManager.Inst.follow.ATK;
         // Stops at 80% of the skill range so the target is still in reach when the attack fires.
-        atkRanage = BasicsSkillReader.Lookup(roleID).range * 0.8f;
+        atkRange = BasicsSkillReader.Lookup(roleID).range * 0.8f;
         speedMax = myRole.moveSpeed;
         SetSpeed(speedMax);
     }
@@ -102,9 +102,9 @@ public class ClonedAI : AIBase
             return;
         }
 
-        float ranage = Vector3.Distance(targetAI.body.position, body.position);
+        float distance = Vector3.Distance(targetAI.body.position, body.position);
 
-        if (ranage > atkRanage)
+        if (distance > atkRange)
         {
             AIMove(targetAI.body.position);
 
@@ -123,9 +123,9 @@ public class ClonedAI : AIBase
             return;
         }
 
-        float ranage = Vector3.Distance(targetAI.body.position, body.position);
+        float distance = Vector3.Distance(targetAI.body.position, body.position);
 
-        if (ranage > atkRanage)
+        if (distance > atkRange)
         {
             ChangeState(0);
             return;
@@ -139,7 +139,6 @@ public class ClonedAI : AIBase
 
     private void AtkIdle()
     {
-        SkillBase skill = skillList[0];
         if (Time.time - cdTime > 1)
         {
             ChangeState(0);
@@ -152,7 +151,7 @@ public class ClonedAI : AIBase
 
         if (_num == 0)
         {
-            anim.SetInteger("state", 11);
+            anim.SetInteger("state", (int)PlayerAnimNumber.Run);
         }
 
         if (_num == 1)
