@@ -3,15 +3,15 @@ using UnityEngine;
 
 public class DeadmanAttack : SkillDeadmanBase
 {
-    private Deadman date;
+    private Deadman deadman;
 
     protected override void OnSkillStartBasic()
     {
         skillenum = skillEnum.deadmanBasics;
-        date = DeadmanReader.Lookup(myAI.RoleID);
+        deadman = DeadmanReader.Lookup(myAI.RoleID);
         range = myAI.MAgentRange;
         // Attack interval comes from the role's Deadman record, and the reach is the agent range.
-        CD = date.atkSpeed;
+        CD = deadman.atkSpeed;
     }
 
     protected override void OnUpdate()
@@ -27,7 +27,7 @@ public class DeadmanAttack : SkillDeadmanBase
         {
 
             // Damage lands once the wind-up exceeds atkTime, then the skill goes idle.
-            if (Time.time - startTime > date.atkTime)
+            if (Time.time - startTime > deadman.atkTime)
             {
                 DamageCalculation();
                 skillState = skillStateEnum.no;
@@ -55,9 +55,9 @@ public class DeadmanAttack : SkillDeadmanBase
 
         if (myAI.bufferList.Contains(Buffer.hitrate_down))
         {
-            int refund = myAI.bufferList.Contains(Buffer.snake) ? 20 : 10;
+            int cut = myAI.bufferList.Contains(Buffer.snake) ? 20 : 10;
 
-            multi *= (1 - refund / 100f);
+            multi *= (1 - cut / 100f);
         }
 
         if (myAI.bufferList.Contains(Buffer.smoke_down))
