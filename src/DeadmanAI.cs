@@ -244,7 +244,7 @@ public class DeadmanAI : AIBase
                 break;
 
             case deadmanState.idle:
-                Idel2();
+                Idle();
                 break;
 
             default:
@@ -317,8 +317,8 @@ public class DeadmanAI : AIBase
 
     private void ReleaseSkills()
     {
-        int randomEvent = Random.Range(0, accordSkill.Count);
-        int selectNum = accordSkill[randomEvent];//对应技能列表号(技能列表有基础技能占据第0号位置)
+        int randomIndex = Random.Range(0, accordSkill.Count);
+        int selectNum = accordSkill[randomIndex];//对应技能列表号(技能列表有基础技能占据第0号位置)
         skillList[selectNum].ReleaseSkill();
         skillTime = Time.time;
     }
@@ -402,7 +402,7 @@ public class DeadmanAI : AIBase
         }
     }
 
-    protected virtual void Idel2()
+    protected virtual void Idle()
     {
 
     }
@@ -448,12 +448,12 @@ public class DeadmanAI : AIBase
                 break;
 
             case deadmanState.spottingIdle:
-                IdelAnim();
+                IdleAnim();
 
                 break;
 
             case deadmanState.atkIdle:
-                IdelAnim();
+                IdleAnim();
                 break;
 
             case deadmanState.spottingMiss:
@@ -472,7 +472,7 @@ public class DeadmanAI : AIBase
 
 
 
-    private void IdelAnim()
+    private void IdleAnim()
     {
         anim.SetInteger("state", 0);
         SetSpeed(0);
