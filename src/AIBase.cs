@@ -508,11 +508,11 @@ public class AIBase : MonoBehaviour
             // damage always gets through. For example, dr 0.3 × -2 = -0.6 becomes -1.
             if (roleState == roleEnum.role && !isDot)
             {
-                float a = dr * _hp;
+                float reduced = dr * _hp;
 
-                if (a <= -1)
+                if (reduced <= -1)
                 {
-                    _hp =(int) a;
+                    _hp =(int) reduced;
                 }
                 else
                 {
@@ -526,28 +526,28 @@ public class AIBase : MonoBehaviour
             if (atkedEffct != 0)
             {
                 //伤害反馈
-                string method = "0";
+                string suffix = "0";
                 // atkedEffct picks the hit effect prefab name suffix. An unlisted nonzero value
                 // ends up with "atked0".
                 switch (atkedEffct)
                 {
                     case 1:
-                        method = "";
+                        suffix = "";
                         break;
                     case 2:
-                        method = "_h";
+                        suffix = "_h";
                         break;
                     case 3:
-                        method = "_b";
+                        suffix = "_b";
                         break;
                     case 4:
-                        method = "_d";
+                        suffix = "_d";
                         break;
                     case 5:
-                        method = "_l";
+                        suffix = "_l";
                         break;
                 }
-                MainGameProp.Inst.CreatEffect("atked" + method, body);
+                MainGameProp.Inst.CreatEffect("atked" + suffix, body);
             }
         }
 
@@ -605,9 +605,9 @@ public class AIBase : MonoBehaviour
                 {
                     if (UnityEngine.Random.Range(0, 100) <= 10)
                     {
-                        int num2 = (int)InteractionManager.Inst.follow.RoleDamageCalculation(39);
-                        InteractionManager.Inst.follow.MPControl(num2);
-                        UIGameProp.Inst.GetBufferEffect(roleEnum.role, InteractionManager.Inst.follow.vertexUI.Find("state"), "redroleuctionMp", num2, "reductionBlood");
+                        int mpGain = (int)InteractionManager.Inst.follow.RoleDamageCalculation(39);
+                        InteractionManager.Inst.follow.MPControl(mpGain);
+                        UIGameProp.Inst.GetBufferEffect(roleEnum.role, InteractionManager.Inst.follow.vertexUI.Find("state"), "redroleuctionMp", mpGain, "reductionBlood");
                     }
                 }
 
