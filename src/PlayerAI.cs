@@ -34,11 +34,11 @@ public class PlayerAI : AIBase
 
         exp = exp + _value;
 
-        int _temp = ExpCount(0);
+        int _levelUp = ExpCount(0);
         // ExpCount can leave a level change of zero even after experience is added, so the reward
         // effect and the upgrade panel appear only on a real level-up, and never while the hero is
         // dead.
-        if (_temp > 0 && hp > 0)                                      //判断是否等级提升，弹出最后升级奖励
+        if (_levelUp > 0 && hp > 0)                                      //判断是否等级提升，弹出最后升级奖励
         {
             GameProp.Inst.isUpdate = false;
             UIGameProp.Inst.isCouldPlay = true;
@@ -57,7 +57,7 @@ public class PlayerAI : AIBase
                 if (!GameProp.Inst.isMain)
                 {
                     UIManager.Show<UIGameUpgrade>();
-                    NotifierDispense.Notify(UIGameProp.UpgradeEvent.Name, new UIGameProp.UpgradeEvent(_temp));
+                    NotifierDispense.Notify(UIGameProp.UpgradeEvent.Name, new UIGameProp.UpgradeEvent(_levelUp));
                 }
             });
         }
@@ -719,43 +719,43 @@ public class PlayerAI : AIBase
     /// <summary>
     /// 更新契约一的内容，后来策划觉得加在此废案但仅改动此，2.21追加PD
     /// </summary>
-    /// <param name="i">buffer改后类型</param>
-    /// <param name="j">buffer所替代</param>
-    public void UpgradeDemonSkill2(string i, string j)
+    /// <param name="firstBuff">buffer改后类型</param>
+    /// <param name="secondBuff">buffer所替代</param>
+    public void UpgradeDemonSkill2(string firstBuff, string secondBuff)
     {
         // The two previous contract buffs are removed before the new ones are applied, so only two
         // are active at once.
         RemoveBuffer(demonContract[0]);
         RemoveBuffer(demonContract[1]);
 
-        int a = 0;
-        int b = 0;
+        int firstEventId = 0;
+        int secondEventId = 0;
         // Looks up the event IDs whose reward strings match, for the notification. A missing match
         // leaves 0.
         for (int k = 1; k <= SpecialEventReader.dataCount; k++)        //根据创立召唤返回字符串，便和buff创造时时统一，所以只能在这一套
         {
             SpecialEvent EventInfo = SpecialEventReader.Lookup(k);
             Debug.Log(EventInfo + ":" + k);
-            if(EventInfo.getaward == i)
+            if(EventInfo.getaward == firstBuff)
             {
-                a = EventInfo.ID;
+                firstEventId = EventInfo.ID;
             }
-            if(EventInfo.getaward == j)
+            if(EventInfo.getaward == secondBuff)
             {
-                b = EventInfo.ID;
+                secondEventId = EventInfo.ID;
             }
-            if(a!=0 && b!= 0)
+            if(firstEventId!=0 && secondEventId!= 0)
             {
                 break;
             }
         }
         // The strings must be exact Buffer enum names, or Enum.Parse throws.
-        demonContract[0] = (Buffer)System.Enum.Parse(typeof(Buffer), i);
-        demonContract[1] = (Buffer)System.Enum.Parse(typeof(Buffer), j);
+        demonContract[0] = (Buffer)System.Enum.Parse(typeof(Buffer), firstBuff);
+        demonContract[1] = (Buffer)System.Enum.Parse(typeof(Buffer), secondBuff);
         AddBuffComeRoleAI(demonContract[0], 0f);
         AddBuffComeRoleAI(demonContract[1], 0f);
         Debug.Log(demonContract[0]+":"+ demonContract[1]);
-        NotifierDispense.Notify(UIGameProp.SkillIdMessageEvent.Name, new UIGameProp.SkillIdMessageEvent(ClickTips.contract, 63, a, b));
+        NotifierDispense.Notify(UIGameProp.SkillIdMessageEvent.Name, new UIGameProp.SkillIdMessageEvent(ClickTips.contract, 63, firstEventId, secondEventId));
     }
 
     /// <summary>
@@ -985,13 +985,13 @@ public class PlayerAI : AIBase
         if (Time.time - renewMPTime > 1f)
         {
             renewMPTime = Time.time;
-            float temp = 0;
+            float holyMpReply = 0;
             if (bufferList.Contains(Buffer.holy) && hp == maxHp)   //满血时增加回蓝量
             {
-                temp = RoleDamageCalculation(48, true);
+                holyMpReply = RoleDamageCalculation(48, true);
             }
 
-            float _tempMpReply = mpReply + temp;
+            float _tempMpReply = mpReply + holyMpReply;
 
             MPControl(_tempMpReply);
         }
