@@ -682,11 +682,9 @@ public class PlayerAI : AIBase
     {
         // The amount is clamped so the attribute never falls below 1. For example, a start of 3
         // with a change of -5 returns -2, which leaves 1.
-        int nums;
         if (_startNum + _num < 1)
         {
-            nums = 1 - _startNum;
-            return nums;
+            return 1 - _startNum;
         }
         else
         {
@@ -835,7 +833,6 @@ public class PlayerAI : AIBase
         }
         else cycle.SetActive(true);
         cycle.transform.SetParent(InteractionManager.Inst.follow.Effect, false);
-        Vector3 _poi = InteractionManager.Inst.follow.body.position;
         cycle.transform.localPosition = new Vector3(0, 0.2f, 0);
         // The prefab's base size corresponds to a range of 5. For example, a range of 10 gives a
         // scale of 2.
