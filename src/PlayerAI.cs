@@ -143,7 +143,7 @@ public class PlayerAI : AIBase
         AddBuffComeRoleAI(Buffer.invincible, 0f);                 //添加复活无敌buff
         invincibleTime = Time.time;
         isRevive = true;
-        anim.SetInteger("state", 0);                             //动作切换为idle状态
+        anim.SetInteger("state", (int)PlayerAnimNumber.Idle);                             //动作切换为idle状态
     }
 
     /// <summary>
@@ -1159,7 +1159,7 @@ public class PlayerAI : AIBase
             skillCenter.SetActive(false);//默认不开，
             if (skillFun == 4)//持续瞬发
             {
-                anim.SetInteger("state", 0);//暂时用闲置动作
+                anim.SetInteger("state", (int)PlayerAnimNumber.Idle);//暂时用闲置动作
                 // Channelling sets rigidity. RigidityTimer releases it after 2 s if SkillHintEnd
                 // never arrives.
                 isRigidity = true;
