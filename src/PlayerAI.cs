@@ -317,12 +317,12 @@ public class PlayerAI : AIBase
         }
 
         int _pos = -1;
-        List<int> _indexInList = new List<int>(playerSkillDict.Keys);
-        for (int i = 0; i < _indexInList.Count; i++)
+        List<int> _skillID = new List<int>(playerSkillDict.Keys);
+        for (int i = 0; i < _skillID.Count; i++)
         {
-            if (playerSkillDict[_indexInList[i]].indexInList == idx)
+            if (playerSkillDict[_skillID[i]].indexInList == idx)
             {
-                _pos = playerSkillDict[_indexInList[i]].skillPos;
+                _pos = playerSkillDict[_skillID[i]].skillPos;
             }
         }
 
@@ -382,8 +382,7 @@ public class PlayerAI : AIBase
             {
                 _skillEnum = skillEnum.roleBasics;
             }
-            SkillBase _skillBasics = GameProp.Inst.AgainSkill(this, _skillEnum, _skill[i]);
-            skillList.Add(_skillBasics);
+            skillList.Add(GameProp.Inst.AgainSkill(this, _skillEnum, _skill[i]));
         }
     }
 
