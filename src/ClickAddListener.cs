@@ -5,11 +5,11 @@ public class ClickAddListener : MonoBehaviour {
     /// Toggles only the direct children; grandchildren keep their own active flag. Deactivating
     /// this object itself does not change.
     /// </summary>
-    public void OpenOrCloseChilren(bool _isOpen)
+    public void OpenOrCloseChildren(bool _isOpen)
     {
-        foreach (Transform da in transform)
+        foreach (Transform child in transform)
         {
-            da.gameObject.SetActive(_isOpen);
+            child.gameObject.SetActive(_isOpen);
         }
     }
 }
