@@ -35,12 +35,12 @@ public class UIGameUpgrade : UIBase
         for (int i = 0; i < 3; i++)
         {
             int _i = i;
-            addObj[_i].Find("add").GetComponent<Button>().onClick.AddListener(() => { UpgrdaeNumBtu(_i, true); });
-            addObj[_i].Find("minus").GetComponent<Button>().onClick.AddListener(() => { UpgrdaeNumBtu(_i, false); });
+            addObj[_i].Find("add").GetComponent<Button>().onClick.AddListener(() => { UpgradeNumBtu(_i, true); });
+            addObj[_i].Find("minus").GetComponent<Button>().onClick.AddListener(() => { UpgradeNumBtu(_i, false); });
         }
         transform.Find("ensureBtu").GetComponent<Button>().onClick.AddListener(Ensure);
     }
-    private void UpgrdaeNumBtu(int _id, bool _isAdd)
+    private void UpgradeNumBtu(int _id, bool _isAdd)
     {
         // This total adds points already committed in earlier level-ups
         // (UIGameProp.Inst.addNumList) to the ones pending on this screen.
@@ -74,9 +74,8 @@ public class UIGameUpgrade : UIBase
         else
         {
             _nowAllNum--;
-            int _n = _startNum - 1;
             addNumList[_id]--;
-            _text.text = "<color=#FCFF97>" + _n + "</color>";
+            _text.text = "<color=#FCFF97>" + (_startNum - 1) + "</color>";
         }
 
         transform.Find("num").GetComponent<Text>().text = "" + (addMax - _nowAllNum);
@@ -131,7 +130,7 @@ public class UIGameUpgrade : UIBase
         Text _witText = transform.Find("wit/explain").GetComponent<Text>();
         Text _agilityText = transform.Find("agility/explain").GetComponent<Text>();
 
-        string a = "、<color=#FF0000>提升攻击力</color>";
+        string atkStr = "、<color=#FF0000>提升攻击力</color>";
         string maxStr = "达到成长上限";
         int roleID = InteractionManager.Inst.follow.RoleID;
         switch (_i)
@@ -143,7 +142,7 @@ public class UIGameUpgrade : UIBase
                     _powerText.text = "提升生命值上限、伤害减免";
                     if (roleID == 1 || roleID == 2)
                     {
-                        _powerText.text += a;
+                        _powerText.text += atkStr;
                     }
                     IsOpenAdd(_powerTran, true);
                 }
@@ -160,7 +159,7 @@ public class UIGameUpgrade : UIBase
                     _witText.text = "提升魔法值上限、魔法恢复速度";
                     if (roleID == 4)
                     {
-                        _witText.text += a;
+                        _witText.text += atkStr;
                     }
                     IsOpenAdd(_witTran, true);
                 }
@@ -177,7 +176,7 @@ public class UIGameUpgrade : UIBase
                     _agilityText.text = "提升闪避率、技能冷却";
                     if (roleID == 3)
                     {
-                        _agilityText.text += a;
+                        _agilityText.text += atkStr;
                     }
                     IsOpenAdd(_agilityTran, true);
                 }
