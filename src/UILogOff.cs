@@ -21,9 +21,9 @@ public class UILogOff : UIBase
 
     private void OnCityChange(EventsNotify _event)
     {
-        if (_event is UIGameProp.UpdateMessageCityEvent roleLevelUp)
+        if (_event is UIGameProp.UpdateMessageCityEvent cityEvent)
         {
-            switch (roleLevelUp.state)
+            switch (cityEvent.state)
             {
                 //退出动画以及视角切换动画完成后关闭UI
                 case 9:

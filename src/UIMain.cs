@@ -16,7 +16,7 @@ public class UIMain : UIBase
     private bool isFristLogin;
     protected override void OnLoad()
     {
-        GetComponent<Button>("gameBtu/startGameBtu").onClick.AddListener(CilckStartGame);
+        GetComponent<Button>("gameBtu/startGameBtu").onClick.AddListener(ClickStartGame);
         GetComponent<Button>("gameBtu/talentUpgradeBtu").onClick.AddListener(ClickTalentUpgrade);
         GetComponent<Button>("gameBtu/godStrengthenBtu").onClick.AddListener(ClickGodStrengthen);     
         GetComponent<Button>("gameBtu/changeTab/Btu").onClick.AddListener(OnClickChangeTab);
@@ -63,17 +63,17 @@ public class UIMain : UIBase
         // MapTable is the selected stage, counted from 1.
         GetComponent<Image>("gameBtu/changeTab/Btu/map").sprite = Resources.Load("UI/Map/"+ ReadAndWriteFiles.Inst.MapTable, typeof(Sprite)) as Sprite;
         GetComponent<Text>("gameBtu/changeTab/award/Text").text = mapAward[ReadAndWriteFiles.Inst.MapTable-1];
-        var aweardBtu = transform.Find("gameBtu/changeTab/award/Text");
+        var awardTran = transform.Find("gameBtu/changeTab/award/Text");
         var awardText= GetComponent<Text>("gameBtu/changeTab/award/Text/Text");
         // A MapAward value of 0 means the stage reward has not been claimed.
         if (ReadAndWriteFiles.Inst.MapAward[ReadAndWriteFiles.Inst.MapTable - 1] ==0)
         {
-            OpenOrCloseAward(aweardBtu, true);
+            OpenOrCloseAward(awardTran, true);
             awardText.text = "通过奖励";
         }
         else
         {
-            OpenOrCloseAward(aweardBtu, false);
+            OpenOrCloseAward(awardTran, false);
             awardText.text = "已解锁";
         }
       
@@ -85,9 +85,9 @@ public class UIMain : UIBase
         var trans = transform.Find("ChangeTab/ground/" + (i + 1));
         // A negative value means the stage is locked; 0 to 99 is percent complete; 100 or more
         // means cleared.
-        var ki = ReadAndWriteFiles.Inst.MapUnlock[i];
+        var progress = ReadAndWriteFiles.Inst.MapUnlock[i];
         var explainText =trans.Find("explainT").GetComponent<Text>();
-        if (ki < 0)
+        if (progress < 0)
         {
             string str = "通过乱蓬蓬解锁";
             // Stage 2 uses the default unlock text; stages 3 and 4 have their own.
@@ -104,9 +104,9 @@ public class UIMain : UIBase
         }
         else
         {
-            if (ki < 100)
+            if (progress < 100)
             {
-                explainText.text = "完成度 "+ ki + "%";
+                explainText.text = "完成度 "+ progress + "%";
             }
             else
             {
@@ -135,7 +135,7 @@ public class UIMain : UIBase
         transform.Find("gameBtu/talentUpgradeBtu/Image").gameObject.SetActive(_isFrist);
         transform.Find("gameBtu/godStrengthenBtu/Image").gameObject.SetActive(_isFrist);
     }
-    private void CilckStartGame()
+    private void ClickStartGame()
     {
         // The first-login markers on the talent and strengthen buttons are cleared by the first
         // game start.
@@ -221,9 +221,9 @@ public class UIMain : UIBase
     }
     private void OnCityChange(EventsNotify _event)
     {
-        if (_event is UIGameProp.UpdateMessageCityEvent roleLevelUp)
+        if (_event is UIGameProp.UpdateMessageCityEvent cityEvent)
         {
-            switch (roleLevelUp.state)
+            switch (cityEvent.state)
             {
                 
                 // City event states: 0 refreshes the role, 1 shows the buttons again, 2 checks
@@ -236,7 +236,7 @@ public class UIMain : UIBase
                     break;
                 //解锁新天赋
                 case 2:
-                    ChecekTalent();
+                    CheckTalent();
                     break; 
                 case 3:
                     UpdateMapMessage();
@@ -245,7 +245,7 @@ public class UIMain : UIBase
                     {
                         UpdateMapUnlock(i);
                     }                  
-                    ChecekTalent();
+                    CheckTalent();
                     ShowRole();                   
                     break;
             }
@@ -281,13 +281,13 @@ public class UIMain : UIBase
         GetComponent<Text>("moneyBtu/Text").text = ReadAndWriteFiles.Inst.Gold + "";
         UpdateMapMessage();
        
-        ChecekTalent();
+        CheckTalent();
         MainGameProp.Inst.CreatAudio("1",0);
     }
-    void OnGameOrMap(bool _isGmae)
+    void OnGameOrMap(bool _isGame)
     {
-        transform.Find("gameBtu").gameObject.SetActive(_isGmae);
-        transform.Find("ChangeTab").gameObject.SetActive(!_isGmae);
+        transform.Find("gameBtu").gameObject.SetActive(_isGame);
+        transform.Find("ChangeTab").gameObject.SetActive(!_isGame);
     }
 
 
@@ -324,7 +324,7 @@ public class UIMain : UIBase
     }
 
     //检测天赋解锁
-    private void ChecekTalent()
+    private void CheckTalent()
     {
         // The upgrade marker turns on and the loop stops at the first talent with enough pieces
         // for its next level that is still below LvMax; otherwise the last talent decides.
