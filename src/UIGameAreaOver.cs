@@ -79,10 +79,10 @@ public class UIGameAreaOver : UIBase
             gold.Find("body/num").GetComponent<Text>().text = GameProp.Inst.AwardList[0] + "";
         }
 
-        Dictionary<string, int> talentReard = GameProp.Inst.AwardTalentPool;
+        Dictionary<string, int> talentReward = GameProp.Inst.AwardTalentPool;
         int talentNum = 0;//天赋数量
         //天赋显示一行4个
-        foreach (KeyValuePair<string, int> item in talentReard)//数量不要超过12个
+        foreach (KeyValuePair<string, int> item in talentReward)//数量不要超过12个
         {
             // Only twelve talent slots exist (named 0 to 11), so rewards past the twelfth are
             // dropped rather than looked up as missing children.
@@ -140,7 +140,7 @@ public class UIGameAreaOver : UIBase
         {
             // A loss with no gold and no talents has nothing to show, so the panel confirms itself
             // at once.
-            if (talentReard.Count == 0 && GameProp.Inst.AwardList[0] == 0)
+            if (talentReward.Count == 0 && GameProp.Inst.AwardList[0] == 0)
             {
                 AwardEnsure();
             }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class UIGamePause : UIBase
 {
-    GameObject retunrnBox;//退出确认
+    GameObject returnBox;//退出确认
 
     Toggle audioMusic;
     Toggle audioEffect;
@@ -30,7 +30,7 @@ public class UIGamePause : UIBase
         });
 
 
-        retunrnBox = transform.Find("returnBox").gameObject;
+        returnBox = transform.Find("returnBox").gameObject;
 
         //攻击模式设置
         int _i = 0;
@@ -131,7 +131,7 @@ public class UIGamePause : UIBase
     void ReturnBox(bool _isOpen)
     {
         MainGameProp.Inst.CreatAudio("2");
-        retunrnBox.SetActive(_isOpen);
+        returnBox.SetActive(_isOpen);
     }
 
     protected override void OnFixedUpdate()
@@ -150,7 +150,7 @@ public class UIGamePause : UIBase
         {
             child.GetComponent<Toggle>().SetIsOnWithoutNotify(child.GetSiblingIndex() == (int)ReadAndWriteFiles.Inst.AtkFunction);
         }
-        retunrnBox.SetActive(false);
+        returnBox.SetActive(false);
         // Pausing and isUpdate are reset in OnHide, so every way of closing this panel resumes the
         // game.
         GameProp.Inst.OnPaues(true);

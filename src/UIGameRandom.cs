@@ -15,7 +15,7 @@ public class UIGameRandom : UIBase
 {
     private RandomEvent _eventR;
     private AwardBox _eventB;
-    private bool[] isChooiseAll = new bool[3];
+    private bool[] isChooseAll = new bool[3];
     private bool isBox;
     private Button awardBtn;
     private Button continueBtn;
@@ -141,7 +141,7 @@ public class UIGameRandom : UIBase
                 {
                     // The box state is reset on every show, so each visit starts with three closed
                     // boxes and no box open.
-                    isChooiseAll = new bool[3];
+                    isChooseAll = new bool[3];
                     isBox = false;
                     OpenRandom(false);
                     OpenBoxEd(false);
@@ -317,7 +317,7 @@ public class UIGameRandom : UIBase
         MainGameProp.Inst.CreatAudio("56");
         // The click is ignored when this box is already open, or when a box was opened and no ad
         // has paid for another one yet.
-        if(isChooiseAll[_choice] || isBox)
+        if(isChooseAll[_choice] || isBox)
         {
             return;
         }
@@ -325,7 +325,7 @@ public class UIGameRandom : UIBase
         _eventB = GetBox();
         BoxAwardShow(_tran, false);
 
-        isChooiseAll[_choice] = true;
+        isChooseAll[_choice] = true;
         // A description such as "addMoney;50" uses the gold display. Any other "a;b" text sets b
         // on the main text and a on its child. A description with no ';' is shown as it is.
         string[] _allDescribe = _eventB.describe.Split(';');
@@ -384,18 +384,18 @@ public class UIGameRandom : UIBase
         }
         Debug.LogError("获得奖励"+_awardBox.describe);
         GameProp.Inst.GetAward(_awardBox.award);
-        int isOpenI = 0;
-        // The count runs before the caller sets isChooiseAll, so it does not include the box being
+        int openNum = 0;
+        // The count runs before the caller sets isChooseAll, so it does not include the box being
         // opened. The ad button therefore stays up while fewer than two boxes were open before
         // this one, which allows at most three opens.
-        foreach (var _isOpen in isChooiseAll)
+        foreach (var _isOpen in isChooseAll)
         {
             if(_isOpen)
             {
-                isOpenI++;
+                openNum++;
             }
         }
-        ShowAwardBtn(isOpenI);
+        ShowAwardBtn(openNum);
         return _awardBox;
     }
     
@@ -447,9 +447,9 @@ public class UIGameRandom : UIBase
         GameProp.Inst.isUpdate = true;
         GameProp.Inst.OnPaues(false);
         InteractionManager.Inst.ControlRoleAnim(0, false);
-        foreach (GameObject traIn in showRawObj)
+        foreach (GameObject obj in showRawObj)
         {
-            traIn.gameObject.SetActive(false);
+            obj.gameObject.SetActive(false);
         }
         showRawObj.Clear();
         // Passing 0 puts the continue and ad buttons back in their default layout for the next

@@ -71,23 +71,23 @@ public class UISkillChoose : UIBase
         {
             int pos = i + 1;
             int skillID = InteractionManager.Inst.follow.GetId(pos);
-            string skillIcon = "0";
+            string iconName = "0";
             if (skillID != -1)
             {
                 skillSetPos.transform.GetChild(i).Find("effect").gameObject.SetActive(false);
-                skillIcon = RoleSkillReader.Lookup(skillID).icon;
+                iconName = RoleSkillReader.Lookup(skillID).icon;
             }
             else if (i >= ReadAndWriteFiles.Inst.DowerList[0] + 2)
             {
                 skillSetPos.transform.GetChild(i).Find("effect").gameObject.SetActive(false);
-                skillIcon = "-1";
+                iconName = "-1";
             }
             else
             {
                 skillSetPos.transform.GetChild(i).Find("effect").gameObject.SetActive(true);
             }
             skillSetPos.transform.GetChild(i).Find("Icon").GetComponent<Image>().sprite =
-                Resources.Load("UI/SkillIcon/" + skillIcon, typeof(Sprite)) as Sprite;
+                Resources.Load("UI/SkillIcon/" + iconName, typeof(Sprite)) as Sprite;
         }
     }
     /// <summary>

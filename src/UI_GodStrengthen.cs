@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class UI_GodStrengthen : UIBase
 {
-    GameObject city;
+    GameObject singleRaw;
 
     public override UILayer Layer
     {
@@ -27,15 +27,15 @@ public class UI_GodStrengthen : UIBase
     }
     void RefreshUI()
     {
-        List<int> goodsLevel = ReadAndWriteFiles.Inst.GodLevel;
+        List<int> godLevel = ReadAndWriteFiles.Inst.GodLevel;
         int i = 0;
 
         foreach (Transform child in transform.Find("Gods/ground"))
         {
             // Row i reads table ID i*50 + level, for example statue 1 at level 7 is ID 57; the row
             // order under Gods/ground must match GodLevel.
-            GodStatue gods = GodStatueReader.Lookup(i*50 + goodsLevel[i]);
-            ChangeSingle(gods, child, goodsLevel[i]);
+            GodStatue gods = GodStatueReader.Lookup(i*50 + godLevel[i]);
+            ChangeSingle(gods, child, godLevel[i]);
             int n = i;
             child.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
             child.Find("Button").GetComponent<Button>().onClick.AddListener(() => {
@@ -93,19 +93,19 @@ public class UI_GodStrengthen : UIBase
     }
     void OnClickCost(int i)
     {
-        List<int> goodsLevel = ReadAndWriteFiles.Inst.GodLevel;
-        if (goodsLevel[i] >= 50)
+        List<int> godLevel = ReadAndWriteFiles.Inst.GodLevel;
+        if (godLevel[i] >= 50)
         {
             UIGameProp.Inst.HintTextMessage("已达到最大等级");
             MainGameProp.Inst.CreatAudio("6", 1);
             return;
         }
-        GodStatue gods = GodStatueReader.Lookup(i *50+ goodsLevel[i]);
+        GodStatue gods = GodStatueReader.Lookup(i *50+ godLevel[i]);
         if (ReadAndWriteFiles.Inst.SetGold(-(int)gods.LvCost))
         {
             // The row is refreshed with the next level's table entry, so Find relies on the child
             // names being 0, 1 and 2.
-            int level = goodsLevel[i] + 1;
+            int level = godLevel[i] + 1;
             ReadAndWriteFiles.Inst.SetGodsLevel(level, i);
             gods = GodStatueReader.Lookup(level + i * 50);
             ChangeSingle(gods, transform.Find("Gods/ground/" + i), level);
@@ -141,9 +141,9 @@ public class UI_GodStrengthen : UIBase
     }
     protected override void OnShow(object[] paramObjects)
     {
-        city = GameObject.Find("SingleRaw");
+        singleRaw = GameObject.Find("SingleRaw");
         // Hides the hero previews while the statue camera view is up; OnHide turns them back on.
-        city.SetActive(false);
+        singleRaw.SetActive(false);
         GetComponent<Text>("moneyBtu/Text").text = "" + ReadAndWriteFiles.Inst.Gold;
         Transform godTran = Main.SceneManager.city.transform.Find("Gods").transform;
         godTran.transform.Find("body").gameObject.SetActive(true);
@@ -155,7 +155,7 @@ public class UI_GodStrengthen : UIBase
 
     protected override void OnHide()
     {
-        city.SetActive(true);
+        singleRaw.SetActive(true);
         Main.SceneManager.city.transform.Find("Gods/body").gameObject.SetActive(false);
         NotifierDispense.Notify(UIGameProp.UpdateMessageCityEvent.Name, new UIGameProp.UpdateMessageCityEvent(1));
     }
