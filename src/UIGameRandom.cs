@@ -446,7 +446,7 @@ public class UIGameRandom : UIBase
         ShowMoney(false);
         GameProp.Inst.isUpdate = true;
         GameProp.Inst.OnPaues(false);
-        InteractionManager.Inst.ControlRoleAnim(0, false);
+        InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Idle, false);
         foreach (GameObject obj in showRawObj)
         {
             obj.gameObject.SetActive(false);
