@@ -22,8 +22,7 @@ public class UIGuide : UIBase
 
         // This sequence only waits and has no callback, so isStart becomes true right away and the
         // start button is usable at once.
-        var _duration = DOTween.Sequence();
-        _duration.AppendInterval(0.3f);
+        DOTween.Sequence().AppendInterval(0.3f);
         isStart = true;
     }
     private void CloseGameStart()
