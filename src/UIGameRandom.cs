@@ -372,11 +372,11 @@ public class UIGameRandom : UIBase
         }
 
         float _random = UnityEngine.Random.Range(0f,maxRange);
-        float _float = 0;
+        float _weightSum = 0;
         for (int j = 1; j <= AwardBoxReader.dataCount; j++)
         {
-            _float += AwardBoxReader.Lookup(j).ran;
-            if (_random<_float)
+            _weightSum += AwardBoxReader.Lookup(j).ran;
+            if (_random<_weightSum)
             {
                 _awardBox =AwardBoxReader.Lookup(j);
                 break;
@@ -485,36 +485,36 @@ public class UIGameRandom : UIBase
         // weight reaches its roll, and the running sum resets after a pick, so the next group
         // starts from zero.
         float[] _random = {UnityEngine.Random.Range(0f, maxDescribeGoods[0]), UnityEngine.Random.Range(0f, maxDescribeGoods[1]), UnityEngine.Random.Range(0f, maxDescribeGoods[2])};
-        float _float = 0;
+        float _weightSum = 0;
         for (int j = 1; j <= GoodsReader.dataCount; j++)
         {
             Goods goods = GoodsReader.Lookup(j);
             if (goods.option == 1 && describesGoods[0] == 0)
             {
-                _float += goods.ran;
-                if (_float >= _random[0])
+                _weightSum += goods.ran;
+                if (_weightSum >= _random[0])
                 {
                     describesGoods[0] = j;
                     Debug.LogError(j);
-                    _float = 0;
+                    _weightSum = 0;
                 }
             }
             else if (goods.option == 2 && describesGoods[1] == 0)
             {
-                _float += goods.ran;
-                if (_float >= _random[1])
+                _weightSum += goods.ran;
+                if (_weightSum >= _random[1])
                 {
                     describesGoods[1] = j;
-                    _float = 0;
+                    _weightSum = 0;
                 }
             }
             else if (goods.option == 3 && describesGoods[2] == 0)
             {
-                _float += goods.ran;
-                if (_float >= _random[2])
+                _weightSum += goods.ran;
+                if (_weightSum >= _random[2])
                 {
                     describesGoods[2] = j;
-                    _float = 0;
+                    _weightSum = 0;
                 }
             }
         }
