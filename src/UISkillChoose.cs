@@ -154,7 +154,7 @@ public class UISkillChoose : UIBase
             int newIndex = 0;
             do
             {
-                int valueTemp = Random.Range(0, randomTotal);
+                int randomValue = Random.Range(0, randomTotal);
                 isExist1 = false;//已存在相同的随机技能
                 isExist2 = false;//随机的技能全为被动技能
                 isLevel = false;//技能超过等级
@@ -166,8 +166,8 @@ public class UISkillChoose : UIBase
                 for (int j = 0; j < skillpool.Count; j++)
                 {
                     newIndex = skillpool[j];
-                    valueTemp -= RoleSkillReader.Lookup(skillpool[j]).random;
-                    if (valueTemp < 0)
+                    randomValue -= RoleSkillReader.Lookup(skillpool[j]).random;
+                    if (randomValue < 0)
                     {
                         //获得的技能和上两个都是被动技能（池中有主动技能时才重抽）
                         if (i == 3
