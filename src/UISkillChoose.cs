@@ -71,23 +71,23 @@ public class UISkillChoose : UIBase
         {
             int pos = i + 1;
             int skillID = InteractionManager.Inst.follow.GetId(pos);
-            string skillIcon = "0";
+            string iconName = "0";
             if (skillID != -1)
             {
                 skillSetPos.transform.GetChild(i).Find("effect").gameObject.SetActive(false);
-                skillIcon = RoleSkillReader.Lookup(skillID).icon;
+                iconName = RoleSkillReader.Lookup(skillID).icon;
             }
             else if (i >= ReadAndWriteFiles.Inst.DowerList[0] + 2)
             {
                 skillSetPos.transform.GetChild(i).Find("effect").gameObject.SetActive(false);
-                skillIcon = "-1";
+                iconName = "-1";
             }
             else
             {
                 skillSetPos.transform.GetChild(i).Find("effect").gameObject.SetActive(true);
             }
             skillSetPos.transform.GetChild(i).Find("Icon").GetComponent<Image>().sprite =
-                Resources.Load("UI/SkillIcon/" + skillIcon, typeof(Sprite)) as Sprite;
+                Resources.Load("UI/SkillIcon/" + iconName, typeof(Sprite)) as Sprite;
         }
     }
     /// <summary>
@@ -154,7 +154,7 @@ public class UISkillChoose : UIBase
             int newIndex = 0;
             do
             {
-                int valueTemp = Random.Range(0, randomTotal);
+                int randomValue = Random.Range(0, randomTotal);
                 isExist1 = false;//已存在相同的随机技能
                 isExist2 = false;//随机的技能全为被动技能
                 isLevel = false;//技能超过等级
@@ -166,8 +166,8 @@ public class UISkillChoose : UIBase
                 for (int j = 0; j < skillpool.Count; j++)
                 {
                     newIndex = skillpool[j];
-                    valueTemp -= RoleSkillReader.Lookup(skillpool[j]).random;
-                    if (valueTemp < 0)
+                    randomValue -= RoleSkillReader.Lookup(skillpool[j]).random;
+                    if (randomValue < 0)
                     {
                         //获得的技能和上两个都是被动技能（池中有主动技能时才重抽）
                         if (i == 3
