@@ -42,11 +42,11 @@ public class CloseSkill : StateMachineBehaviour
                 // in the finished skill pose.
                 if (InteractionManager.Inst.isMove)
                 {
-                    InteractionManager.Inst.ControlRoleAnim(11, false);
+                    InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Run, false);
                 }
                 else
                 {
-                    InteractionManager.Inst.ControlRoleAnim(0, false);
+                    InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Idle, false);
                 }
                 
             }
