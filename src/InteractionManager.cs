@@ -36,13 +36,12 @@ public class InteractionManager {
         GameObject obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Role.ToString(), RoleReader.Lookup(_roleID).demoID);
         PlayerAI ai = obj.AddComponent<PlayerAI>();
 
-        AIBase aibase = ai;
         // The first player, or a new one made after the current hero has died, becomes the hero
         // that input, targeting and hints act on.
         if(follow == null || follow.HP <= 0) {
-            follow = ai as PlayerAI;
+            follow = ai;
         }
-        CreatAI(obj, _bornPos, _willVeer, aibase, _roleState, _roleID);
+        CreatAI(obj, _bornPos, _willVeer, ai, _roleState, _roleID);
 
         return ai;
     }
@@ -62,8 +61,7 @@ public class InteractionManager {
 
         ClonedAI ai = obj.AddComponent<ClonedAI>();
         ai.LifeTiem(_lifeTime);
-        AIBase aibase = ai;
-        CreatAI(obj, follow.body.position, 0, aibase, roleEnum.summon, ids);
+        CreatAI(obj, follow.body.position, 0, ai, roleEnum.summon, ids);
         return ai;
     }
     /// <summary>
@@ -81,8 +79,7 @@ public class InteractionManager {
         // old pooled position.
         obj.SetActive(false);
         DeadmanAI deadmanAI = GameProp.Inst.AgainDeadmanAI(_roleID, obj);
-        AIBase aibase = deadmanAI;
-        CreatAI(obj, _bornPos, _willVeer, aibase, _roleState, _roleID);
+        CreatAI(obj, _bornPos, _willVeer, deadmanAI, _roleState, _roleID);
 
         return deadmanAI;
     }
