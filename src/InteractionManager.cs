@@ -53,15 +53,15 @@ public class InteractionManager {
     public ClonedAI CreatClonedr(float _lifeTime) {
         // Clones always copy the currently saved role ID, not the hero's ID, and spawn at the
         // hero's body position facing yaw 0.
-        int ids = ReadAndWriteFiles.Inst.RoleID;
-        GameObject obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Role.ToString(), RoleReader.Lookup(ids).demoID);
+        int roleID = ReadAndWriteFiles.Inst.RoleID;
+        GameObject obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Role.ToString(), RoleReader.Lookup(roleID).demoID);
         // The collider tag is changed before AddComponent so the clone can be told apart from the
         // hero on hit.
         obj.transform.Find("collider").tag = "clone";
 
         ClonedAI ai = obj.AddComponent<ClonedAI>();
         ai.LifeTiem(_lifeTime);
-        CreatAI(obj, follow.body.position, 0, ai, roleEnum.summon, ids);
+        CreatAI(obj, follow.body.position, 0, ai, roleEnum.summon, roleID);
         return ai;
     }
     /// <summary>
@@ -548,11 +548,11 @@ public class InteractionManager {
         // blocked by a collision.
         if(!follow.isSpotting || follow.targetAI == null || follow.Col.isCol) { return skillStateEnum.breakSkill; }
 
-        float rangg = _skill.range;
+        float range = _skill.range;
         GeneralAttack generalSkill = _skill as GeneralAttack;
         // Basic attacks use their own AtkRange instead of the skill's range.
-        if(generalSkill != null) { rangg = generalSkill.AtkRange; }
-        if (Vector3.Distance(follow.targetAI.body.position, follow.transform.position) < rangg) {
+        if(generalSkill != null) { range = generalSkill.AtkRange; }
+        if (Vector3.Distance(follow.targetAI.body.position, follow.transform.position) < range) {
             return skillStateEnum.conjure;
         } else {
             // Out of range the hero keeps walking toward the target each tick until it is in
@@ -590,7 +590,7 @@ public class InteractionManager {
     {
         return follow.SkillHintOpen(_skillPos);
     }
-    public Vector2 skillDistace = Vector2.zero;
+    public Vector2 skillDistance = Vector2.zero;
     public float skillFx;
     /// <summary>
     /// 技能预备中。
@@ -601,7 +601,7 @@ public class InteractionManager {
     public void ControlRoleSkill(Vector2 _distanceVe, float _fx, bool _isStartSkill = true)
     {
         // The last aim input is kept so other code can read the current hint direction.
-        skillDistace = _distanceVe;
+        skillDistance = _distanceVe;
         skillFx = _fx;
         follow.SkillHintMove(_distanceVe, _fx, _isStartSkill);
 
