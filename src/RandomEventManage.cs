@@ -51,11 +51,11 @@ public class RandomEventManage
         }
 
         float _random = Random.Range(0f, _max);
-        float _float = 0;
+        float _sum = 0;
         foreach (RandomEvent item in _events)
         {
-            _float += item.ran;
-            if (_random < _float)
+            _sum += item.ran;
+            if (_random < _sum)
             {
                 showVe3 = MapManager.Inst.mapCreat.GetPoint(Random.Range(0, 4));
                 AddObj(item.demoID, showVe3, RandomType.randomEvent, item);
