@@ -36,13 +36,12 @@ public class InteractionManager {
         GameObject obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Role.ToString(), RoleReader.Lookup(_roleID).demoID);
         PlayerAI ai = obj.AddComponent<PlayerAI>();
 
-        AIBase aibase = ai;
         // The first player, or a new one made after the current hero has died, becomes the hero
         // that input, targeting and hints act on.
         if(follow == null || follow.HP <= 0) {
-            follow = ai as PlayerAI;
+            follow = ai;
         }
-        CreatAI(obj, _bornPos, _willVeer, aibase, _roleState, _roleID);
+        CreatAI(obj, _bornPos, _willVeer, ai, _roleState, _roleID);
 
         return ai;
     }
@@ -54,16 +53,15 @@ public class InteractionManager {
     public ClonedAI CreatClonedr(float _lifeTime) {
         // Clones always copy the currently saved role ID, not the hero's ID, and spawn at the
         // hero's body position facing yaw 0.
-        int ids = ReadAndWriteFiles.Inst.RoleID;
-        GameObject obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Role.ToString(), RoleReader.Lookup(ids).demoID);
+        int roleID = ReadAndWriteFiles.Inst.RoleID;
+        GameObject obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Role.ToString(), RoleReader.Lookup(roleID).demoID);
         // The collider tag is changed before AddComponent so the clone can be told apart from the
         // hero on hit.
         obj.transform.Find("collider").tag = "clone";
 
         ClonedAI ai = obj.AddComponent<ClonedAI>();
         ai.LifeTiem(_lifeTime);
-        AIBase aibase = ai;
-        CreatAI(obj, follow.body.position, 0, aibase, roleEnum.summon, ids);
+        CreatAI(obj, follow.body.position, 0, ai, roleEnum.summon, roleID);
         return ai;
     }
     /// <summary>
@@ -81,8 +79,7 @@ public class InteractionManager {
         // old pooled position.
         obj.SetActive(false);
         DeadmanAI deadmanAI = GameProp.Inst.AgainDeadmanAI(_roleID, obj);
-        AIBase aibase = deadmanAI;
-        CreatAI(obj, _bornPos, _willVeer, aibase, _roleState, _roleID);
+        CreatAI(obj, _bornPos, _willVeer, deadmanAI, _roleState, _roleID);
 
         return deadmanAI;
     }
@@ -551,11 +548,11 @@ public class InteractionManager {
         // blocked by a collision.
         if(!follow.isSpotting || follow.targetAI == null || follow.Col.isCol) { return skillStateEnum.breakSkill; }
 
-        float rangg = _skill.range;
+        float range = _skill.range;
         GeneralAttack generalSkill = _skill as GeneralAttack;
         // Basic attacks use their own AtkRange instead of the skill's range.
-        if(generalSkill != null) { rangg = generalSkill.AtkRange; }
-        if (Vector3.Distance(follow.targetAI.body.position, follow.transform.position) < rangg) {
+        if(generalSkill != null) { range = generalSkill.AtkRange; }
+        if (Vector3.Distance(follow.targetAI.body.position, follow.transform.position) < range) {
             return skillStateEnum.conjure;
         } else {
             // Out of range the hero keeps walking toward the target each tick until it is in
@@ -593,7 +590,7 @@ public class InteractionManager {
     {
         return follow.SkillHintOpen(_skillPos);
     }
-    public Vector2 skillDistace = Vector2.zero;
+    public Vector2 skillDistance = Vector2.zero;
     public float skillFx;
     /// <summary>
     /// 技能预备中。
@@ -604,7 +601,7 @@ public class InteractionManager {
     public void ControlRoleSkill(Vector2 _distanceVe, float _fx, bool _isStartSkill = true)
     {
         // The last aim input is kept so other code can read the current hint direction.
-        skillDistace = _distanceVe;
+        skillDistance = _distanceVe;
         skillFx = _fx;
         follow.SkillHintMove(_distanceVe, _fx, _isStartSkill);
 
