@@ -96,11 +96,11 @@ public class BombHoax : SkillPlayerBase
             myAI.isRigidity = false;
             if (InteractionManager.Inst.isMove)
             {
-                InteractionManager.Inst.ControlRoleAnim(11, false);
+                InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Run, false);
             }
             else
             {
-                InteractionManager.Inst.ControlRoleAnim(0, false);
+                InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Idle, false);
             }
         }
         if (!isTake && !myAI.isRigidity)
