@@ -121,12 +121,12 @@ public class BeeVenom : SkillPlayerBase
                             GameObject obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Effect.ToString(), "fengdu");
                             obj.transform.SetParent(_item.transform.Find("effect"), false);
                             obj.transform.localPosition = Vector3.zero;
-                            GameObject objj = MainGameProp.Inst.CreatEffect("shedu", _item.body.Find("effect"), 0);
+                            GameObject sheduObj = MainGameProp.Inst.CreatEffect("shedu", _item.body.Find("effect"), 0);
                             // The shedu effect is placed 1 unit above the body position.
-                            objj.transform.position = _item.body.position + new Vector3(0, 1, 0);
+                            sheduObj.transform.position = _item.body.position + new Vector3(0, 1, 0);
 
-                            Snake sss = new Snake(Time.time, obj);
-                            sv._targets.Add(_item, sss);
+                            Snake snake = new Snake(Time.time, obj);
+                            sv._targets.Add(_item, snake);
                         }
                     }
 
@@ -163,9 +163,8 @@ public class BeeVenom : SkillPlayerBase
         base.OnDamageCalculation(0);
         
         // The damage goes to the target fixed when the charge ended, the one checked for poison.
-        AIBase target = _target;
         float atk = DamageCalculate(skill);
-        target.HPControl((int)-atk,false,false, skill.releseEffect);
+        _target.HPControl((int)-atk,false,false, skill.releseEffect);
     }
 
     protected override bool OnConsumptionCalculation()
