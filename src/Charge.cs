@@ -155,18 +155,18 @@ public class Charge : SkillPlayerBase
         List<AIBase> _Targets = InteractionManager.Inst.GetAtkAIs(2);
         foreach (var item in _Targets)
         {
-            bool b = false;
+            bool alreadyHit = false;
             foreach (var i in Pre_targets)
             {
                 // Enemies are matched by reference, so two standing on one spot are both hit.
                 if (i == item)
                 {
-                    b = true;
+                    alreadyHit = true;
                     break;
                 }
             }
 
-            if (!b)
+            if (!alreadyHit)
             {
                 base.OnDamageCalculation(0);
                 float atk = DamageCalculate(skill);

@@ -120,9 +120,9 @@ public class CriticalStrike : SkillPlayerBase
         base.OnDamageCalculation(0);
         // Damage is twice `DamageCalculate`, scaled by the follow's HP over its MaxHp, so the hit
         // weakens as the follow loses health. The minus sign makes it a loss for `HPControl`.
-        int p = -(int)(DamageCalculate(skill,true)*2f* (InteractionManager.Inst.follow.HP /
+        int hpChange = -(int)(DamageCalculate(skill,true)*2f* (InteractionManager.Inst.follow.HP /
             InteractionManager.Inst.follow.MaxHp));
-        _target.HPControl(p, false, false, skill.releseEffect);
+        _target.HPControl(hpChange, false, false, skill.releseEffect);
     }
 
     protected override bool OnConsumptionCalculation()

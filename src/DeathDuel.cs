@@ -100,8 +100,8 @@ public class DeathDuel : SkillPlayerBase
         }
         else if (Time.time - startTime >= plan + 6f + changeTime * 0.5f)
         {
-            float e = 2.6f + (changeTime % 2 == 0 ? 20 : 0);
-            buffObj.GetComponentInChildren<Renderer>().material.SetFloat("_RimWidth", e);
+            float rimWidth = 2.6f + (changeTime % 2 == 0 ? 20 : 0);
+            buffObj.GetComponentInChildren<Renderer>().material.SetFloat("_RimWidth", rimWidth);
             changeTime++;
         }
     }
