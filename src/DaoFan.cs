@@ -55,14 +55,13 @@ public class DaoFan : SkillPlayerBase
     {
         base.OnDamageCalculation(0);
         // This hits every AI that `GetAtkAIs` returns within 5 units. An empty list deals nothing.
-        List<AIBase> lis = InteractionManager.Inst.GetAtkAIs(5f);
-        foreach (var aI in lis)
+        List<AIBase> targets = InteractionManager.Inst.GetAtkAIs(5f);
+        foreach (var aI in targets)
         {
             // Damage is recalculated for each target, so any randomness in `DamageCalculate`
             // differs per enemy.
             float value = DamageCalculate(skill);
-            int p = -(int)value;
-            aI.HPControl(p, false, false, skill.releseEffect);
+            aI.HPControl(-(int)value, false, false, skill.releseEffect);
         }
     }
 

@@ -125,21 +125,20 @@ public class DragonTeeth : SkillPlayerBase
 
         // Each pass alternates between the cones of 75 degrees in front and behind, both within
         // 5 units.
-        List<AIBase> lis =
+        List<AIBase> targets =
             isTeeth ? InteractionManager.Inst.GetAtkAIs(5f, 75, "") : InteractionManager.Inst.GetAtkAIs(5f, 105, "");
         // This is flipped after choosing the list, so `Dir` reports the side of the next pass, not
         // the current one.
         isTeeth = !isTeeth;
         UIGameProp.Inst.UpdateMessage(4);
 
-        foreach (var aI in lis)
+        foreach (var aI in targets)
         {
             // Null entries in the list are skipped.
             if (aI != null)
             {
                 float value = DamageCalculate(skill);
-                int p = -(int)value;
-                aI.HPControl(p, false, false, skill.releseEffect);
+                aI.HPControl(-(int)value, false, false, skill.releseEffect);
                 // Each hit pushes the target 2 units backwards along its own facing, not away from
                 // the caster.
                 aI.body.position -= aI.body.forward * 2;
