@@ -7,14 +7,14 @@ using UnityEngine;
 public class DragonTeeth : SkillPlayerBase
 {
     private RoleSkill skill;
-    private bool isTeeth;
-    public bool Dir => isTeeth;
+    private bool isFront;
+    public bool Dir => isFront;
 
     protected override void OnSkillStartPlayer(RoleSkill _skill)
     {
         skill = _skill;
         // Every cast starts on the 75 side.
-        isTeeth = true;
+        isFront = true;
     }
 
     protected override void OnUpdate()
@@ -71,7 +71,7 @@ public class DragonTeeth : SkillPlayerBase
             var obj = MainGameProp.Inst.CreatEffect("longya", myAI.body, 2f);
             // The effect faces forward or is turned 180° to match the side that the next damage
             // pass uses.
-            obj.transform.localEulerAngles = new Vector3(0, isTeeth ? 0 : 180, 0);
+            obj.transform.localEulerAngles = new Vector3(0, isFront ? 0 : 180, 0);
             skillState = skillStateEnum.takeEffect;
         }
     }
@@ -126,10 +126,10 @@ public class DragonTeeth : SkillPlayerBase
         // Each pass alternates between the cones of 75 degrees in front and behind, both within
         // 5 units.
         List<AIBase> targets =
-            isTeeth ? InteractionManager.Inst.GetAtkAIs(5f, 75, "") : InteractionManager.Inst.GetAtkAIs(5f, 105, "");
+            isFront ? InteractionManager.Inst.GetAtkAIs(5f, 75, "") : InteractionManager.Inst.GetAtkAIs(5f, 105, "");
         // This is flipped after choosing the list, so `Dir` reports the side of the next pass, not
         // the current one.
-        isTeeth = !isTeeth;
+        isFront = !isFront;
         UIGameProp.Inst.UpdateMessage(4);
 
         foreach (var aI in targets)
