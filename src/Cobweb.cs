@@ -141,16 +141,13 @@ public class Cobweb : SkillDeadmanBase
 
                 if (Time.time - butter2.startTime > 5f)
                 {
-                    GameObject butter = butter2.obj;
-                    ObjectPool.GetInstance().RecycleObj(butter);
+                    ObjectPool.GetInstance().RecycleObj(butter2.obj);
                     butterList.Remove(butter2);
                     continue;
 
                 }
 
-                GameObject butterObj = butter2.obj;
-
-                if (Vector3.Distance(playerTra, butterObj.transform.position) < skill.ReleseRange)
+                if (Vector3.Distance(playerTra, butter2.obj.transform.position) < skill.ReleseRange)
                 {
                     isSting = true;
                 }
@@ -236,9 +233,7 @@ public class Cobweb : SkillDeadmanBase
 
             Butter2 butter2 = butterList[i];
 
-            GameObject butter = butter2.obj;
-
-            ObjectPool.GetInstance().RecycleObj(butter);
+            ObjectPool.GetInstance().RecycleObj(butter2.obj);
 
             butterList.Remove(butter2);
 

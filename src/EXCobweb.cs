@@ -161,16 +161,13 @@ public class EXCobweb : SkillDeadmanBase
 
                 if (Time.time - butter2.startTime > 5f)
                 {
-                    GameObject butter = butter2.obj;
-                    ObjectPool.GetInstance().RecycleObj(butter);
+                    ObjectPool.GetInstance().RecycleObj(butter2.obj);
                     butterList.Remove(butter2);
                     continue;
 
                 }
 
-                GameObject butterObj = butter2.obj;
-
-                if (Vector3.Distance(playerTra, butterObj.transform.position) < skill.ReleseRange)
+                if (Vector3.Distance(playerTra, butter2.obj.transform.position) < skill.ReleseRange)
                 {
                     isSting = true;
                 }
@@ -248,8 +245,7 @@ public class EXCobweb : SkillDeadmanBase
         for (int i = butterList.Count - 1; i >= 0; i--)
         {
             Butter2 butter2 = butterList[i];
-            GameObject butter = butter2.obj;
-            ObjectPool.GetInstance().RecycleObj(butter);
+            ObjectPool.GetInstance().RecycleObj(butter2.obj);
             butterList.Remove(butter2);
         }
 
