@@ -30,9 +30,9 @@ public class EXVenom : SkillDeadmanBase
         skillState = skillStateEnum.takeEffect;
 
         // Turns on the trail effect and pins it to the boss for as long as the passive lasts.
-        Transform tranT = myAI.Effect.Find("tuowei");
-        tranT.localPosition = Vector3.zero;
-        tranT.gameObject.SetActive(true);
+        Transform trail = myAI.Effect.Find("tuowei");
+        trail.localPosition = Vector3.zero;
+        trail.gameObject.SetActive(true);
     }
 
 
@@ -54,13 +54,13 @@ public class EXVenom : SkillDeadmanBase
         // the last one; e.g. range 6 gives pieces at least 2 units apart.
         if (skillObj.Count == 0 || Vector3.Distance(myAI.body.position, skillObj[skillObj.Count - 1].transform.position) > range / 3)
         {
-            GameObject ag = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "passive");
-            skillObj.Add(ag);
+            GameObject piece = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "passive");
+            skillObj.Add(piece);
 
             Vector3 ve3 = myAI.body.position;
 
             // Pieces are placed at a fixed height of 1, and startVec3 tracks the newest one.
-            ag.transform.position = startVec3 = new Vector3(ve3.x, 1, ve3.z);
+            piece.transform.position = startVec3 = new Vector3(ve3.x, 1, ve3.z);
             skillObjTimes.Add(Time.time);
         }
 
@@ -99,23 +99,21 @@ public class EXVenom : SkillDeadmanBase
         // The boss keeps chasing the player's current position every frame.
         myAI.AIMove(player.transform.position);
 
-        bool isTrue = false;
+        bool isNear = false;
 
         for (int i = skillObj.Count - 1; i >= 0; i--)
         {
-            GameObject gameObject = skillObj[i];
-
             // Any piece within 3 units poisons the player, whatever the skill range.
-            if(Vector3.Distance(player.transform.position, gameObject.transform.position)<3)
+            if(Vector3.Distance(player.transform.position, skillObj[i].transform.position)<3)
             {
-                isTrue = true;
+                isNear = true;
                 break;
             }
 
         }
 
         // isJet keeps venomWater added once on entry and removed once on exit.
-        if (isTrue)
+        if (isNear)
         {
             if (!isJet)
             {
