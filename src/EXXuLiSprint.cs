@@ -102,15 +102,13 @@ public class EXXuLiSprint : SkillDeadmanBase
             GetBalls();
         }
 
-        PlayerAI followTrans = InteractionManager.Inst.follow;
+        PlayerAI followPlayer = InteractionManager.Inst.follow;
 
-        if(followTrans == null)
+        if(followPlayer == null)
         {
             SkillBreak();
             return;
         }
-
-        Vector3 followPosition = InteractionManager.Inst.follow.transform.position;
 
         // The dash ends after the wind-up plus the skill duration, even if the monster never
         // reached the player.
@@ -119,12 +117,12 @@ public class EXXuLiSprint : SkillDeadmanBase
             ToFHR();
             return;
         }
-        myAI.AIMove(followTrans.transform.position);
+        myAI.AIMove(followPlayer.transform.position);
 
 
         // Contact within 3 units deals dash damage once and moves straight to recovery, so the hit
         // cannot repeat.
-        if (Vector3.Distance(myAI.transform.position, followTrans.transform.position) < 3)
+        if (Vector3.Distance(myAI.transform.position, followPlayer.transform.position) < 3)
         {
             DamageCalculation();
             ToFHR();
@@ -149,7 +147,7 @@ public class EXXuLiSprint : SkillDeadmanBase
         }
         Vector3 followPosition = followPlayer.body.position;
 
-        float speed = 10;
+        float ballSpeed = 10;
 
         // Iterates backwards because RemoveFireBall shrinks the list during the loop.
         for (int i = butterList.Count - 1; i >= 0; i--)
@@ -169,7 +167,7 @@ public class EXXuLiSprint : SkillDeadmanBase
             }
             else
             {
-                obj.transform.Translate(obj.transform.forward * speed * Time.deltaTime, Space.World);
+                obj.transform.Translate(obj.transform.forward * ballSpeed * Time.deltaTime, Space.World);
             }
         }
     }
@@ -254,8 +252,8 @@ public class EXXuLiSprint : SkillDeadmanBase
         }
         else
         {
-            int ATK = (int)(myAI.ATK * skill.DamageMagnification);
-            followAi.HPControl(-ATK, IsOnMyLeft(followAi.body.position));
+            int damage = (int)(myAI.ATK * skill.DamageMagnification);
+            followAi.HPControl(-damage, IsOnMyLeft(followAi.body.position));
         }
     }
 
