@@ -54,10 +54,10 @@ public class Fireball : SkillPlayerBase
             fireObj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Effect.ToString(), "xiaohuoqiu");
             fireObj.transform.position = myAI.body.position;
 
-            AIBase t = InteractionManager.Inst.follow.targetAI;
-            if (t != null)
+            AIBase target = InteractionManager.Inst.follow.targetAI;
+            if (target != null)
             {
-                fireObj.transform.LookAt(t.transform.position);
+                fireObj.transform.LookAt(target.transform.position);
             }
             else
             {
@@ -76,13 +76,13 @@ public class Fireball : SkillPlayerBase
             return;
         }
 
-        AIBase t = InteractionManager.Inst.follow.targetAI;
+        AIBase target = InteractionManager.Inst.follow.targetAI;
         bool isTakeDone = false;
         // The ball moves 0.3 units per frame, so its speed depends on the frame rate.
-        float sp = 0.3f;
+        float step = 0.3f;
 
         // With no target, the ball flies straight and is recycled 1.3 s after the cast ends.
-        if (t == null) 
+        if (target == null) 
         {
             if (Time.time - startTime - plan > 1.3f)
             {
@@ -90,18 +90,18 @@ public class Fireball : SkillPlayerBase
             }
             else
             {
-                fireObj.transform.Translate(fireObj.transform.forward * sp, Space.World);
+                fireObj.transform.Translate(fireObj.transform.forward * step, Space.World);
             }
         }
-        else if (Vector3.Distance(t.transform.position, fireObj.transform.position) < 1)
+        else if (Vector3.Distance(target.transform.position, fireObj.transform.position) < 1)
         {
             DamageCalculation();
             isTakeDone = true;
         }
         else
         {
-            fireObj.transform.LookAt(t.transform);
-            fireObj.transform.Translate(fireObj.transform.forward * sp, Space.World);
+            fireObj.transform.LookAt(target.transform);
+            fireObj.transform.Translate(fireObj.transform.forward * step, Space.World);
         }
 
         // Every ending returns the ball to the pool and stops further updates.
@@ -139,16 +139,16 @@ public class Fireball : SkillPlayerBase
     {
         base.OnDamageCalculation(0);
 
-        AIBase t = InteractionManager.Inst.follow.targetAI;
+        AIBase target = InteractionManager.Inst.follow.targetAI;
         float dmg = DamageCalculate(skill);
         // A burning target takes 30% more, so 100 becomes 130.
-        if (t.bufferList.Contains(Buffer.burning))
+        if (target.bufferList.Contains(Buffer.burning))
         {
                 dmg *= 1.3f;
         }
-        if (t != null)
+        if (target != null)
         {
-            t.HPControl(-(int)dmg, false, false, skill.releseEffect);
+            target.HPControl(-(int)dmg, false, false, skill.releseEffect);
         }
     }
 
