@@ -7,7 +7,7 @@ using UnityEngine;
 public class FlameJet : SkillDeadmanBase
 {
     private MonsterSkill skill;
-    private bool isJet = false;
+    private bool hasHit = false;
     private GameObject effect;
     private GameObject counter;
 
@@ -39,7 +39,7 @@ public class FlameJet : SkillDeadmanBase
     private void Conjure()
     {
         // Resets the one-hit flag so each cast can damage again.
-        isJet = false;
+        hasHit = false;
 
         if (counter == null)
         {
@@ -82,7 +82,7 @@ public class FlameJet : SkillDeadmanBase
             return;
         }
 
-        if (isJet)
+        if (hasHit)
         {
             return;
         }
@@ -91,15 +91,14 @@ public class FlameJet : SkillDeadmanBase
         Vector3 forward = myAI.Forward.position - myAI.body.position;
         // Vector3.Angle returns only 0 to 180, so a negative x is mapped to 180 to 360 to get a
         // full heading. For example, 90 degrees to the left becomes 270.
-        float veect1 = Vector3.Angle(forward, Vector3.forward);
+        float heading = Vector3.Angle(forward, Vector3.forward);
         if (forward.x < 0)
         {
-            veect1 = 360 - veect1;
+            heading = 360 - heading;
         }
-        bool isV = PointInSector(myAI.transform.position, range, veect1, 30, target.position);
-        if (isV)
+        if (PointInSector(myAI.transform.position, range, heading, 30, target.position))
         {
-            isJet = true;
+            hasHit = true;
             DamageCalculation();
         }
     }
@@ -108,7 +107,7 @@ public class FlameJet : SkillDeadmanBase
     private void FHR()
     {
         TakeEffect();
-        // Damage checks run for the whole duration after the wind-up. isJet limits them to a
+        // Damage checks run for the whole duration after the wind-up. hasHit limits them to a
         // single hit.
         if (Time.time - startTime > skill.Duration + plan)
         {
