@@ -7,7 +7,7 @@ using UnityEngine;
 public class InvincibleSkill : SkillDeadmanBase
 {
     private MonsterSkill skill;
-    private bool isJet = false;
+    private bool isInvincible = false;
 
     protected override void OnStartDeadman(MonsterSkill _skill)
     {
@@ -24,9 +24,9 @@ public class InvincibleSkill : SkillDeadmanBase
         // 7 seconds normal in turn.
         if (Time.time - startTime > 7)
         {
-            isJet = !isJet;
+            isInvincible = !isInvincible;
 
-            if (isJet)
+            if (isInvincible)
             {
                 myAI.AddBuffComeDeadmanAI(Buffer.invincible);
                 ChangeSkinColor(1, 1, new Color(0f, 0.1929674f, 0.2358491f, 1f));
@@ -48,11 +48,11 @@ public class InvincibleSkill : SkillDeadmanBase
     /// Sets the body material's blend factors and colour. Reading .material uses a per-renderer
     /// material instance.
     /// </summary>
-    private void ChangeSkinColor(float _a, float _b,Color _color)
+    private void ChangeSkinColor(float _blendSrc, float _blendDst,Color _color)
     {
         Material mat = myAI.GetComponent<OtherObj>().bodyObj.gameObject.GetComponent<Renderer>().material;
-        mat.SetFloat("_blendsrc", _a);
-        mat.SetFloat("_blenddst", _b);
+        mat.SetFloat("_blendsrc", _blendSrc);
+        mat.SetFloat("_blenddst", _blendDst);
         mat.SetColor("_Color", _color);
     }
 }
