@@ -11,7 +11,7 @@ public class PassiveDeceleration : SkillDeadmanBase
     List<float> skillObjTimes = new List<float>();
     private MonsterSkill skill;
     private float skillTime;
-    private bool isJet = false;
+    private bool isSlowing = false;
 
     protected override void OnStartDeadman(MonsterSkill _skill)
     {
@@ -69,46 +69,46 @@ public class PassiveDeceleration : SkillDeadmanBase
         }
 
         //移动
-        PlayerAI followTrans = InteractionManager.Inst.follow;
-        if (followTrans == null)
+        PlayerAI follow = InteractionManager.Inst.follow;
+        if (follow == null)
         {
             SkillBreak();
             return;
         }
 
-        myAI.AIMove(followTrans.transform.position);
+        myAI.AIMove(follow.transform.position);
 
         //判定技能范围内
 
-        bool isV = false;
+        bool isInZone = false;
         // Any zone within range of the player counts. The loop stops at the first match.
         for (int i = skillObj.Count - 1; i >= 0; i--)
         {
             GameObject obj = skillObj[i];
-            if (Vector3.Distance(followTrans.transform.position, obj.transform.position) < range)
+            if (Vector3.Distance(follow.transform.position, obj.transform.position) < range)
             {
-                isV = true;
+                isInZone = true;
                 break;
             }
         }
 
-        // isJet makes the slow be added once on entry and removed once on exit, instead of every
+        // isSlowing makes the slow be added once on entry and removed once on exit, instead of every
         // frame.
-        if (isV)
+        if (isInZone)
         {
-            if (!isJet)
+            if (!isSlowing)
             {
-                isJet = true;
-                followTrans.AddBuffComeDeadmanAI(Buffer.iceslow);
+                isSlowing = true;
+                follow.AddBuffComeDeadmanAI(Buffer.iceslow);
             }
         }
         else
         {
-            if (isJet)
+            if (isSlowing)
             {
                 Debug.LogError("移除");
-                followTrans.RemoveBuffer(Buffer.iceslow);
-                isJet = false;
+                follow.RemoveBuffer(Buffer.iceslow);
+                isSlowing = false;
             }
         }
 
@@ -128,13 +128,13 @@ public class PassiveDeceleration : SkillDeadmanBase
         }
         skillObjTimes.Clear();
 
-        PlayerAI followTrans = InteractionManager.Inst.follow;
+        PlayerAI follow = InteractionManager.Inst.follow;
 
-        if (followTrans != null)
+        if (follow != null)
         {
-            if (isJet)
+            if (isSlowing)
             {
-                followTrans.RemoveBuffer(Buffer.iceslow);
+                follow.RemoveBuffer(Buffer.iceslow);
             }
         }
 
