@@ -62,8 +62,7 @@ public class FiveStrike : SkillPlayerBase
     //吟唱
     private void Sing()
     {
-        float t = Time.time - startTime;
-        if (t > plan)
+        if (Time.time - startTime > plan)
         {
             // The cast skips the hit stage and goes straight to the continuing effect.
             skillState = skillStateEnum.takeEffectContinue;

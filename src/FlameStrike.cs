@@ -124,8 +124,7 @@ public class FlameStrike : SkillPlayerBase
                 value = Fluctuate(InteractionManager.Inst.follow.ATK);
             }
 
-            int p = -(int)value;
-            aI.HPControl(p, false, false, skill.releseEffect);
+            aI.HPControl(-(int)value, false, false, skill.releseEffect);
         }
     }
 

@@ -133,8 +133,7 @@ public class LightningChain : SkillPlayerBase
             AIBase pre_target = InteractionManager.Inst.follow;
             GameObject lc = MainGameProp.Inst.CreatEffect("leiqiu", myAI.body.position, 0);
             lc.SetActive(true);
-            LChainObj bl = new LChainObj(lc, _target, pre_target, 0, Time.time - 0.3f);
-            lcs.Add(bl);
+            lcs.Add(new LChainObj(lc, _target, pre_target, 0, Time.time - 0.3f));
         }
     }
     void TakeEffect()

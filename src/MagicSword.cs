@@ -65,8 +65,7 @@ public class MagicSword : SkillPlayerBase   //魔斩
     /// </summary>
     void Sing()
     {
-        float time = Time.time - startTime;
-        if (time > plan)
+        if (Time.time - startTime > plan)
         {
 
         }

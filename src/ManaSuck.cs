@@ -65,8 +65,7 @@ public class ManaSuck : SkillPlayerBase  //嗜魂
     /// </summary>
     void Sing()
     {
-        float time = Time.time - startTime;
-        if (time > plan)
+        if (Time.time - startTime > plan)
         {
 
         }
