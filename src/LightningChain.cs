@@ -143,39 +143,39 @@ public class LightningChain : SkillPlayerBase
         // Walks backwards so removing the current ball does not skip the next one.
         for (int j = lcs.Count - 1; j >= 0; j--)
         {
-            LChainObj i = lcs[j];
-            if (i._target == null)
+            LChainObj ball = lcs[j];
+            if (ball._target == null)
             {
-                ObjectPool.GetInstance().RecycleObj(i.lc);
-                lcs.Remove(i);
+                ObjectPool.GetInstance().RecycleObj(ball.lc);
+                lcs.Remove(ball);
                 continue;
             }
             // After five hits the ball stops moving and only waits out waitTimeLimit from its last
             // hit.
-            if (i.atkTime >= 5)
+            if (ball.atkTime >= 5)
             {
-                if (Time.time - i.waitTime >= waitTimeLimit)
+                if (Time.time - ball.waitTime >= waitTimeLimit)
                 {
-                    ObjectPool.GetInstance().RecycleObj(i.lc);
-                    lcs.Remove(i);
+                    ObjectPool.GetInstance().RecycleObj(ball.lc);
+                    lcs.Remove(ball);
                 }
                 continue;
             }
-            if (Time.time - i.takeTime <= takeTimeLimit)
+            if (Time.time - ball.takeTime <= takeTimeLimit)
                 continue;
-            if (i.atkTime < 5)
+            if (ball.atkTime < 5)
             {
-                Debug.Log(Vector3.Distance(i.lc.transform.position, i._target.transform.position));
+                Debug.Log(Vector3.Distance(ball.lc.transform.position, ball._target.transform.position));
                 // Within 0.35 units counts as a hit; the ball moves 0.7 a frame, so it may take
                 // several frames to settle close enough.
-                if (Vector3.Distance(i.lc.transform.position, i._target.transform.position) <= 0.35f)
+                if (Vector3.Distance(ball.lc.transform.position, ball._target.transform.position) <= 0.35f)
                 {
                     // The flag lets OnDamageCalculation pick this ball; it clears it again.
-                    i.isCouldDamage = true;
+                    ball.isCouldDamage = true;
                     DamageCalculation();
-                    i.atkTime++;
-                    i.takeTime = Time.time;
-                    i.waitTime = Time.time;
+                    ball.atkTime++;
+                    ball.takeTime = Time.time;
+                    ball.waitTime = Time.time;
                 }
                 else
                 {
@@ -185,8 +185,8 @@ public class LightningChain : SkillPlayerBase
                         lcs.Remove(lcs[j]);
                         return;
                     }
-                    i.lc.transform.LookAt(lcs[j]._target.body);
-                    i.lc.transform.Translate(lcs[j].lc.transform.forward * _speed, Space.World);
+                    ball.lc.transform.LookAt(lcs[j]._target.body);
+                    ball.lc.transform.Translate(lcs[j].lc.transform.forward * _speed, Space.World);
                 }
             }
         }
