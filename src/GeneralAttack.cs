@@ -143,9 +143,9 @@ public class GeneralAttack : SkillPlayerBase
             //获取攻击特效击打控制参数
             Butter butter = butterList[i];
             GameObject go = butter.obj;
-            var v3 = go.transform.position;
+            var slashPos = go.transform.position;
             //判断攻击是否已超过当前攻击范围（范围受技能影响）
-            if (Vector3.Distance(butter.startVe3, v3) > AtkRange)
+            if (Vector3.Distance(butter.startVe3, slashPos) > AtkRange)
             {
                 //销毁击打特效
                 ObjectPool.GetInstance().RecycleObj(go);
@@ -162,14 +162,14 @@ public class GeneralAttack : SkillPlayerBase
                 else 
                 {
                     //获取当前攻击目标的位置参数
-                    Vector3 v = myAI.targetAI.body.position;
+                    Vector3 targetPos = myAI.targetAI.body.position;
                     // The target's height is dropped so the slash homes in on the ground plane.
                     // The 1.5 hit radius is measured against that point.
-                    var tempV = new Vector3(v.x, 0, v.z);
+                    var groundTargetPos = new Vector3(targetPos.x, 0, targetPos.z);
                     //若当前目标与攻击特效的距离大于1.5则攻击特效视向目标位置并向目标位置移动一定距离
-                    if (Vector3.Distance(tempV, v3) > 1.5f)
+                    if (Vector3.Distance(groundTargetPos, slashPos) > 1.5f)
                     {
-                        go.transform.LookAt(tempV);
+                        go.transform.LookAt(groundTargetPos);
                         go.transform.Translate(go.transform.forward * 0.5f, Space.World);
                     }
                     else//反之则销毁当前击打特效
@@ -226,7 +226,7 @@ public class GeneralAttack : SkillPlayerBase
             }
         }
     }
-    protected override void OnNoTarget(int r)
+    protected override void OnNoTarget(int _range)
     {
         Debug.Log("技能" + range);
         base.OnNoTarget(-1);
