@@ -135,18 +135,18 @@ public class IceLance : SkillPlayerBase
         List<AIBase> _hit = new List<AIBase>();
         foreach (AIBase item in hit)
         {
-            bool isEqval = false;
+            bool alreadyHit = false;
             foreach (var item2 in curIceLanceObj._frozenTargets)
             {
                 // Targets already hit are matched by body position, not by reference. Each target
                 // is damaged once per lance.
                 if (item2.body.position == item.body.position)
                 {
-                    isEqval = true;
+                    alreadyHit = true;
                     break;
                 }
             }
-            if (!isEqval)
+            if (!alreadyHit)
             {
                 curIceLanceObj._frozenTargets.Add(item);
                 _hit.Add(item);
