@@ -174,20 +174,20 @@ public class OutflankDir : SkillPlayerBase
                 {
                     // Enemies that have left the radius since the last frame lose the slow; those
                     // still inside keep it.
-                    foreach (var temp in tarLis.Except(deadLis))
+                    foreach (var target in tarLis.Except(deadLis))
                     {
-                        temp.RemoveBuffer(Buffer.smoke_down);
+                        target.RemoveBuffer(Buffer.smoke_down);
                     }
                 }
 
                 // 记录，将挂上减速buff的对象
                 smokes[smoke] = new SmokeStruct(deadLis, smokes[smoke].startTime);
 
-                foreach (var temp in deadLis)
+                foreach (var target in deadLis)
                 {
                     // Reapplied every frame to everyone inside; repeated adds on the same target
                     // are left to AddBuffComeRoleAI.
-                    temp.AddBuffComeRoleAI(Buffer.smoke_down, 0);
+                    target.AddBuffComeRoleAI(Buffer.smoke_down, 0);
                 }
             }
         }
