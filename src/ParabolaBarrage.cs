@@ -55,10 +55,10 @@ public class ParabolaBarrage : SkillDeadmanBase
         {
             Butter3 thisobj = new Butter3();
             GameObject obj = thisobj.obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "ball");
-            Vector3 forwardPosition = myAI.body.position;
-            obj.transform.position = thisobj.startVe3 = new Vector3(forwardPosition.x, GameProp.Inst.high, forwardPosition.z);
-            Vector3 forwardPosition2 = myAI.transform.Find("forward").position;
-            obj.transform.LookAt(new Vector3(forwardPosition2.x, GameProp.Inst.high, forwardPosition2.z));
+            Vector3 bodyPosition = myAI.body.position;
+            obj.transform.position = thisobj.startVe3 = new Vector3(bodyPosition.x, GameProp.Inst.high, bodyPosition.z);
+            Vector3 forwardPosition = myAI.transform.Find("forward").position;
+            obj.transform.LookAt(new Vector3(forwardPosition.x, GameProp.Inst.high, forwardPosition.z));
 
             thisobj.startTime = Time.time;
 
@@ -114,11 +114,11 @@ public class ParabolaBarrage : SkillDeadmanBase
             else
             {
                 // Distance travelled grows linearly with time, at moveSpeed units per second.
-                float speedTemp = (Time.time - thisobj.startTime) * moveSpeed;
-                Vector3 pos = thisobj.startVe3 + speedTemp * thisobj.posForward;
+                float travelled = (Time.time - thisobj.startTime) * moveSpeed;
+                Vector3 pos = thisobj.startVe3 + travelled * thisobj.posForward;
                 // The height follows a parabola that is zero at 0 and at range and peaks at
                 // range/2. For range 20, the peak is 10*10*0.05 = 5 above the flight height.
-                pos.y = (range - speedTemp) * speedTemp *0.05f + GameProp.Inst.high;
+                pos.y = (range - travelled) * travelled *0.05f + GameProp.Inst.high;
                 // Clamped so the shot never dips below the flight height when it is past range.
                 if(pos.y < GameProp.Inst.high)
                 {
