@@ -91,11 +91,11 @@ public class SnowBall : SkillPlayerBase
 
             if (snowBallObjs[i].startTime == -1)
             {
-                var time = snowBallObjs[i];
+                var ball = snowBallObjs[i];
                 var item = snowBallObjs[i].sbObj;
                 // A ball within 1 unit of the target counts as a hit. Above that, it moves 0.3
                 // units per update, so it cannot skip past the 1-unit zone.
-                if (Vector3.Distance(time._target.transform.position, item.transform.position) < 1)
+                if (Vector3.Distance(ball._target.transform.position, item.transform.position) < 1)
                 {
                     // The flag must be set before DamageCalculation, because OnDamageCalculation
                     // only damages flagged entries.
@@ -112,7 +112,7 @@ public class SnowBall : SkillPlayerBase
                 }
                 else
                 {
-                    item.transform.LookAt(time._target.transform);
+                    item.transform.LookAt(ball._target.transform);
                     item.transform.Translate(item.transform.forward * _speed, Space.World);
                 }
             }
@@ -156,10 +156,9 @@ public class SnowBall : SkillPlayerBase
         {
             if (snowBallObjs[i].isCouldDamage)
             {
-                var atK = snowBallObjs[i]._target;
-                var a = DamageCalculate(skill, true);
-                atK.HPControl(-(int)a, false, false, skill.releseEffect);
-                atK.AddBuffComeRoleAI(Buffer.iceslow, duration);
+                var target = snowBallObjs[i]._target;
+                target.HPControl(-(int)DamageCalculate(skill, true), false, false, skill.releseEffect);
+                target.AddBuffComeRoleAI(Buffer.iceslow, duration);
                 snowBallObjs[i].isCouldDamage = false;
                 isBuff = true;
             }
