@@ -69,10 +69,9 @@ public class Thunder : SkillPlayerBase
     }
     protected override void OnDamageCalculation(float _atk)
     {
-        var a = DamageCalculate(skill, true);
         // Uses the target captured in Conjure. The HP loss is the calculated damage truncated to
         // int.
-        _target.HPControl(-(int)a, false, false, skill.releseEffect);
+        _target.HPControl(-(int)DamageCalculate(skill, true), false, false, skill.releseEffect);
         base.OnDamageCalculation(0);
 
     }

@@ -130,8 +130,7 @@ public class Trample : SkillPlayerBase
                 // Dead or missing AIs are skipped, so they take no damage and get no stun.
                 if (item != null && item.HP > 0)
                 {
-                    var a = DamageCalculate(skill, true);
-                    item.HPControl(-(int)a, false, false, skill.releseEffect);
+                    item.HPControl(-(int)DamageCalculate(skill, true), false, false, skill.releseEffect);
                     item.AddBuffComeRoleAI(Buffer.vertigo, 0);
                     // The base hook runs once per damaged target, not once per cast.
                     base.OnDamageCalculation(0);
