@@ -91,27 +91,27 @@ public class TrampleDir : SkillPlayerBase
         // the stop checks below is met.
         InteractionManager.Inst.follow.body.Translate(myAI.transform.forward * 30 * Time.deltaTime, Space.World);
 
-        bool ss = false;
+        bool isStop = false;
        
         // The dash stops in one of three cases: the role is within 1 unit of the target, it has
         // gone more than 1 unit past the target's distance from the start, or plan + 1 seconds
         // have passed.
         if (Vector3.Distance(myAI.transform.position, targetPos) < 1)
         {
-            ss = true;
+            isStop = true;
         }
 
         if (Vector3.Distance(myAI.body.position, startPos) > Vector3.Distance(startPos, targetPos)+1)
         {
-            ss = true;
+            isStop = true;
         }
 
         if (Time.time-startTime> plan+1)
         {
-            ss = true;
+            isStop = true;
         }
 
-        if (ss)
+        if (isStop)
         {
 
             DamageCalculation();
