@@ -100,7 +100,6 @@ public class SurroundedBarrage : SkillDeadmanBase
             obj.transform.Find("body").gameObject.AddComponent<ColReturn>().isRemoveDelle = true;
             Vector3 ForwardPosition = myAI.body.position;
             obj.transform.position = thisobj.startVe3 = new Vector3(ForwardPosition.x, GameProp.Inst.high, ForwardPosition.z);
-            var followTarget = InteractionManager.Inst.follow?.targetAI;
             obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
             butterList.Add(thisobj);
         }

@@ -91,7 +91,6 @@ public class SurroundedBarrageMax : SkillDeadmanBase
                 butter.obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "ball2");
                 Vector3 v3 = myAI.body.position;
                 butter.obj.transform.position = butter.startVe3 = new Vector3(v3.x,GameProp.Inst.high, v3.z);
-                AIBase target = InteractionManager.Inst.follow?.targetAI;
                 butter.obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
                 Vector3 generatePoint = butter.obj.transform.forward;
                 // The bullet is moved out along its heading by _butterR, and startVe3 is reset to

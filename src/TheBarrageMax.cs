@@ -79,7 +79,6 @@ public class TheBarrageMax : SkillDeadmanBase
                 butter.obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "ball4");
                 Vector3 v3 = myAI.body.position;
                 butter.obj.transform.position = butter.startVe3 = new Vector3(v3.x, GameProp.Inst.high, v3.z);
-                AIBase target = InteractionManager.Inst.follow?.targetAI;
                 butter.obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
                 Vector3 generatePoint = butter.obj.transform.forward;
                 // startVe3 is the offset spawn point, so range is measured from 1 unit out.
