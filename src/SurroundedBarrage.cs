@@ -61,12 +61,12 @@ public class SurroundedBarrage : SkillDeadmanBase
         ejector.transform.rotation = Quaternion.Slerp(ejector.transform.rotation, Quaternion.Euler(0, Random.Range(0f, 360), 0), 1);
         //创造提示框
 
-        int v = 0;
+        int count = 0;
         // Only the first four children get warning rectangles, but every child fires a projectile.
         foreach (Transform item in ejector.transform)
         {
-            v++;
-            if (v < 5)
+            count++;
+            if (count < 5)
             {
                 CreatHintRectangle(item.transform.position);
             }
@@ -98,8 +98,8 @@ public class SurroundedBarrage : SkillDeadmanBase
             // isRemoveDelle is set on each new ColReturn. The removal code destroys that component
             // again.
             obj.transform.Find("body").gameObject.AddComponent<ColReturn>().isRemoveDelle = true;
-            Vector3 ForwardPosition = myAI.body.position;
-            obj.transform.position = thisobj.startVe3 = new Vector3(ForwardPosition.x, GameProp.Inst.high, ForwardPosition.z);
+            Vector3 bodyPosition = myAI.body.position;
+            obj.transform.position = thisobj.startVe3 = new Vector3(bodyPosition.x, GameProp.Inst.high, bodyPosition.z);
             obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
             butterList.Add(thisobj);
         }
@@ -196,8 +196,8 @@ public class SurroundedBarrage : SkillDeadmanBase
         }
         else
         {
-            int ATK = (int)(myAI.ATK * skill.DamageMagnification);
-            followAi.HPControl(-ATK, IsOnMyLeft(followAi.body.position));
+            int damage = (int)(myAI.ATK * skill.DamageMagnification);
+            followAi.HPControl(-damage, IsOnMyLeft(followAi.body.position));
         }
     }
 

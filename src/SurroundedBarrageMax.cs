@@ -89,13 +89,13 @@ public class SurroundedBarrageMax : SkillDeadmanBase
             {
                 Butter butter = new Butter();
                 butter.obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "ball2");
-                Vector3 v3 = myAI.body.position;
-                butter.obj.transform.position = butter.startVe3 = new Vector3(v3.x,GameProp.Inst.high, v3.z);
+                Vector3 bodyPosition = myAI.body.position;
+                butter.obj.transform.position = butter.startVe3 = new Vector3(bodyPosition.x,GameProp.Inst.high, bodyPosition.z);
                 butter.obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
                 Vector3 generatePoint = butter.obj.transform.forward;
                 // The bullet is moved out along its heading by _butterR, and startVe3 is reset to
                 // that point, so travel range is measured from it.
-                butter.obj.transform.position = butter.startVe3 = new Vector3(v3.x, GameProp.Inst.high, v3.z) + generatePoint * _butterR;
+                butter.obj.transform.position = butter.startVe3 = new Vector3(bodyPosition.x, GameProp.Inst.high, bodyPosition.z) + generatePoint * _butterR;
                 butterList.Add(butter);
             }
             skillState = skillStateEnum.FHR;

@@ -77,12 +77,12 @@ public class TheBarrageMax : SkillDeadmanBase
             {
                 Butter butter = new Butter();
                 butter.obj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.MonsterEffect.ToString(), "ball4");
-                Vector3 v3 = myAI.body.position;
-                butter.obj.transform.position = butter.startVe3 = new Vector3(v3.x, GameProp.Inst.high, v3.z);
+                Vector3 bodyPosition = myAI.body.position;
+                butter.obj.transform.position = butter.startVe3 = new Vector3(bodyPosition.x, GameProp.Inst.high, bodyPosition.z);
                 butter.obj.transform.LookAt(new Vector3(item.position.x, GameProp.Inst.high, item.position.z));
                 Vector3 generatePoint = butter.obj.transform.forward;
                 // startVe3 is the offset spawn point, so range is measured from 1 unit out.
-                butter.obj.transform.position = butter.startVe3 = new Vector3(v3.x, GameProp.Inst.high, v3.z) + generatePoint * _butterR;
+                butter.obj.transform.position = butter.startVe3 = new Vector3(bodyPosition.x, GameProp.Inst.high, bodyPosition.z) + generatePoint * _butterR;
                 butterList.Add(butter);
             }
             skillState = skillStateEnum.FHR;
