@@ -45,7 +45,7 @@ public class SummonDemons : SkillDeadmanBase
         Vector3 forwardPosition = myAI.Forward.position;
         forwardPosition.y = 0;
         // Passed to CreatDeadmanAI with each spawn.
-        int number = 5;
+        int minionID = 5;
 
         // Any exception during spawning is swallowed, so a failed spawn ends the batch early
         // without stopping the cycle.
@@ -54,7 +54,7 @@ public class SummonDemons : SkillDeadmanBase
             // ReleseRange is truncated to an int and used as the number of minions per cycle.
             for (int i = 0; i < (int)skill.ReleseRange; i++)
             {
-                MapManager.Inst.CreatDeadmanAI(forwardPosition, number, myAI.MosterMulti).GetComponent<GroundDemonAI>().isDivided = true;
+                MapManager.Inst.CreatDeadmanAI(forwardPosition, minionID, myAI.MosterMulti).GetComponent<GroundDemonAI>().isDivided = true;
             }
         }
         catch

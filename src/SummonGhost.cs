@@ -62,7 +62,7 @@ public class SummonGhost : SkillDeadmanBase
         Vector3 forwardPosition = myAI.Forward.position;
         forwardPosition.y = 0;
         // Passed to CreatDeadmanAI with each spawn.
-        int number = 17;
+        int minionID = 17;
 
         // Any exception is swallowed, so a failed spawn just ends the batch and the skill still
         // moves to recovery.
@@ -71,7 +71,7 @@ public class SummonGhost : SkillDeadmanBase
             // ReleseRange is truncated to an int and used as the number of minions spawned.
             for (int i = 0; i < (int)skill.ReleseRange; i++)
             {
-                MapManager.Inst.CreatDeadmanAI(forwardPosition, number, myAI.MosterMulti).GetComponent<GhostAI>().isDivided = true;
+                MapManager.Inst.CreatDeadmanAI(forwardPosition, minionID, myAI.MosterMulti).GetComponent<GhostAI>().isDivided = true;
             }
         }
         catch
