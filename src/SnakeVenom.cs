@@ -111,10 +111,10 @@ public class SnakeVenom : SkillPlayerBase // 蛇毒
         if (!isTake)
             return;
         // Keys are copied so entries can be removed from the dictionary while it is walked.
-        List<AIBase> temp = new List<AIBase>(_targets.Keys);
+        List<AIBase> keys = new List<AIBase>(_targets.Keys);
         for (int i = _targets.Count - 1; i >= 0; i--)
         {
-            AIBase _target = temp[i];
+            AIBase _target = keys[i];
             // Unity's overloaded null check also catches destroyed enemies, whose entries are
             // dropped here.
             if (_target == null)
@@ -123,15 +123,15 @@ public class SnakeVenom : SkillPlayerBase // 蛇毒
                 continue;
             }
             // Each entry lasts duration from its own last application, not from the cast.
-            if (Time.time - _targets[temp[i]].startTime >= duration) //出血开始时间+持续时间
+            if (Time.time - _targets[keys[i]].startTime >= duration) //出血开始时间+持续时间
             {
                 Transform _venom = _target.body.Find("effect/shedu");
                 if (_venom != null)
                 {
                     ObjectPool.GetInstance().RecycleObj(_venom.gameObject);
                 }
-                temp[i].RemoveBuffer(Buffer.snake);
-                _targets.Remove(temp[i]);
+                keys[i].RemoveBuffer(Buffer.snake);
+                _targets.Remove(keys[i]);
             }
         }
 
