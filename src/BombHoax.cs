@@ -21,7 +21,7 @@ public class BombHoax : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -51,7 +51,7 @@ public class BombHoax : SkillPlayerBase
     /// <summary>
     /// 释放
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -27,7 +27,7 @@ public class BrokenSin : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -39,7 +39,7 @@ public class BrokenSin : SkillPlayerBase
                 WaitTakeRole();
                 break;
         }
-        // Runs every frame; it does nothing until Sign sets isTake, and the fireball flies on
+        // Runs every frame; it does nothing until Sing sets isTake, and the fireball flies on
         // through FHR.
         TakeEffect();
     }
@@ -53,7 +53,7 @@ public class BrokenSin : SkillPlayerBase
         myAI.body.LookAt(InteractionManager.Inst.follow.reminders.transform.position);
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -20,7 +20,7 @@ public class ClearOperation : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             
             case skillStateEnum.FHR:
@@ -36,7 +36,7 @@ public class ClearOperation : SkillPlayerBase
     {
         skillState = skillStateEnum.sing;
     }
-    void Sign()
+    void Sing()
     {
         if (Time.time - startTime > plan)
         {

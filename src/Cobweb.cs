@@ -46,7 +46,7 @@ public class Cobweb : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.FHR:
                 FHR();
@@ -84,7 +84,7 @@ public class Cobweb : SkillDeadmanBase
     }
 
 
-    void Sign()
+    void Sing()
     {
         // Once the warning lasts longer than plan, the web spawns and the skill moves to the
         // recovery state.

@@ -23,7 +23,7 @@ public class DaoFan : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.FHR:
                 FastHitRecoverRole();
@@ -39,7 +39,7 @@ public class DaoFan : SkillPlayerBase
         skillState = skillStateEnum.sing;
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

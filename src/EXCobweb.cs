@@ -46,7 +46,7 @@ public class EXCobweb : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.FHR:
                 FHR();
@@ -99,7 +99,7 @@ public class EXCobweb : SkillDeadmanBase
     }
 
 
-    void Sign()
+    void Sing()
     {
         // After plan seconds one web is spawned at each stored point, all with the same start
         // time.

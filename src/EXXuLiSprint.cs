@@ -33,7 +33,7 @@ public class EXXuLiSprint : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffectContinue:
                 TakeEffectMove();
@@ -72,7 +72,7 @@ public class EXXuLiSprint : SkillDeadmanBase
     }
 
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

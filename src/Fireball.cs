@@ -22,7 +22,7 @@ public class Fireball : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -45,7 +45,7 @@ public class Fireball : SkillPlayerBase
         skillState = skillStateEnum.sing;
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -21,7 +21,7 @@ public class FireballBig : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -48,7 +48,7 @@ public class FireballBig : SkillPlayerBase
         // facing agree.
         myAI.body.LookAt(InteractionManager.Inst.follow.reminders.transform.position);
     }
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

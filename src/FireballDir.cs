@@ -21,7 +21,7 @@ public class FireballDir : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -42,7 +42,7 @@ public class FireballDir : SkillPlayerBase
         skillState = skillStateEnum.sing;
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -24,7 +24,7 @@ public class FlameJet : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 break;
@@ -55,7 +55,7 @@ public class FlameJet : SkillDeadmanBase
         myAI.body.LookAt(InteractionManager.Inst.follow.body);
         CreateHintSector(myAI.transform.position);
     }
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -24,7 +24,7 @@ public class FlameStrike : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -46,7 +46,7 @@ public class FlameStrike : SkillPlayerBase
         skillState = skillStateEnum.sing;
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

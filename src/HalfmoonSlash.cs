@@ -18,7 +18,7 @@ public class HalfmoonSlash : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -40,7 +40,7 @@ public class HalfmoonSlash : SkillPlayerBase
         skillState = skillStateEnum.sing;
         myAI.body.LookAt(InteractionManager.Inst.follow.reminders.transform.position);
     }
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

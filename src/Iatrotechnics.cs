@@ -18,7 +18,7 @@ public class Iatrotechnics:SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.FHR:
                 FastHitRecoverRole();
@@ -34,7 +34,7 @@ public class Iatrotechnics:SkillPlayerBase
     {
         skillState = skillStateEnum.sing;
     }
-    void Sign()
+    void Sing()
     {
         // Logs elapsed cast time each frame until the cast completes.
         Debug.Log(Time.time - startTime + ":" + plan + myAI.isRigidity.ToString());

@@ -39,7 +39,7 @@ public class Ignite : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -63,7 +63,7 @@ public class Ignite : SkillPlayerBase
             ignites = new List<IgniteObj>();
         }
     }
-    void Sign()
+    void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -93,7 +93,7 @@ public class LightningChain : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.FHR:
                 FastHitRecoverRole();
@@ -117,7 +117,7 @@ public class LightningChain : SkillPlayerBase
         if (lcs == null)
             lcs = new List<LChainObj>();
     }
-    void Sign()
+    void Sing()
     {
         if (Time.time - startTime > plan)
         {

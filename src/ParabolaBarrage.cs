@@ -25,7 +25,7 @@ public class ParabolaBarrage : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.FHR:
                 FHR();
@@ -49,7 +49,7 @@ public class ParabolaBarrage : SkillDeadmanBase
         posForward = myAI.Forward.position - myAI.body.position;
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

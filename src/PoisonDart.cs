@@ -28,7 +28,7 @@ public class PoisonDart : SkillPlayerBase   // 毒镖
                 break;
 
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
         }
     }
@@ -38,7 +38,7 @@ public class PoisonDart : SkillPlayerBase   // 毒镖
 
         skillState = skillStateEnum.sing;
     }
-    void Sign()
+    void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -24,7 +24,7 @@ public class SelfDestruction : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
         }
     }
@@ -35,7 +35,7 @@ public class SelfDestruction : SkillDeadmanBase
         skillState = skillStateEnum.sing;
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -29,7 +29,7 @@ public class SnowBall : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.wait:
                 WaitTakeRole();
@@ -56,7 +56,7 @@ public class SnowBall : SkillPlayerBase
     /// Once plan seconds have passed since startTime, one ball is spawned at the caster, aimed at
     /// the current follow target.
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

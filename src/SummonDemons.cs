@@ -22,7 +22,7 @@ public class SummonDemons : SkillDeadmanBase
         switch (skillState)
         {
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -30,7 +30,7 @@ public class SummonDemons : SkillDeadmanBase
         }
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

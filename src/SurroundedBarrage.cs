@@ -27,7 +27,7 @@ public class SurroundedBarrage : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffectContinue:
                 TakeEffectContinue();
@@ -74,7 +74,7 @@ public class SurroundedBarrage : SkillDeadmanBase
         skillState = skillStateEnum.sing;
     }
 
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

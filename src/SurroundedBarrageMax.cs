@@ -40,7 +40,7 @@ public class SurroundedBarrageMax : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.FHR:
                 FHR();
@@ -79,7 +79,7 @@ public class SurroundedBarrageMax : SkillDeadmanBase
     /// <summary>
     /// 释放
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         // One bullet is fired per child of the ejector, each aimed from the body toward that
         // child's horizontal position.

@@ -29,7 +29,7 @@ public class TheBarrage : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffectContinue:
                 TakeEffect();
@@ -50,7 +50,7 @@ public class TheBarrage : SkillDeadmanBase
     /// <summary>
     /// 释放
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

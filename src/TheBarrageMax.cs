@@ -30,7 +30,7 @@ public class TheBarrageMax : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.FHR:
                 FHR();
@@ -67,7 +67,7 @@ public class TheBarrageMax : SkillDeadmanBase
     /// <summary>
     /// 释放
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

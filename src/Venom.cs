@@ -34,7 +34,7 @@ public class Venom : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
 
             case skillStateEnum.takeEffectContinue:
@@ -63,7 +63,7 @@ public class Venom : SkillDeadmanBase
     /// <summary>
     /// 释放
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

@@ -38,7 +38,7 @@ public class Vibrate : SkillPlayerBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
             case skillStateEnum.takeEffect:
                 TakeEffect();
@@ -59,7 +59,7 @@ public class Vibrate : SkillPlayerBase
     {
         skillState = skillStateEnum.sing;
     }
-    private void Sign()
+    private void Sing()
     {
         if (vList == null)
         {

@@ -24,7 +24,7 @@ public class XuLiJump : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
 
             case skillStateEnum.takeEffectContinue:
@@ -55,7 +55,7 @@ public class XuLiJump : SkillDeadmanBase
     /// <summary>
     /// 释放
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

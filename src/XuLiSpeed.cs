@@ -26,7 +26,7 @@ public class XuLiSpeed : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
 
             case skillStateEnum.takeEffectContinue:
@@ -53,7 +53,7 @@ public class XuLiSpeed : SkillDeadmanBase
     /// <summary>
     /// 释放
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {

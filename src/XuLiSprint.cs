@@ -23,7 +23,7 @@ public class XuLiSprint : SkillDeadmanBase
                 Conjure();
                 break;
             case skillStateEnum.sing:
-                Sign();
+                Sing();
                 break;
 
             case skillStateEnum.takeEffectContinue:
@@ -54,7 +54,7 @@ public class XuLiSprint : SkillDeadmanBase
     /// <summary>
     /// 释放
     /// </summary>
-    private void Sign()
+    private void Sing()
     {
         if (Time.time - startTime > plan)
         {
