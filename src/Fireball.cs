@@ -120,11 +120,11 @@ public class Fireball : SkillPlayerBase
 
             if (InteractionManager.Inst.isMove)
             {
-                InteractionManager.Inst.ControlRoleAnim(RoleAnimationEnum.yidong);
+                InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Run);
             }
             else
             {
-                InteractionManager.Inst.ControlRoleAnim(RoleAnimationEnum.daiji);
+                InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Idle);
             }
         }
 

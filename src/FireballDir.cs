@@ -97,11 +97,11 @@ public class FireballDir : SkillPlayerBase
             myAI.isRigidity = false;
             if (InteractionManager.Inst.isMove)
             {
-                InteractionManager.Inst.ControlRoleAnim((int)RoleActionEnum.MOVE, false);
+                InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Run, false);
             }
             else
             {
-                InteractionManager.Inst.ControlRoleAnim((int)RoleActionEnum.IDLE, false);
+                InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Idle, false);
             }
         }
 
