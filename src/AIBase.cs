@@ -852,13 +852,13 @@ public class AIBase : MonoBehaviour
             return;
         }
 
-        // Screen coordinates are scaled by MainGameProp.temp so that the bar's localPosition
+        // Screen coordinates are scaled by MainGameProp.screenToCanvas so that the bar's localPosition
         // matches the UI canvas space.
         Vector3 pos = MainGameProp.Inst.cameras.GetCameraGame().WorldToScreenPoint(transform.position + Vector3.up * high);
 
-        pos.x *= MainGameProp.Inst.temp.x;
+        pos.x *= MainGameProp.Inst.screenToCanvas.x;
 
-        pos.y *= MainGameProp.Inst.temp.y;
+        pos.y *= MainGameProp.Inst.screenToCanvas.y;
 
         vertexUI.transform.localPosition = pos;
     }

@@ -13,7 +13,7 @@ public class MainGameProp : MonoBehaviour
     /// <summary>
     /// Screen pixels to canvas units (no canvas scaling here).
     /// </summary>
-    public Vector2 temp = Vector2.one;
+    public Vector2 screenToCanvas = Vector2.one;
     /// <summary>
     /// How far away a monster can still be targeted.
     /// </summary>
