@@ -59,7 +59,7 @@ public class AIBase : MonoBehaviour
 
     protected float mosterMulti = 0;
 
-    public bool isDrapChallenge = false;
+    public bool isDropChallenge = false;
     #endregion
 
     #region 描述
@@ -871,7 +871,7 @@ public class AIBase : MonoBehaviour
     {
         foreach (var item in skillList)
         {
-            if (item.DetectionStaet())
+            if (item.DetectionState())
             {
                 item.Update();
             }
@@ -1634,7 +1634,7 @@ public class AIBase : MonoBehaviour
     {
         // isDie is set before recycling and OnDie, so later HPControl and BufferUpdate calls are
         // ignored.
-        col.DestoryMe();
+        col.DestroyMe();
         isDie = true;
         InteractionManager.Inst.DiePrefab(this);
 
@@ -1673,7 +1673,7 @@ public class AIBase : MonoBehaviour
     /// </summary>
     public void ExitGame()
     {
-        col.DestoryMe();
+        col.DestroyMe();
         isDie = true;
 
 

@@ -12,7 +12,7 @@ public class ArmorPigAI : DeadmanAI
         DeadmanUpdate();
     }
 
-    protected override void DestoryMe()
+    protected override void DestroyMe()
     {
         Destroy(gameObject.GetComponent<ArmorPigAI>());
     }

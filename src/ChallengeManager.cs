@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 挑战：事件开启一个挑战（击败一个首领、击杀若干怪物、升一级）。进行中角色带着 challengeDamageDown（造成的伤害减少），
-/// 完成时移除它并给出奖励：首领倒下处留下宝箱（isDrapChallenge），击杀得 challengeAtkSpdUp，升级得 challengeAtkRangeUp。
+/// 完成时移除它并给出奖励：首领倒下处留下宝箱（isDropChallenge），击杀得 challengeAtkSpdUp，升级得 challengeAtkRangeUp。
 /// </summary>
 public class ChallengeManager
 {
@@ -92,6 +92,6 @@ public class ChallengeManager
             }
         }
         DeadmanAI _boss = MapManager.Inst.CreatDeadmanAI(MapManager.Inst.mapCreat.GetPoint(Random.Range(0, 4)), _id, _multi);
-        _boss.isDrapChallenge = true;
+        _boss.isDropChallenge = true;
     }
 }

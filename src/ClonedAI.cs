@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Temporary ally cloned from the player; hunts enemies while its HP drains to zero over the
-/// lifetime set by LifeTiem.
+/// lifetime set by LifeTime.
 /// </summary>
 public class ClonedAI : AIBase
 {
@@ -32,7 +32,7 @@ public class ClonedAI : AIBase
     /// <summary>
     /// Sets the drain rate so the whole maxHp is lost in _time seconds; 20 gives dropNum 0.05.
     /// </summary>
-    public void LifeTiem(float _time)
+    public void LifeTime(float _time)
     {
         dropNum = 1f / _time;
     }
@@ -163,15 +163,15 @@ public class ClonedAI : AIBase
 
     protected override void OnDie()
     {
-        DestoryMe();
+        DestroyMe();
     }
 
     protected override void OnExitGame()
     {
-        DestoryMe();
+        DestroyMe();
     }
 
-    private void DestoryMe()
+    private void DestroyMe()
     {
         UIGameProp.Inst.RecycleVertexSummon(vertexUI.gameObject);
         ObjectPool.GetInstance().RecycleObj(gameObject);

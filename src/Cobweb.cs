@@ -14,7 +14,7 @@ public class Cobweb : SkillDeadmanBase
 
     private bool isJet;
 
-    private bool isFrist;
+    private bool isFirst;
 
     private GameObject effect;
 
@@ -91,7 +91,7 @@ public class Cobweb : SkillDeadmanBase
         if (Time.time - startTime > plan)
         {
             // Arms the one-time hit that lands on the first tick the player is inside a web.
-            isFrist = true;
+            isFirst = true;
             skillState = skillStateEnum.FHR;
             Butter2 butter = new Butter2();
 
@@ -158,10 +158,10 @@ public class Cobweb : SkillDeadmanBase
             // tick.
             if (isSting)
             {
-                if (isFrist)
+                if (isFirst)
                 {
                     DamageCalculation();
-                    isFrist = false;
+                    isFirst = false;
                 }
                 if (!isJet)
                 {

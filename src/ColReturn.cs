@@ -64,7 +64,7 @@ public class ColReturn : MonoBehaviour
     /// <summary>
     /// 销毁自己
     /// </summary>
-    public void DestoryMe()
+    public void DestroyMe()
     {
         // Removes only this component, not the GameObject; any exception from Destroy is
         // swallowed.

@@ -71,7 +71,7 @@ public class CopySkill : SkillPlayerBase
         if (Time.time - startTime > plan)
         {
             // The damage is computed once, at the moment the clone is created.
-            InteractionManager.Inst.CreatClonedr(DamageCalculate(skill,false));
+            InteractionManager.Inst.CreatCloned(DamageCalculate(skill,false));
            
             // No FHR handler here is ever entered, because the update sends FHR to
             // FastHitRecoverRole.

@@ -87,7 +87,7 @@ public class DeadmanAI : AIBase
         mAgentRange = MAgentRangeAtk;
         CameraLookObj(true);
         bornVe3=transform.position;
-        isDrapChallenge = false;
+        isDropChallenge = false;
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ public class DeadmanAI : AIBase
                 MapManager.Inst.UpdateWavePicking(false);
                 ObjectPool.GetInstance().RecycleObj(gameObject);
 
-                DestoryMe();
+                DestroyMe();
             }
             return;
         }
@@ -201,7 +201,7 @@ public class DeadmanAI : AIBase
 
         foreach (SkillBase skill in skillList)
         {
-            if (skill.Skillenum == skillEnum.deadman && skill.DetectionStaet())
+            if (skill.Skillenum == skillEnum.deadman && skill.DetectionState())
             {
                 skill.SkillBreak();
             }
@@ -524,7 +524,7 @@ public class DeadmanAI : AIBase
         }
         foreach (SkillBase skill in skillList)
         {
-            if (skill.DetectionStaet())
+            if (skill.DetectionState())
             {
                 skill.SkillBreak();
             }
@@ -542,10 +542,10 @@ public class DeadmanAI : AIBase
             ChallengeManager.Inst.SetChallenge(ChallengeType.KillChallenge);
         }
 
-        if(isDrapChallenge)
+        if(isDropChallenge)
         {
             RandomEventManage.Inst.ChallengeBorn(transform);
-            isDrapChallenge = false;
+            isDropChallenge = false;
         }
     }
 
@@ -592,7 +592,7 @@ public class DeadmanAI : AIBase
     {
         OnAward();
     }
-    protected virtual void DestoryMe()
+    protected virtual void DestroyMe()
     {
 
     }
@@ -603,6 +603,6 @@ public class DeadmanAI : AIBase
         {
             UIGameProp.Inst.RecycleVertexDeadman(deadman, vertexUI.gameObject);
         }
-        DestoryMe();
+        DestroyMe();
     }
 }

@@ -18,7 +18,7 @@ public class EXCobweb : SkillDeadmanBase
 
     private bool isJet;
 
-    private bool isFrist;
+    private bool isFirst;
 
     List<Butter2> butterList = new List<Butter2>();
 
@@ -105,7 +105,7 @@ public class EXCobweb : SkillDeadmanBase
         // time.
         if (Time.time - startTime > plan)
         {
-            isFrist = true;
+            isFirst = true;
             effect.SetActive(true);
             skillState = skillStateEnum.FHR;
             // 特效显示
@@ -177,9 +177,9 @@ public class EXCobweb : SkillDeadmanBase
             if (isSting)
             {
                 // Only one damage hit per cast, however many webs the player touches.
-                if (isFrist)
+                if (isFirst)
                 {
-                    isFrist = false;
+                    isFirst = false;
                     DamageCalculation();
                 }
                 // Uses the cobwebEX buff, not cobweb; add and remove must use the same kind.

@@ -215,7 +215,7 @@ public class EXXuLiSprint : SkillDeadmanBase
         ColReturn col = thisObj.obj.transform.Find("body").GetComponent<ColReturn>();
         if (col != null)
         {
-            col.DestoryMe();
+            col.DestroyMe();
         }
         ObjectPool.GetInstance().RecycleObj(thisObj.obj, false);
         butterList.Remove(thisObj);
@@ -263,7 +263,7 @@ public class EXXuLiSprint : SkillDeadmanBase
         OnSkillBreakMove();
         foreach (var item in butterList)
         {
-            item.obj.transform.Find("body").GetComponent<ColReturn>().DestoryMe();
+            item.obj.transform.Find("body").GetComponent<ColReturn>().DestroyMe();
             ObjectPool.GetInstance().RecycleObj(item.obj, false);
         }
         butterList.Clear();

@@ -107,9 +107,9 @@ public class GameProp
     /// <summary>
     /// 暂停：停住时间
     /// </summary>
-    public void OnPaues(bool _isPaues)
+    public void OnPause(bool _isPause)
     {
-        Time.timeScale = _isPaues ? 0 : 1;
+        Time.timeScale = _isPause ? 0 : 1;
     }
 
     #endregion
@@ -319,7 +319,7 @@ public class GameProp
     /// <summary>
     /// 金币加成（天赋 gold）
     /// </summary>
-    public int DropGolsAdd()
+    public int DropGoldAdd()
     {
         return (int)(awardList[0] * InteractionManager.Inst.follow.goldDrop);
     }
@@ -329,7 +329,7 @@ public class GameProp
     /// </summary>
     public void GetAwardPool()
     {
-        ReadAndWriteFiles.Inst.SetGold(awardList[0] + DropGolsAdd());
+        ReadAndWriteFiles.Inst.SetGold(awardList[0] + DropGoldAdd());
         foreach (KeyValuePair<string, int> item in awardTalentPool)
         {
             ReadAndWriteFiles.Inst.SetTalentPiecesList(item.Value, int.Parse(item.Key) - 1);

@@ -24,7 +24,7 @@ public class GhostAI : DeadmanAI
         }
     }
 
-    protected override void DestoryMe()
+    protected override void DestroyMe()
     {
         Destroy(gameObject.GetComponent<GhostAI>());
 

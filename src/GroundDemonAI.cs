@@ -25,7 +25,7 @@ public class GroundDemonAI : DeadmanAI
         }
     }
 
-    protected override void DestoryMe()
+    protected override void DestroyMe()
     {
         Destroy(gameObject.GetComponent<GroundDemonAI>());
 

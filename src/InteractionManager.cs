@@ -50,7 +50,7 @@ public class InteractionManager {
     /// </summary>
     /// <param name="_lifeTime">持续时间</param>
     /// <returns></returns>
-    public ClonedAI CreatClonedr(float _lifeTime) {
+    public ClonedAI CreatCloned(float _lifeTime) {
         // Clones always copy the currently saved role ID, not the hero's ID, and spawn at the
         // hero's body position facing yaw 0.
         int roleID = ReadAndWriteFiles.Inst.RoleID;
@@ -60,7 +60,7 @@ public class InteractionManager {
         obj.transform.Find("collider").tag = "clone";
 
         ClonedAI ai = obj.AddComponent<ClonedAI>();
-        ai.LifeTiem(_lifeTime);
+        ai.LifeTime(_lifeTime);
         CreatAI(obj, follow.body.position, 0, ai, roleEnum.summon, roleID);
         return ai;
     }

@@ -38,7 +38,7 @@ public class PortalAI : DeadmanAI
         OpenEffect(false);
     }
 
-    protected override void DestoryMe()
+    protected override void DestroyMe()
     {
         Destroy(gameObject.GetComponent<PortalAI>());
     }

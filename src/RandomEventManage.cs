@@ -98,7 +98,7 @@ public class RandomEventManage
     }
 
     /// <summary>
-    /// 挑战首领（isDrapChallenge）死亡：在它倒下的地方留下宝箱
+    /// 挑战首领（isDropChallenge）死亡：在它倒下的地方留下宝箱
     /// </summary>
     public void ChallengeBorn(Transform _tran)
     {

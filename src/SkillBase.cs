@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 技能基类：不是 MonoBehaviour，由拥有者（AIBase）在 DetectionStaet 为真时每帧调用 Update。
+/// 技能基类：不是 MonoBehaviour，由拥有者（AIBase）在 DetectionState 为真时每帧调用 Update。
 /// 状态：no →(ReleaseSkill) conjure|spotting；spotting → conjure|breakSkill；breakSkill → no；
 /// 其余阶段由子类推进，FHR → wait|no（FastHitRecoverRole），wait → no（WaitTakeRole）。
 /// </summary>
@@ -122,7 +122,7 @@ public class SkillBase
     }
 
     /// <summary>
-    /// 每帧（仅在 DetectionStaet 为真时由拥有者调用）。
+    /// 每帧（仅在 DetectionState 为真时由拥有者调用）。
     /// </summary>
     public void Update()
     {
@@ -149,7 +149,7 @@ public class SkillBase
     /// <summary>
     /// 技能不在 no 状态
     /// </summary>
-    public bool DetectionStaet()
+    public bool DetectionState()
     {
         return skillState != skillStateEnum.no;
     }

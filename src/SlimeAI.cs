@@ -19,7 +19,7 @@ public class SlimeAI : DeadmanAI
         }
     }
 
-    protected override void DestoryMe()
+    protected override void DestroyMe()
     {
         Destroy(gameObject.GetComponent<SlimeAI>());
     }

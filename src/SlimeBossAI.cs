@@ -18,7 +18,7 @@ public class SlimeBossAI : DeadmanAI
         MapManager.Inst.CreatDeadmanAI(transform.position, 3, mosterMulti).GetComponent<SlimeMaterAI>().isDivided = true;
     }
 
-    protected override void DestoryMe()
+    protected override void DestroyMe()
     {
         Destroy(gameObject.GetComponent<SlimeBossAI>());
     }

@@ -29,7 +29,7 @@ public class SlimeFireAI : DeadmanAI
         }
     }
 
-    protected override void DestoryMe()
+    protected override void DestroyMe()
     {
         Destroy(gameObject.GetComponent<SlimeFireAI>());
     }

@@ -29,7 +29,7 @@ public class SlimeMaterAI : DeadmanAI
     }
 
 
-    protected override void DestoryMe()
+    protected override void DestroyMe()
     {
         Destroy(gameObject.GetComponent<SlimeMaterAI>());
     }

@@ -180,7 +180,7 @@ public class SurroundedBarrage : SkillDeadmanBase
                 ColReturn col = obj.transform.Find("body").GetComponent<ColReturn>();
                 if (col != null)
                 {
-                    col.DestoryMe();
+                    col.DestroyMe();
                 }
 
             }
@@ -213,7 +213,7 @@ public class SurroundedBarrage : SkillDeadmanBase
             ColReturn col = obj.transform.Find("body").GetComponent<ColReturn>();
             if (col != null)
             {
-                col.DestoryMe();
+                col.DestroyMe();
             }
 
             ObjectPool.GetInstance().RecycleObj(obj, false);

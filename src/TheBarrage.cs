@@ -126,7 +126,7 @@ public class TheBarrage : SkillDeadmanBase
     /// </summary>
     protected override void OnSkillBreak()
     {
-        if (col != null) col.DestoryMe();
+        if (col != null) col.DestroyMe();
         if (skillObj != null) ObjectPool.GetInstance().RecycleObj(skillObj);
         skillObj = null;
     }

@@ -264,7 +264,7 @@ public class UIGame : UIBase
         }
         // 持续施法（蓄力）按按住的秒数释放
         _skill.ReleaseSkill(Time.time - pressTime);
-        if (_skill.DetectionStaet())
+        if (_skill.DetectionState())
         {
             InteractionManager.Inst.ControlRoleSkill(_index);
         }

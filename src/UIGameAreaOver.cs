@@ -65,7 +65,7 @@ public class UIGameAreaOver : UIBase
             OpenHint(false);
         }
         //金币的显示数字
-        int areaGolds = GameProp.Inst.DropGolsAdd();//区域加成
+        int areaGolds = GameProp.Inst.DropGoldAdd();//区域加成
 
         // The area bonus is shown in yellow after the base gold, e.g. base 120 with bonus 30 reads
         // "120(+30)".

@@ -153,13 +153,13 @@ public class UIGamePause : UIBase
         returnBox.SetActive(false);
         // Pausing and isUpdate are reset in OnHide, so every way of closing this panel resumes the
         // game.
-        GameProp.Inst.OnPaues(true);
+        GameProp.Inst.OnPause(true);
 
     }
 
     protected override void OnHide()//面板隐藏时调用的函数
     {
         GameProp.Inst.isUpdate = true;
-        GameProp.Inst.OnPaues(false);
+        GameProp.Inst.OnPause(false);
     }
 }

@@ -51,7 +51,7 @@ public class UIGameRandom : UIBase
         // The game is paused for as long as the panel is open. OnHide resumes it, so every path
         // out has to go through Hide.
         GameProp.Inst.isUpdate = false;
-        GameProp.Inst.OnPaues(true);
+        GameProp.Inst.OnPause(true);
 
         switch ((int) paramObjects[0])
         {
@@ -445,7 +445,7 @@ public class UIGameRandom : UIBase
     {
         ShowMoney(false);
         GameProp.Inst.isUpdate = true;
-        GameProp.Inst.OnPaues(false);
+        GameProp.Inst.OnPause(false);
         InteractionManager.Inst.ControlRoleAnim((int)PlayerAnimNumber.Idle, false);
         foreach (GameObject obj in showRawObj)
         {

@@ -202,7 +202,7 @@ public class UIGameUpgrade : UIBase
     protected override void OnHide()
     {
         NotifierDispense.Detach(UIGameProp.UpgradeEvent.Name, OnPropChange);
-        GameProp.Inst.OnPaues(false);
+        GameProp.Inst.OnPause(false);
     }
 
     private void OnPropChange(EventsNotify _notifyEvent)

@@ -27,8 +27,8 @@ public class UIHintMessage : UIBase
     protected override void OnHide()
     {
         NotifierDispense.Detach(UIGameProp.HintMessageEvent.Name, OnCreatAll);
-        // Hiding this screen also calls OnPaues(false) on the game.
-        GameProp.Inst.OnPaues(false);
+        // Hiding this screen also calls OnPause(false) on the game.
+        GameProp.Inst.OnPause(false);
     }
 
     /// <summary>

@@ -12,8 +12,8 @@ public class UIMain : UIBase
     /// </summary>
     string[] mapAward = { "技能上限天赋*1", "500金币", "解锁骑士","3000金币"};
     private UnityEngine.UI.RawImage rawImage;
-    private bool isFristGame = true;
-    private bool isFristLogin;
+    private bool isFirstGame = true;
+    private bool isFirstLogin;
     protected override void OnLoad()
     {
         GetComponent<Button>("gameBtu/startGameBtu").onClick.AddListener(ClickStartGame);
@@ -47,13 +47,13 @@ public class UIMain : UIBase
         GetComponent<Button>("moneyBtu").onClick.AddListener(AddMoney);
         // Opens the hint pop-up screen together with the menu, so hint events have a listener.
         UIManager.Show<UIHintMessage>();
-        if (ReadAndWriteFiles.Inst.IsFrist)
+        if (ReadAndWriteFiles.Inst.IsFirst)
         {
-            IsFristLogin(isFristLogin=true);
+            IsFirstLogin(isFirstLogin=true);
         }
         else
         {
-            IsFristLogin(isFristLogin = false);
+            IsFirstLogin(isFirstLogin = false);
         }
         GameObject.Find("Gods").transform.Find("body").gameObject.SetActive(false);
     }
@@ -130,23 +130,23 @@ public class UIMain : UIBase
     }
 
     //判断是否第一次登入,打开第一次登入提示
-    void IsFristLogin(bool _isFrist)
+    void IsFirstLogin(bool _isFirst)
     {
-        transform.Find("gameBtu/talentUpgradeBtu/Image").gameObject.SetActive(_isFrist);
-        transform.Find("gameBtu/godStrengthenBtu/Image").gameObject.SetActive(_isFrist);
+        transform.Find("gameBtu/talentUpgradeBtu/Image").gameObject.SetActive(_isFirst);
+        transform.Find("gameBtu/godStrengthenBtu/Image").gameObject.SetActive(_isFirst);
     }
     private void ClickStartGame()
     {
         // The first-login markers on the talent and strengthen buttons are cleared by the first
         // game start.
-        if (isFristLogin)
+        if (isFirstLogin)
         {
-            IsFristLogin(isFristLogin = false);
+            IsFirstLogin(isFirstLogin = false);
         }
-        if (isFristGame)
+        if (isFirstGame)
         {
             // CloseAll runs only on the first start in each session of this menu object.
-            isFristGame = false;
+            isFirstGame = false;
             Main.UploadResource.CloseAll();
         }
         switch (ReadAndWriteFiles.Inst.MapTable)

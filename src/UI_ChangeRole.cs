@@ -231,8 +231,8 @@ public class UI_ChangeRole : UIBase
         }
         else if (_num == 2)
         {
-            // Index 2 adds a progress count out of 3 from DayToFrist.
-            GetComponent<Text>("RoleIntroTab/condition/condition/T").text = conditionUnlock + "(" + ReadAndWriteFiles.Inst.DayToFrist + "/3)";
+            // Index 2 adds a progress count out of 3 from DayToFirst.
+            GetComponent<Text>("RoleIntroTab/condition/condition/T").text = conditionUnlock + "(" + ReadAndWriteFiles.Inst.DayToFirst + "/3)";
         }
         else
         {

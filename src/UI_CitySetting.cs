@@ -119,7 +119,7 @@ public class UI_CitySetting : UIBase
     public void OnAcceptUnlogin(string code)
     {
         PlayerPrefs.DeleteAll();
-        ReadAndWriteFiles.Inst.SetAccoutCode(code);
+        ReadAndWriteFiles.Inst.SetAccountCode(code);
         Debug.Log("??.............?" + PlayerPrefs.GetInt("dayGold"));
         ReadAndWriteFiles.Inst.StartRead();
         AudioManager.Inst.ControlAllMusic(ReadAndWriteFiles.Inst.AudioMusic == 1);

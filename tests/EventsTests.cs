@@ -292,7 +292,7 @@ namespace Tests
             ChallengeManager.Inst.StartChallenge(ChallengeType.BossChallenge);
             DeadmanAI boss = MapManager.Inst.DeadmanList[count];
             Assert.Equal(3, DeadmanReader.Lookup(boss.RoleID).type);
-            Assert.True(boss.isDrapChallenge);
+            Assert.True(boss.isDropChallenge);
             Steps(1);
             boss.HPControl(-10000000);
             Steps(1);

@@ -161,7 +161,7 @@ namespace Tests
             Assert.NotNull(over);
             Assert.True(over.Find("win").gameObject.activeSelf);
             Assert.False(over.Find("over").gameObject.activeSelf);
-            int gold = GameProp.Inst.AwardList[0] + GameProp.Inst.DropGolsAdd();
+            int gold = GameProp.Inst.AwardList[0] + GameProp.Inst.DropGoldAdd();
             Assert.True(gold > 0);
             Assert.StartsWith(GameProp.Inst.AwardList[0].ToString(), TextAt(over, "ScrollView/Viewport/Content/gold/body/num"));
             Assert.Equal("技能上限天赋*1", TextAt(over, "win/award/num"));
@@ -207,7 +207,7 @@ namespace Tests
             // One of area 1's five slimes: 20% * 1/5.
             Assert.Equal("攻略进度：4%", TextAt(over, "over/numT"));
             Assert.Equal(4, Save.MapUnlock[0]);
-            int gold = GameProp.Inst.AwardList[0] + GameProp.Inst.DropGolsAdd();
+            int gold = GameProp.Inst.AwardList[0] + GameProp.Inst.DropGoldAdd();
             int saved = Save.Gold;
 
             Click(over, "awardBtu");
@@ -361,7 +361,7 @@ namespace Tests
                 UIGameAreaOver over = Shown<UIGameAreaOver>();
                 Assert.True(over.Find("win").gameObject.activeSelf);
                 Assert.Equal(run == 0, over.Find("win/award").gameObject.activeSelf);
-                int gold = GameProp.Inst.AwardList[0] + GameProp.Inst.DropGolsAdd();
+                int gold = GameProp.Inst.AwardList[0] + GameProp.Inst.DropGoldAdd();
                 Click(over, "awardBtu");
                 StepUntil(() => Shown<UIMain>() != null);
                 Assert.Equal(saved + gold + (run == 0 ? 3000 : 0), Save.Gold);

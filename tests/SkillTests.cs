@@ -63,11 +63,11 @@ namespace Tests
 
             PressSlot(1);
             Assert.Equal(_mp - _row.expend, Hero.MP);
-            Assert.True(_thunder.DetectionStaet());
+            Assert.True(_thunder.DetectionState());
             Assert.False(_thunder.isCanClick);
             Assert.True(Hero.isRigidity);
 
-            StepUntil(() => !_thunder.DetectionStaet());
+            StepUntil(() => !_thunder.DetectionState());
             Assert.True(_slime.HP < _slime.MaxHp);
             Assert.False(Hero.isRigidity);
             Assert.False(_thunder.isCanClick);
@@ -81,11 +81,11 @@ namespace Tests
             DeadmanAI _slime = Spawn(1, new Vector3(0, 0, 4));
             SkillBase _thunder = Learn(57, 1);
             PressSlot(1);
-            StepUntil(() => !_thunder.DetectionStaet());
+            StepUntil(() => !_thunder.DetectionState());
             float _mp = Hero.MP, _hp = _slime.HP;
 
             PressSlot(1);
-            Assert.False(_thunder.DetectionStaet());
+            Assert.False(_thunder.DetectionState());
             FrameDriver.Steps(30);
             Assert.True(Hero.MP >= _mp);
             Assert.Equal(_hp, _slime.HP);
@@ -93,7 +93,7 @@ namespace Tests
             StepUntil(() => _thunder.isCanClick, 300);
             Hero.MPControl(-Hero.MP);
             PressSlot(1);
-            Assert.False(_thunder.DetectionStaet());
+            Assert.False(_thunder.DetectionState());
             Assert.True(_thunder.isCanClick);
         }
 
@@ -107,7 +107,7 @@ namespace Tests
             float _mp = Hero.MP;
 
             PressSlot(1);
-            Assert.False(_snow.DetectionStaet());
+            Assert.False(_snow.DetectionState());
             Assert.Equal(_mp, Hero.MP);
             Assert.True(_snow.isCanClick);
 
@@ -131,7 +131,7 @@ namespace Tests
 
             // Out of range: the hero walks to the target, and strikes once it is in range.
             PressSlot(0);
-            Assert.True(_basic.DetectionStaet());
+            Assert.True(_basic.DetectionState());
             FrameDriver.Step();
             Assert.True(Hero.body.position.z > _start.z);
             Assert.Equal(_slime.MaxHp, _slime.HP);
@@ -145,9 +145,9 @@ namespace Tests
             DeadmanAI _other = Spawn(1, new Vector3(0, 0, -_basic.range * 1.8f));
             _slime.HPControl(-1000000);
             PressSlot(0);
-            Assert.True(_basic.DetectionStaet());
+            Assert.True(_basic.DetectionState());
             _other.HPControl(-1000000);
-            StepUntil(() => !_basic.DetectionStaet(), 5);
+            StepUntil(() => !_basic.DetectionState(), 5);
             Vector3 _stop = Hero.body.position;
             FrameDriver.Steps(10);
             Assert.Equal(_stop, Hero.body.position);
@@ -163,10 +163,10 @@ namespace Tests
             PressSlot(1);
             Assert.True(Hero.isRigidity);
             StepUntil(() => !Hero.isRigidity, 60);
-            Assert.True(_knife.DetectionStaet());
+            Assert.True(_knife.DetectionState());
             Assert.Equal(_slime.MaxHp, _slime.HP);
 
-            StepUntil(() => !_knife.DetectionStaet(), 120);
+            StepUntil(() => !_knife.DetectionState(), 120);
             Assert.True(_slime.HP < _slime.MaxHp);
         }
 
@@ -178,7 +178,7 @@ namespace Tests
             SkillBase _venom = _slime.skillList.First(s => s is Venom);
             GameObject _bar = _slime.VertexUI.Find("amount").gameObject;
 
-            StepUntil(() => _venom.DetectionStaet(), 150);
+            StepUntil(() => _venom.DetectionState(), 150);
             Assert.True(_bar.activeSelf);
             float _hp = Hero.HP;
             StepUntil(() => !_venom.DetectionStateDeadman(), 150);
@@ -196,7 +196,7 @@ namespace Tests
             SkillBase _windSword = Learn(45, -1);
             Assert.Contains(Buffer.windsword, Hero.bufferList);
             Assert.False(_windSword.isCanClick);
-            Assert.False(_windSword.DetectionStaet());
+            Assert.False(_windSword.DetectionState());
             Assert.Equal(_reach + RoleSkillReader.Lookup(45).atkFx, _basic.AtkRange, 3);
         }
 
@@ -230,8 +230,8 @@ namespace Tests
                 if (_isActive)
                 {
                     PressSlot(1);
-                    Assert.True(_skill.DetectionStaet());
-                    StepUntil(() => !_skill.DetectionStaet(), 900);
+                    Assert.True(_skill.DetectionState());
+                    StepUntil(() => !_skill.DetectionState(), 900);
                     Assert.False(Hero.isRigidity);
                 }
                 else
@@ -248,7 +248,7 @@ namespace Tests
                 if (_skill.Skillenum == skillEnum.deadman)
                 {
                     _skill.ReleaseSkill();
-                    Assert.True(_skill.DetectionStaet());
+                    Assert.True(_skill.DetectionState());
                     StepUntil(() => !_skill.DetectionStateDeadman(), 900);
                 }
                 else
@@ -271,7 +271,7 @@ namespace Tests
             SkillBase _teeth = Learn(16, 1);
 
             PressSlot(1);
-            StepUntil(() => !_teeth.DetectionStaet(), 60);
+            StepUntil(() => !_teeth.DetectionState(), 60);
             Assert.True(_front.HP < _front.MaxHp);
             Assert.Equal(_far.MaxHp, _far.HP);
             Assert.Equal(_behind.MaxHp, _behind.HP);
@@ -282,7 +282,7 @@ namespace Tests
             _front = Spawn(1, new Vector3(0, 0, 2));
             _behind = Spawn(1, new Vector3(0, 0, -3));
             PressSlot(1);
-            StepUntil(() => !_teeth.DetectionStaet(), 60);
+            StepUntil(() => !_teeth.DetectionState(), 60);
             Assert.Equal(_front.MaxHp, _front.HP);
             Assert.True(_behind.HP < _behind.MaxHp);
         }
@@ -295,13 +295,13 @@ namespace Tests
             SkillBase _copy = Learn(22, 1);
             SkillBase _trample = Learn(58, 2);
             PressSlot(1);
-            StepUntil(() => !_copy.DetectionStaet() && !Hero.isRigidity, 60);
+            StepUntil(() => !_copy.DetectionState() && !Hero.isRigidity, 60);
             ClonedAI _clone = InteractionManager.Inst.PlayerObjsPool.OfType<ClonedAI>().Single();
 
             PressSlot(2);
             StepUntil(() => _slime.bufferList.Contains(Buffer.vertigo), 30);
             // The stun ends two seconds after the stomp, on all it reached.
-            StepUntil(() => !_trample.DetectionStaet(), 120);
+            StepUntil(() => !_trample.DetectionState(), 120);
             Assert.DoesNotContain(Buffer.vertigo, _slime.bufferList);
             Assert.DoesNotContain(Buffer.vertigo, _clone.bufferList);
         }
@@ -359,7 +359,7 @@ namespace Tests
             SkillBase _charge = Learn(9, 1);
 
             PressSlot(1);
-            StepUntil(() => !_charge.DetectionStaet(), 60);
+            StepUntil(() => !_charge.DetectionState(), 60);
             Assert.All(_slimes, s => Assert.True(s.HP < s.MaxHp));
         }
 
@@ -378,7 +378,7 @@ namespace Tests
                 _pig.transform.position = Hero.body.position + new Vector3(1.5f, 0, 0);
                 float _hp = _pig.HP;
                 PressSlot(1);
-                StepUntil(() => !_strike.DetectionStaet(), 60);
+                StepUntil(() => !_strike.DetectionState(), 60);
                 Assert.Equal(_next == "左", _pig.HP < _hp);
                 Assert.Equal(_next, TextAt(Shown<UIGame>(), "skill/1/dir"));
                 StepUntil(() => _strike.isCanClick, 300);
@@ -403,7 +403,7 @@ namespace Tests
             DeadmanAI _monster = Spawn(_monsterId, new Vector3(0, 0, 2.5f));
             SkillBase _skill = MonsterSkill(_monster, _skillId);
             _skill.ReleaseSkill();
-            StepUntil(() => !_skill.DetectionStaet(), 450);
+            StepUntil(() => !_skill.DetectionState(), 450);
             Assert.True(Hero.HP > 0);
         }
 
@@ -423,7 +423,7 @@ namespace Tests
             _skill.ReleaseSkill();
             Steps(1);
             _monster.HPControl(-1000000);
-            Assert.False(_skill.DetectionStaet());
+            Assert.False(_skill.DetectionState());
             Steps(1);
         }
 
@@ -443,12 +443,12 @@ namespace Tests
 
             DeadmanAI _first = Spawn(_monsterId, new Vector3(2.5f, 0, 0));
             SkillBase _skill = MonsterSkill(_first, _skillId);
-            StepUntil(() => _skill.DetectionStaet(), 600);
-            StepUntil(() => !_skill.DetectionStaet(), 300);
+            StepUntil(() => _skill.DetectionState(), 600);
+            StepUntil(() => !_skill.DetectionState(), 300);
             Assert.Null(Held());
 
             Spawn(_monsterId, new Vector3(-2.5f, 0, 0));
-            StepUntil(() => Held() != null && !_skill.DetectionStaet(), 600);
+            StepUntil(() => Held() != null && !_skill.DetectionState(), 600);
             GameObject _held = Held();
             _skill.ReleaseSkill();
             _first.HPControl(-1000000);
@@ -481,12 +481,12 @@ namespace Tests
             DeadmanAI _slime = Spawn(1, new Vector3(0, 0, 2));
 
             PressSlot(1);
-            Assert.True(_skill.DetectionStaet());
+            Assert.True(_skill.DetectionState());
             Steps(1);
             _slime.HPControl(-1000000);
             PressSlot(0);
             Assert.Null(Hero.targetAI);
-            StepUntil(() => !_skill.DetectionStaet(), 120);
+            StepUntil(() => !_skill.DetectionState(), 120);
             Assert.False(Hero.isRigidity);
         }
 
@@ -510,8 +510,8 @@ namespace Tests
             StepUntil(() => _venom.isCanClick, 300);
             Assert.Contains(Buffer.snake, _monster.bufferList);
             PressSlot(1);
-            Assert.True(_venom.DetectionStaet());
-            StepUntil(() => !_venom.DetectionStaet(), 300);
+            Assert.True(_venom.DetectionState());
+            StepUntil(() => !_venom.DetectionState(), 300);
             Assert.DoesNotContain(Buffer.snake, _monster.bufferList);
             Assert.Equal(0, Venoms());
         }
@@ -535,9 +535,9 @@ namespace Tests
             StepUntil(() => _snow.isCanClick, 300);
             Assert.Contains(Buffer.iceslow, _monster.bufferList);
             PressSlot(1);
-            Assert.True(_snow.DetectionStaet());
+            Assert.True(_snow.DetectionState());
             StepUntil(() => _monster.HP < _hp, 60);
-            StepUntil(() => !_snow.DetectionStaet(), 300);
+            StepUntil(() => !_snow.DetectionState(), 300);
             Assert.DoesNotContain(Buffer.iceslow, _monster.bufferList);
         }
     }

@@ -85,7 +85,7 @@ namespace Tests
         {
             PlayerPrefs.DeleteAll();
             Save.StartRead();
-            Assert.True(Save.IsFrist);
+            Assert.True(Save.IsFirst);
             Save.SetGold(300);
             Save.SetRoleID(2);
             Save.SetMapUnlock(1, 40);
@@ -93,7 +93,7 @@ namespace Tests
             Save.SetAtkFunction(AtkFunction.hpMin);
 
             Save.StartRead();
-            Assert.False(Save.IsFrist);
+            Assert.False(Save.IsFirst);
             Assert.Equal(300, Save.Gold);
             Assert.Equal(2, Save.RoleID);
             Assert.Equal(40, Save.MapUnlock[1]);
@@ -103,7 +103,7 @@ namespace Tests
             // A new player: stage 1 open, hero 1, no gold; one entry per stage, talent and statue.
             PlayerPrefs.DeleteAll();
             Save.StartRead();
-            Assert.True(Save.IsFrist);
+            Assert.True(Save.IsFirst);
             Assert.Equal(0, Save.Gold);
             Assert.Equal(1, Save.RoleID);
             Assert.Equal(new[] { 1 }, Save.RoleUnlock);
@@ -136,7 +136,7 @@ namespace Tests
         {
             PlayerPrefs.DeleteAll();
             Save.StartRead();
-            Assert.Equal(1, Save.DayToFrist);
+            Assert.Equal(1, Save.DayToFirst);
             Assert.True(Save.SetDayGold());
             while (Save.SetMovieGold())
             {
@@ -148,14 +148,14 @@ namespace Tests
             Save.StartRead();
             Assert.Equal(0, Save.DayGold);
             Assert.Equal(0, Save.MovieGold);
-            Assert.Equal(2, Save.DayToFrist);
+            Assert.Equal(2, Save.DayToFirst);
             Assert.True(Save.SetDayGold());
             Assert.True(Save.SetMovieGold());
             Assert.DoesNotContain(3, Save.RoleUnlock);
 
             PlayerPrefs.SetString("date", yesterday);
             Save.StartRead();
-            Assert.Equal(3, Save.DayToFrist);
+            Assert.Equal(3, Save.DayToFirst);
             Assert.Contains(3, Save.RoleUnlock);
         }
     }
