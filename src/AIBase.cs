@@ -317,7 +317,7 @@ public class AIBase : MonoBehaviour
     /// Applies a signed HP change: negative values are damage, positive are healing. Returns the
     /// resulting HP, or 0 when the hit is ignored (already dead, invincible, dodged).
     /// </summary>
-    public float HPControl(float _hp,bool _isLeft=false,bool isDot= false,int atkedEffct = 0)
+    public float HPControl(float _hp,bool _isLeft=false,bool isDot= false,int atkedEffect = 0)
     {
         // A monster's floating HP bar is only switched on the first time it takes any HP change;
         // the flag keeps this to one call.
@@ -523,13 +523,13 @@ public class AIBase : MonoBehaviour
             //再进行伤害倍率的计算
             _hp =(int) (_hp * multiAtk);
 
-            if (atkedEffct != 0)
+            if (atkedEffect != 0)
             {
                 //伤害反馈
                 string suffix = "0";
-                // atkedEffct picks the hit effect prefab name suffix. An unlisted nonzero value
+                // atkedEffect picks the hit effect prefab name suffix. An unlisted nonzero value
                 // ends up with "atked0".
-                switch (atkedEffct)
+                switch (atkedEffect)
                 {
                     case 1:
                         suffix = "";
@@ -1558,12 +1558,12 @@ public class AIBase : MonoBehaviour
     /// <summary>
     /// 移动ai
     /// </summary>
-    /// <param name="_targeVe3">目的坐标</param>
-    public void AIMove(Vector3 _targeVe3)
+    /// <param name="_targetVe3">目的坐标</param>
+    public void AIMove(Vector3 _targetVe3)
     {
         if (mAgent.enabled)
         {
-            mAgent.destination = _targeVe3;
+            mAgent.destination = _targetVe3;
         }
     }
 

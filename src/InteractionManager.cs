@@ -192,15 +192,15 @@ public class InteractionManager {
         // chosen target.
         if (GetAtkAI(range) == null) { return viewEnum.no; }
 
-        float lenth = Vector3.Distance(follow.targetAI.body.position, follow.transform.position);
-        if (lenth < range) { 
+        float length = Vector3.Distance(follow.targetAI.body.position, follow.transform.position);
+        if (length < range) { 
             return viewEnum.canMutually; 
         }
         else
         {
             // Only slot 0 reports "look" for targets up to twice the range; other slots report
             // canNo past range.
-            if (_id == 0 && lenth < range * 2)
+            if (_id == 0 && length < range * 2)
             {
                 if(_skill.IsSpotting && follow.targetAI != null && !follow.Col.isCol)
                 {
@@ -239,11 +239,11 @@ public class InteractionManager {
         // Scans from the end, so with equal distances the unit added last wins.
         for (int i = playerObjsPool.Count-1; i >=0 ; i--) {
             AIBase ai = playerObjsPool[i];
-            float lenth = Vector3.Distance(follow.body.position, ai.body.position);
+            float length = Vector3.Distance(follow.body.position, ai.body.position);
             // Only living units in the deadman role count as enemies.
-            if (ai.roleState == roleEnum.deadman && ai.HP > 0) { if(getAI == null || tempLength > lenth) {
+            if (ai.roleState == roleEnum.deadman && ai.HP > 0) { if(getAI == null || tempLength > length) {
                     getAI = ai;
-                    tempLength = lenth;
+                    tempLength = length;
                 }
             }
         }
@@ -265,13 +265,13 @@ public class InteractionManager {
             AIBase ai = playerObjsPool[i];
             if(ai != null)
             {
-                float lenth = Vector3.Distance(_myai.body.position, ai.body.position);
+                float length = Vector3.Distance(_myai.body.position, ai.body.position);
                 if (ai.roleState == roleEnum.deadman && ai.HP > 0)
                 {
-                    if (getAI == null || tempLength > lenth)
+                    if (getAI == null || tempLength > length)
                     {
                         getAI = ai;
-                        tempLength = lenth;
+                        tempLength = length;
                     }
                 }
             }
@@ -293,12 +293,12 @@ public class InteractionManager {
         {
             AIBase ai = playerObjsPool[i];
             if(ai == null) { continue; }
-            float lenth = Vector3.Distance(follow.body.position, ai.body.position);
+            float length = Vector3.Distance(follow.body.position, ai.body.position);
             // Units beyond twice the skill range are skipped, except that a range of 0 disables
             // this limit. The default 999 in effect leaves only the view distance as a limit.
-            if (lenth > skillrange * 2 && skillrange != 0) { continue; }
+            if (length > skillrange * 2 && skillrange != 0) { continue; }
 
-            if (ai.roleState == roleEnum.deadman && lenth < MainGameProp.Inst.view && ai.HP > 0)
+            if (ai.roleState == roleEnum.deadman && length < MainGameProp.Inst.view && ai.HP > 0)
             {
                 // The target rule comes from a saved setting: most HP, least HP, or nearest; if no
                 // setting matches, no target is found.
@@ -308,7 +308,7 @@ public class InteractionManager {
                         if (getAI == null || ai.HP > hp)
                         {
                             getAI = ai;
-                            tempLength = lenth;
+                            tempLength = length;
                             hp = ai.HP;
                         }
                         break;
@@ -316,15 +316,15 @@ public class InteractionManager {
                         if (getAI == null || ai.HP < hp)
                         {
                             getAI = ai;
-                            tempLength = lenth;
+                            tempLength = length;
                             hp = ai.HP;
                         }
                         break;
                     case AtkFunction.lengthMin:
-                        if (getAI == null || tempLength > lenth)
+                        if (getAI == null || tempLength > length)
                         {
                             getAI = ai;
-                            tempLength = lenth;
+                            tempLength = length;
                         }
                         break;
                 }
@@ -353,17 +353,17 @@ public class InteractionManager {
             AIBase ai = playerObjsPool[i];
             Vector3 pos = _aim.transform.position;
             if (_aim == ai.gameObject) { continue; }
-            float lenth = Vector3.Distance(pos, ai.body.position);
+            float length = Vector3.Distance(pos, ai.body.position);
 
             // A distance of exactly 0 is treated as finding the searching object itself and is
             // skipped.
-            if (lenth == 0) { Debug.LogError("搜寻到自己。"); continue; }
-            if (ai.roleState == roleEnum.deadman && lenth < range && ai.HP > 0)
+            if (length == 0) { Debug.LogError("搜寻到自己。"); continue; }
+            if (ai.roleState == roleEnum.deadman && length < range && ai.HP > 0)
             {
-                if (getAI == null || tempLength > lenth)
+                if (getAI == null || tempLength > length)
                 {
                     getAI = ai;
-                    tempLength = lenth;
+                    tempLength = length;
                 }
             }
 
@@ -433,11 +433,11 @@ public class InteractionManager {
         foreach (AIBase ai in playerObjsPool)
         {
             if (ai.Name == follow.Name) { continue; }
-            float lenth = Vector3.Distance(follow.body.position, ai.body.position);
+            float length = Vector3.Distance(follow.body.position, ai.body.position);
             // Cone test angle between the hero's facing and the direction to each unit, in the
             // range 0..180.
             var ang = Mathf.Abs(Vector3.Angle(follow.body.forward, ai.body.position - follow.body.position));
-            if (lenth < range)
+            if (length < range)
             {
                 Debug.Log($"角度：{ang}:");
                 // For angles up to 90 a unit is kept when it lies within that angle of the facing;

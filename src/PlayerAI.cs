@@ -887,7 +887,7 @@ public class PlayerAI : AIBase
     #endregion 前端表现
     #region 朝向提示相关
     private GameObject showHintObj;                               //朝向提示物体
-    private AIBase tempTagerAI;                                   //当前提示指向的目标
+    private AIBase tempTargetAI;                                   //当前提示指向的目标
     private void StartShowHint()
     {
         showHintObj = ObjectPool.GetInstance().GetObj(objectResourcesEnum.Effect.ToString(), "hint_deadman");
@@ -907,9 +907,9 @@ public class PlayerAI : AIBase
 
         if (UIGameProp.Inst.UpdateTranList())
         {
-            if (tempTagerAI != null)
+            if (tempTargetAI != null)
             {
-                tempTagerAI = null;
+                tempTargetAI = null;
             }
             if (showHintObj.activeSelf)
             {
@@ -918,10 +918,10 @@ public class PlayerAI : AIBase
         }
         else
         {
-            if (tempTagerAI == null)
+            if (tempTargetAI == null)
             {
-                tempTagerAI = InteractionManager.Inst.GetAtkAIShow();
-                if (tempTagerAI == null)
+                tempTargetAI = InteractionManager.Inst.GetAtkAIShow();
+                if (tempTargetAI == null)
                 {
                     IsRedHint(true, false);
                     return;
@@ -931,7 +931,7 @@ public class PlayerAI : AIBase
             {
                 IsRedHint(true, true);
             }
-            showHintObj.transform.LookAt(tempTagerAI.body);
+            showHintObj.transform.LookAt(tempTargetAI.body);
         }
     }
 
