@@ -12,7 +12,7 @@ public class Cobweb : SkillDeadmanBase
 
     private Vector3 endVe3 = new Vector3();
 
-    private bool isJet;
+    private bool isWebbed;
 
     private bool isFirst;
 
@@ -154,7 +154,7 @@ public class Cobweb : SkillDeadmanBase
             }
 
 
-            // isJet keeps the cobweb buff added once on entry and removed once on exit, not every
+            // isWebbed keeps the cobweb buff added once on entry and removed once on exit, not every
             // tick.
             if (isSting)
             {
@@ -163,19 +163,19 @@ public class Cobweb : SkillDeadmanBase
                     DamageCalculation();
                     isFirst = false;
                 }
-                if (!isJet)
+                if (!isWebbed)
                 {
 
-                    isJet = true;
+                    isWebbed = true;
                     player.AddBuffComeDeadmanAI(Buffer.cobweb);
 
                 }
             }
             else
             {
-                if (isJet)
+                if (isWebbed)
                 {
-                    isJet = false;
+                    isWebbed = false;
                     player.RemoveBuffer(Buffer.cobweb);
                 }
             }
@@ -245,11 +245,11 @@ public class Cobweb : SkillDeadmanBase
         skillState = skillStateEnum.no;
         PlayerAI player = InteractionManager.Inst.follow;
 
-        // The slow is removed from the player if one is still followed; isJet and the effect are
+        // The slow is removed from the player if one is still followed; isWebbed and the effect are
         // reset either way.
-        if (isJet)
+        if (isWebbed)
         {
-            isJet = false;
+            isWebbed = false;
             if (player != null)
             {
                 player.RemoveBuffer(Buffer.cobweb);

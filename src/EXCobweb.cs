@@ -16,7 +16,7 @@ public class EXCobweb : SkillDeadmanBase
     /// </summary>
     private List<Vector3> endVe3 = new List<Vector3>();
 
-    private bool isJet;
+    private bool isWebbed;
 
     private bool isFirst;
 
@@ -183,19 +183,19 @@ public class EXCobweb : SkillDeadmanBase
                     DamageCalculation();
                 }
                 // Uses the cobwebEX buff, not cobweb; add and remove must use the same kind.
-                if (!isJet)
+                if (!isWebbed)
                 {
 
-                    isJet = true;
+                    isWebbed = true;
                     player.AddBuffComeDeadmanAI(Buffer.cobwebEX);
 
                 }
             }
             else
             {
-                if (isJet)
+                if (isWebbed)
                 {
-                    isJet = false;
+                    isWebbed = false;
                     player.RemoveBuffer(Buffer.cobwebEX);
                 }
             }
@@ -256,11 +256,11 @@ public class EXCobweb : SkillDeadmanBase
         endVe3.Clear();
         PlayerAI player = InteractionManager.Inst.follow;
 
-        // The slow is removed from the player if one is still followed; isJet, takeTime and the
+        // The slow is removed from the player if one is still followed; isWebbed, takeTime and the
         // effect are reset either way.
-        if (isJet)
+        if (isWebbed)
         {
-            isJet = false;
+            isWebbed = false;
             if (player != null)
             {
                 player.RemoveBuffer(Buffer.cobwebEX);

@@ -12,7 +12,7 @@ public class EXVenom : SkillDeadmanBase
     /// </summary>
     float skillTime;
 
-    bool isJet;
+    bool isPoisoned;
 
     private List<GameObject> skillObj = new List<GameObject>();
 
@@ -112,23 +112,23 @@ public class EXVenom : SkillDeadmanBase
 
         }
 
-        // isJet keeps venomWater added once on entry and removed once on exit.
+        // isPoisoned keeps venomWater added once on entry and removed once on exit.
         if (isNear)
         {
-            if (!isJet)
+            if (!isPoisoned)
             {
-                isJet = true;
+                isPoisoned = true;
                 player.AddBuffComeDeadmanAI(Buffer.venomWater);
             }
         }
         else
         {
-            if(isJet)
+            if(isPoisoned)
             {
 
                 Debug.LogError("移除");
                 player.RemoveBuffer(Buffer.venomWater);
-                isJet = false;
+                isPoisoned = false;
             }
         }
 
@@ -153,7 +153,7 @@ public class EXVenom : SkillDeadmanBase
         skillObjTimes.Clear();
 
         PlayerAI player = InteractionManager.Inst.follow;
-        if(player!=null&&isJet)
+        if(player!=null&&isPoisoned)
         {
             player.RemoveBuffer(Buffer.venomWater);
         }
